@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+
+namespace App.Parsing.Errors
+{
+    /// <summary>
+    /// Reports parse failures and carries a list of message strings.
+    /// </summary>
+    internal class ParseException : Exception
+    {
+        private readonly List<string> messages;
+
+        /// <summary>
+        /// Returns the stored list itself, not a copy.
+        /// </summary>
+        public List<string> GetMessages() => messages;
+    }
+}

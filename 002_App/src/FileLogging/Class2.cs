@@ -1,0 +1,580 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Threading;
+
+namespace FileLogging
+{
+    internal class FileLogWriter
+    {
+        
+        private StreamWriter writer;
+
+        
+        private string filePath;
+
+        
+        private bool includeTimestamp;
+
+        private string dateFormat;
+
+        private bool includeLevel;
+
+        private LogLevels.CacheItemPolicy minLevel;
+
+        
+        public string GetFilePath()
+        {
+            return this.filePath;
+        }
+
+        private void SetFilePath(string value)
+        {
+            this.filePath = value;
+        }
+
+        public bool GetIncludeTimestamp()
+        {
+            return this.includeTimestamp;
+        }
+
+        private void SetIncludeTimestamp(bool value)
+        {
+            this.includeTimestamp = value;
+        }
+
+        public string GetDateFormat()
+        {
+            return this.dateFormat;
+        }
+
+        private void SetDateFormat(string value)
+        {
+            this.dateFormat = value;
+        }
+
+        public bool GetIncludeLevel()
+        {
+            return this.includeLevel;
+        }
+
+        private void SetIncludeLevel(bool value)
+        {
+            this.includeLevel = value;
+        }
+
+        public LogLevels.CacheItemPolicy GetMinLevel()
+        {
+            return this.minLevel;
+        }
+
+        private void SetMinLevel(LogLevels.CacheItemPolicy value)
+        {
+            this.minLevel = value;
+        }
+
+        
+
+        /// <summary>
+        /// Creates the target directory when it is absent. It then opens the file for appending as
+        /// UTF-8 without a byte-order mark, so restarts add to an existing file.
+        /// </summary>
+        public FileLogWriter(string filePath, bool includeTimestamp, string dateFormat, bool includeLevel, LogLevels.CacheItemPolicy minLevel)
+        {
+            this.SetFilePath(filePath);
+            this.SetIncludeTimestamp(includeTimestamp);
+            this.SetDateFormat(dateFormat);
+            this.SetIncludeLevel(includeLevel);
+            this.SetMinLevel(minLevel);
+            string text = DataPathJoiner.Invoke(filePath, DataPathJoiner.DirectoryName);
+            if (!FileSystemChecker.Invoke(text, FileSystemChecker.DirectoryExists))
+            {
+                FolderCreator.Invoke(text, FolderCreator.CreateDirectory);
+            }
+
+            this.writer = new StreamWriter(this.GetFilePath(), true, new UTF8Encoding(false));
+        }
+
+        /// <summary>
+        /// Writes one line and flushes it at once, so the file holds every line even if the process
+        /// ends abruptly. A failed write or flush is retried once after 100 ms. A second failure is
+        /// rethrown to the caller.
+        /// </summary>
+        private void WriteLine(string line)
+        {
+            bool retried = false;
+            for (; ; )
+            {
+                try
+                {
+                    if (line == null)
+                    {
+                        DirectoryMaker.Invoke(this.writer, DirectoryMaker.WriteEmptyLine);
+                    }
+                    else
+                    {
+                        ControlFontHelper.Invoke(this.writer, line, ControlFontHelper.WriteLineText);
+                    }
+
+                    DirectoryMaker.Invoke(this.writer, DirectoryMaker.Flush);
+                }
+                catch
+                {
+                    // Only the second consecutive failure escapes. The first one just sets the
+                    // flag and loops back after the pause.
+                    if (retried)
+                    {
+                        throw;
+                    }
+
+                    retried = true;
+                    ThreadSleeper.Invoke(100, ThreadSleeper.Sleep);
+                    continue;
+                }
+
+                break;
+            }
+        }
+
+        
+
+        public void Write(System.DateTime time, string message, LogLevels.CacheItemPolicy level)
+        {
+            // A message passes only when its level value is less than or equal to the configured
+            // minimum level.
+            if (level <= this.GetMinLevel())
+            {
+                message = NameAccessor.Invoke(message, NameAccessor.Trim);
+                StringBuilder stringBuilder = new StringBuilder();
+                if (this.GetIncludeTimestamp())
+                {
+                    StringBuilder stringBuilder2 = stringBuilder;
+                    StringBuilder stringBuilder3 = stringBuilder2;
+                    StringBuilder.AppendInterpolatedStringHandler handler = new StringBuilder.AppendInterpolatedStringHandler(2, 1, stringBuilder2);
+                    ParameterTextAppender.Invoke(ref handler, StringResources.Labels.Get(344385580 ^ 344388390), ParameterTextAppender.AppendLiteral);
+                    string b2 = DateTextFormatter.Invoke(ref time, this.GetDateFormat(), DateTextFormatter.Format);
+                    ParameterTextAppender.Invoke(ref handler, b2, ParameterTextAppender.AppendFormatted);
+                    ParameterTextAppender.Invoke(ref handler, StringResources.Labels.Get(unchecked(-(294039247)) ^ -294041055), ParameterTextAppender.AppendLiteral);
+                    stringBuilder3.Append(ref handler);
+                }
+
+                if (this.GetIncludeLevel())
+                {
+                    StringBuilder stringBuilder2 = stringBuilder;
+                    StringBuilder stringBuilder4 = stringBuilder2;
+                    StringBuilder.AppendInterpolatedStringHandler handler = new StringBuilder.AppendInterpolatedStringHandler(2, 1, stringBuilder2);
+                    ParameterTextAppender.Invoke(ref handler, StringResources.Labels.Get(1943767742 ^ 1943769524), ParameterTextAppender.AppendLiteral);
+                    // The level name is padded to 7 characters so the message text starts in the
+                    // same column whatever the level.
+                    string b3 = StringPadder.Invoke(level.ToString(), 7, StringPadder.PadRight);
+                    ParameterTextAppender.Invoke(ref handler, b3, ParameterTextAppender.AppendFormatted);
+                    ParameterTextAppender.Invoke(ref handler, StringResources.Labels.Get(-16806839 ^ -16804007), ParameterTextAppender.AppendLiteral);
+                    stringBuilder4.Append(ref handler);
+                }
+
+                // The prefix and separator are added only when a timestamp or level was written.
+                // Otherwise the trimmed message is written on its own.
+                if (LengthComparer.Invoke(stringBuilder, LengthComparer.Length) > 0)
+                {
+                    SeparatorWriter.Invoke(stringBuilder, StringResources.Labels.Get(unchecked(602361654 - -863731721) ^ 1466094633), SeparatorWriter.Append);
+                    SeparatorWriter.Invoke(stringBuilder, message, SeparatorWriter.Append);
+                    this.WriteLine(NameAccessor.Invoke(stringBuilder, NameAccessor.BuilderText));
+                    return;
+                }
+
+                this.WriteLine(message);
+            }
+        }
+
+        public void WriteBlankLine()
+        {
+            this.WriteLine(null);
+        }
+
+        
+
+        /// <summary>
+        /// Flushes before closing so buffered text reaches the file. The writer reference is
+        /// cleared afterwards.
+        /// </summary>
+        public void Close()
+        {
+            DirectoryMaker.Invoke(this.writer, DirectoryMaker.Flush);
+            DirectoryMaker.Invoke(this.writer, DirectoryMaker.Close);
+            DirectoryMaker.Invoke(this.writer, DirectoryMaker.Dispose);
+            this.writer = null;
+        }
+    }
+}
+
+namespace AsyncLogging
+{
+    
+    internal static class Logger
+    {
+        
+        private static bool initialized = false;
+
+        
+        private static bool failed = false;
+
+        
+        private static SemaphoreSlim initLock = new SemaphoreSlim(1, 1);
+
+        
+        private static ConcurrentQueue<Caching.CacheEntry> queue = new ConcurrentQueue<Caching.CacheEntry>();
+
+        
+        private static System.Threading.CancellationTokenSource cancellation = new System.Threading.CancellationTokenSource();
+
+        
+        private static string basePath;
+
+        private static PeriodKinds.PeriodKind periodKind;
+
+        private static bool runInBackground = true;
+
+        private static string periodDateFormat;
+
+        private static bool includeTimestamp = true;
+
+        private static string lineDateFormat = StringResources.Labels.Get(unchecked(-(-1648533638)) ^ 1648540514);
+
+        private static bool includeLevel = true;
+
+        private static LogLevels.CacheItemPolicy minLevel = LogLevels.CacheItemPolicy.Message;
+
+        private static FileLogging.FileLogWriter writer = null;
+
+        private static System.TimeSpan retention;
+
+        private static System.DateTime lastCleanup = System.DateTime.MinValue;
+
+        private static string logDirectory;
+
+        private static string logFileName;
+
+        private static string logExtension;
+
+        
+
+        /// <summary>
+        /// Initialization runs once. Later calls return true without changing any settings, and the
+        /// semaphore makes concurrent first calls take turns.
+        /// </summary>
+        public static bool Initialize(string filePath, PeriodKinds.PeriodKind period = PeriodKinds.PeriodKind.AllRepeat, bool background = true, int retentionDays = 90, LogLevels.CacheItemPolicy level = LogLevels.CacheItemPolicy.Verbose, string periodFormat = "yyyy_MM_dd", bool withTimestamp = true, string timestampFormat = "yy-MM-dd HH:mm:ss", bool withLevel = true)
+        {
+            DirectoryMaker.Invoke(initLock, DirectoryMaker.Wait);
+            try
+            {
+                if (initialized)
+                {
+                    return true;
+                }
+
+                basePath = filePath;
+                periodKind = period;
+                runInBackground = background;
+                periodDateFormat = periodFormat;
+                includeTimestamp = withTimestamp;
+                lineDateFormat = timestampFormat;
+                includeLevel = withLevel;
+                minLevel = level;
+                retention = DurationFactory.Invoke(retentionDays, DurationFactory.FromDays);
+                // Rejects a period longer than the retention window. Otherwise cleanup could
+                // delete files from periods that are still being logged to. The exception is
+                // caught below and turns into a false result.
+                if (periodKind != PeriodKinds.PeriodKind.None && TimeSpanComparer2.Invoke(App.Calendar.DateTimeHelpers.GetPeriodDuration(period), retention, TimeSpanComparer2.GreaterThan))
+                {
+                    throw new ArgumentException(StringResources.Labels.Get(unchecked(-(294039247)) ^ -294041043));
+                }
+
+                logDirectory = DataPathJoiner.Invoke(filePath, DataPathJoiner.DirectoryName);
+                if (!FileSystemChecker.Invoke(logDirectory, FileSystemChecker.DirectoryExists))
+                {
+                    FolderCreator.Invoke(logDirectory, FolderCreator.CreateDirectory);
+                }
+
+                logFileName = DataPathJoiner.Invoke(filePath, DataPathJoiner.FileNameWithoutExtension);
+                logExtension = DataPathJoiner.Invoke(filePath, DataPathJoiner.Extension);
+                // The first file is chosen from the current time. After that, ProcessQueue
+                // switches files per entry timestamp.
+                OpenWriterForDate(ClockProvider.Invoke(ClockProvider.Now));
+                if (runInBackground)
+                {
+                    WorkItemQueuer.Invoke(new WaitCallback(BackgroundLoop), WorkItemQueuer.QueueUserWorkItem);
+                }
+
+                initialized = true;
+                return true;
+            }
+            catch
+            {
+                // Any failure marks the logger as failed. Enqueue then drops every later message
+                // instead of retrying initialization.
+                failed = true;
+                return false;
+            }
+            finally
+            {
+                LengthComparer.Invoke(initLock, LengthComparer.Release);
+            }
+        }
+
+        
+
+        /// <summary>
+        /// Places the log beside the entry assembly, optionally in a subfolder. With no file name
+        /// given, the name is built from the assembly's file name, and a period part is added only
+        /// when period is not None.
+        /// </summary>
+        public static bool InitializeFromFolder(string fileName = null, string subFolder = null, PeriodKinds.PeriodKind period = PeriodKinds.PeriodKind.AllRepeat, bool background = true, int retentionDays = 90, LogLevels.CacheItemPolicy level = LogLevels.CacheItemPolicy.Verbose, string periodFormat = "yyyy_MM_dd", bool withTimestamp = true, string timestampFormat = "yy-MM-dd HH:mm:ss", bool withLevel = true)
+        {
+            string text2 = NameAccessor.Invoke(AssemblyInfoReader.Invoke(AssemblyInfoReader.EntryAssembly), NameAccessor.Location);
+            string text3 = DataPathJoiner.Invoke(text2, DataPathJoiner.DirectoryName);
+            if (!FileSystemChecker.Invoke(subFolder, FileSystemChecker.IsNullOrEmpty))
+            {
+                text3 = PathCombiner.Invoke(text3, subFolder, PathCombiner.Combine);
+            }
+
+            if (FileSystemChecker.Invoke(fileName, FileSystemChecker.IsNullOrEmpty))
+            {
+                fileName = MessageFormatter.Invoke(DataPathJoiner.Invoke(text2, DataPathJoiner.FileNameWithoutExtension), (period == PeriodKinds.PeriodKind.None) ? "" : StringResources.Labels.Get(514232062 << 1 ^ 1028458218), StringResources.Labels.Get(unchecked(-(1501921977)) ^ -1501927801), MessageFormatter.Concat);
+            }
+
+            return Initialize(PathCombiner.Invoke(text3, fileName, PathCombiner.Combine), period, background, retentionDays, level, periodFormat, withTimestamp, timestampFormat, withLevel);
+        }
+
+        
+        /// <summary>
+        /// This only ends the background loop. Entries queued afterwards are not written unless
+        /// something else drains the queue, and the writer is left open.
+        /// </summary>
+        public static void Stop()
+        {
+            DirectoryMaker.Invoke(cancellation, DirectoryMaker.Cancel);
+        }
+
+        
+        private static void OpenWriterForDate(System.DateTime time)
+        {
+            writer = new FileLogging.FileLogWriter(GetFilePathFor(time), includeTimestamp, lineDateFormat, includeLevel, minLevel);
+        }
+
+        private static void OpenWriterForPath(string path)
+        {
+            writer = new FileLogging.FileLogWriter(path, includeTimestamp, lineDateFormat, includeLevel, minLevel);
+        }
+
+        /// <summary>
+        /// With period None every entry goes to the same base path. Otherwise the path depends on
+        /// the entry's time, so entries from different periods land in different files.
+        /// </summary>
+        private static string GetFilePathFor(System.DateTime time)
+        {
+            if (periodKind != PeriodKinds.PeriodKind.None)
+            {
+                return PathHelpers.PathUtility.GetPeriodFilePath(time, basePath, periodKind, periodDateFormat);
+            }
+
+            return basePath;
+        }
+
+        /// <summary>
+        /// The cutoff is the retention window plus 10 more days. With the default of 90 days, files
+        /// last written more than 100 days ago are deleted.
+        /// </summary>
+        private static void DeleteOldFiles()
+        {
+            System.DateTime dateTime;
+            System.DateTime dateTime2 = DateArithmetic.Invoke(ClockProvider.Invoke(ClockProvider.Now), retention, DateArithmetic.Subtract);
+            dateTime = DayArithmetic.Invoke(ref dateTime2, -10.0, DayArithmetic.AddDays);
+            foreach (string item in FileLister.Invoke(logDirectory, MessageFormatter.Invoke(logFileName, StringResources.Labels.Get(-1787364083 >> 3 ^ -223427087), logExtension, MessageFormatter.Concat), FileLister.GetFiles))
+            {
+                // The file currently open for writing is never deleted, whatever its age.
+                if (OrdinalComparer.Invoke(writer.GetFilePath(), item, OrdinalComparer.NotEquals) && DateComparer.Invoke(FileTimeReader.Invoke(new FileInfo(item), FileTimeReader.LastWriteTime), dateTime, DateComparer.LessThan))
+                {
+                    // Delete errors are ignored, for example a file locked by another process.
+                    // That file is tried again on the next cleanup.
+                    try
+                    {
+                        FileDeleter.Invoke(item, FileDeleter.Delete);
+                    }
+                    catch
+                    {
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Drains everything queued so far. It can run on the background thread or on the caller's
+        /// thread when background mode is off.
+        /// </summary>
+        private static void ProcessQueue()
+        {
+            while (queue.TryDequeue(out Caching.CacheEntry result))
+            {
+                // Placeholder entries carry no time, so they never cause a file switch. They are
+                // written to whichever file is current.
+                if (!result.IsPlaceholder())
+                {
+                    string text = GetFilePathFor(result.DateTime);
+                    // An entry whose period differs from the open file closes that file and opens
+                    // the matching one. The order of entries therefore decides how often files
+                    // switch.
+                    if (OrdinalComparer.Invoke(text, writer.GetFilePath(), OrdinalComparer.NotEquals))
+                    {
+                        writer.Close();
+                        OpenWriterForPath(text);
+                    }
+                }
+
+                try
+                {
+                    if (result.IsPlaceholder())
+                    {
+                        writer.WriteBlankLine();
+                    }
+                    else
+                    {
+                        writer.Write(result.DateTime, result.GetKey(), result.GetPolicy());
+                    }
+                }
+                catch
+                {
+                }
+            }
+        }
+
+        /// <summary>
+        /// The loop polls the queue every 100 ms until cancellation is requested.
+        /// </summary>
+        private static void BackgroundLoop(object state)
+        {
+            while (!TokenSourceReader.Invoke(cancellation, TokenSourceReader.Token).IsCancellationRequested)
+            {
+                ProcessQueue();
+                // lastCleanup starts at MinValue, so the first pass always cleans up. After that,
+                // cleanup runs at most once every 60 seconds.
+                TimeSpan timeSpan = DateDiffer.Invoke(ClockProvider.Invoke(ClockProvider.Now), lastCleanup, DateDiffer.Subtract);
+                if (timeSpan.TotalSeconds > 60.0)
+                {
+                    DeleteOldFiles();
+                    lastCleanup = ClockProvider.Invoke(ClockProvider.Now);
+                }
+
+                // Cancellation is checked again here so that Stop does not wait out another sleep.
+                if (TokenSourceReader.Invoke(cancellation, TokenSourceReader.Token).IsCancellationRequested)
+                {
+                    break;
+                }
+
+                ThreadSleeper.Invoke(100, ThreadSleeper.Sleep);
+            }
+        }
+
+        
+        /// <summary>
+        /// The first message triggers default initialization from the program folder if Initialize
+        /// was never called. After a failed initialization, messages are silently discarded.
+        /// </summary>
+        private static void Enqueue(Caching.CacheEntry entry)
+        {
+            if (!failed && (initialized || InitializeFromFolder()))
+            {
+                queue.Enqueue(entry);
+                // Without a background loop, the queue is drained synchronously on the calling
+                // thread.
+                if (!runInBackground)
+                {
+                    ProcessQueue();
+                }
+            }
+        }
+
+        
+        public static void Log(string message, LogLevels.CacheItemPolicy level = LogLevels.CacheItemPolicy.Message)
+        {
+            Enqueue(new Caching.CacheEntry(ClockProvider.Invoke(ClockProvider.Now), message, level));
+        }
+
+        
+        /// <summary>
+        /// Queues a placeholder entry that is written as an empty line.
+        /// </summary>
+        public static void Flush()
+        {
+            Enqueue(new Caching.CacheEntry());
+        }
+
+        
+        /// <summary>
+        /// The timestamp is taken before the text is built. The line holds the optional trimmed
+        /// context, the exception message, the inner exception's message when there is one, and the
+        /// stack trace.
+        /// </summary>
+        public static void LogException(System.Exception exception, string context = null, LogLevels.CacheItemPolicy level = LogLevels.CacheItemPolicy.Error)
+        {
+            System.DateTime dateTime = ClockProvider.Invoke(ClockProvider.Now);
+            DefaultInterpolatedStringHandler handler = new DefaultInterpolatedStringHandler(2, 4);
+            Appender.Invoke(ref handler, context != null ? PathCombiner.Invoke(NameAccessor.Invoke(SeparatorReplacer.Invoke(context, ' ', SeparatorReplacer.TrimEnd), NameAccessor.Trim), StringResources.Labels.Get(84068493 ^ 84071559), PathCombiner.Concat) : "", Appender.AppendFormatted);
+            Appender.Invoke(ref handler, NameAccessor.Invoke(exception, NameAccessor.ExceptionMessage), Appender.AppendFormatted);
+            Appender.Invoke(ref handler, InnerExceptionReader.Invoke(exception, InnerExceptionReader.InnerException) != null ? PathCombiner.Invoke(StringResources.Labels.Get(unchecked(-1942749704 + 708108718) ^ -1234648140), NameAccessor.Invoke(InnerExceptionReader.Invoke(exception, InnerExceptionReader.InnerException), NameAccessor.ExceptionMessage), PathCombiner.Concat) : "", Appender.AppendFormatted);
+            Appender.Invoke(ref handler, StringResources.Labels.Get(-2065369370 ^ -2065372428), Appender.AppendLiteral);
+            Appender.Invoke(ref handler, NameAccessor.Invoke(exception, NameAccessor.StackTrace), Appender.AppendFormatted);
+            Enqueue(new Caching.CacheEntry(dateTime, HandlerExtensions.Invoke(ref handler, HandlerExtensions.ToStringAndClear), level));
+        }
+
+        
+        public static void LogError(string message)
+        {
+            Enqueue(new Caching.CacheEntry(ClockProvider.Invoke(ClockProvider.Now), message, LogLevels.CacheItemPolicy.Error));
+        }
+    }
+}
+
+namespace LogLevelHelpers
+{
+    internal static class LogLevelExtensions
+    {
+        /// <summary>
+        /// Compares the levels through their integer values and returns the one with the higher
+        /// value.
+        /// </summary>
+        public static LogLevels.CacheItemPolicy Max(LogLevels.CacheItemPolicy first, LogLevels.CacheItemPolicy second)
+        {
+            return (LogLevels.CacheItemPolicy)MathHelper.Invoke((int)first, (int)second, MathHelper.Max);
+        }
+
+        /// <summary>
+        /// A strict comparison, so equal levels are not considered below each other.
+        /// </summary>
+        public static bool IsBelow(this LogLevels.CacheItemPolicy level, LogLevels.CacheItemPolicy other)
+        {
+            return level < other;
+        }
+    }
+}
+
+namespace LogModels
+{
+    
+    internal class LogMessage
+    {
+        
+        public string Text;
+
+        public LogLevels.CacheItemPolicy Level;
+
+        
+
+        public LogMessage(string text, LogLevels.CacheItemPolicy level)
+        {
+            this.Text = text;
+            this.Level = level;
+        }
+    }
+}

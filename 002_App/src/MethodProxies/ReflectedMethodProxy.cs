@@ -1,0 +1,126 @@
+using BrivaRia.LanroVik.OrigAndProxyDllShared;
+using Newtonsoft.Json;
+using System.Reflection;
+
+namespace MethodProxies;
+
+internal class ReflectedMethodProxy : IDisposable
+{
+    private MethodInfo? m_methodInfo;
+    private bool m_isAsync;
+    private Type m_taskGenericType;
+    private ParameterInfo[]? m_paramInfos;
+
+    public string GetName() => m_funcCallKeyName;
+    private string m_funcCallKeyName;
+
+    public ReflectedMethodProxy(MethodInfo methodInfo)
+    {
+        bool isIAsync;
+        Type returnType;
+
+        // Fills the async flags and the Task's generic argument type that InvokeMethod depends on.
+        MethodInspector.TypeNameFormatter.IsLanroVikMethodInfoValid(methodInfo, out isIAsync, out m_taskGenericType, out m_isAsync, out returnType);
+
+        if (m_taskGenericType == null && m_isAsync)
+        {
+            throw new Exception(
+                $"Async method MUST have return value, not void, needed by OrigAndProxyRemoting framework"
+            );
+        }
+
+        m_methodInfo = methodInfo;
+        m_paramInfos = methodInfo.GetParameters();
+
+        // Key example: a method taking an int and a string gets "(" plus the two formatted type
+        // names joined by "," plus ")"; no parameters gives "()".
+        m_funcCallKeyName =
+            CommonUtil.GetLanroVikCallMethodName(methodInfo)
+            + $"({(m_paramInfos == null || m_paramInfos.Count() == 0 ? "" : String.Join(",", m_paramInfos.Select(pi => MethodInspector.TypeNameFormatter.TypeToString(pi.ParameterType)).ToArray()))})";
+    }
+
+    // using class members instead of parameters to simplify programming
+    public FuncCallResp InvokeMethod(FuncCall funcCall)
+    {
+        var settings = new Newtonsoft.Json.JsonSerializerSettings
+            { TypeNameHandling = TypeNameHandling.All };
+
+        // incoming values are read as the declared parameter types; embedded type names are not followed
+        var paramReadSettings = new Newtonsoft.Json.JsonSerializerSettings
+            { TypeNameHandling = TypeNameHandling.None };
+
+        object[] paramObjs = new object[funcCall.Params.Length];
+        for (int i = 0; i < funcCall.Params.Length; i++)
+        {
+            FuncCallParam param = funcCall.Params[i];
+            // Extra incoming values beyond the declared parameters are read as object.
+            System.Type declaredType =
+                m_paramInfos != null && i < m_paramInfos.Length
+                    ? m_paramInfos[i].ParameterType
+                    : typeof(object);
+            if (declaredType.IsByRef)
+            {
+                // ref and out parameters are declared as T&; the value is read as T.
+                declaredType = declaredType.GetElementType() ?? typeof(object);
+            }
+
+            object paramObj =
+                param.ParamValueJson == null
+                    ? null
+                    : JsonConvert.DeserializeObject(param.ParamValueJson, declaredType, paramReadSettings);
+
+            System.Type paramType = System.Type.GetType(param.ParamTypeFullName);
+
+            // Primitive values are converted to the caller-sent type, for example a JSON integer
+            // read into a wider type.
+            if (paramType != null && paramType.IsPrimitive)
+            {
+                paramObjs[i] = Convert.ChangeType(paramObj, paramType);
+            }
+            else
+            {
+                paramObjs[i] = paramObj;
+            }
+        }
+
+        // Invoked with a null target, so only static methods work.
+        object invokeRet = m_methodInfo.Invoke(null, paramObjs);
+        if (m_isAsync)
+        {
+            Task invokeRetTask = (Task)invokeRet;
+            var awaiter = invokeRetTask.GetAwaiter();
+            // Blocks until the task completes and rethrows its exception.
+            awaiter.GetResult();
+
+            invokeRet = invokeRetTask.GetType()
+                .GetProperty("Result")
+                .GetValue(invokeRetTask); // if T is of  void type, then? the property = {System.Threading.Tasks.VoidTaskResult Result}
+        }
+
+        FuncCallResp callRet = new FuncCallResp()
+        {
+            RetJson = JsonConvert.SerializeObject(invokeRet, settings)
+        };
+
+        List<object> outRetValues = new List<object>();
+        // Returns ref and out values in declaration order, read back from the argument array after
+        // the call.
+        for (int i = 0; i < m_paramInfos.Length; i++)
+        {
+            if (m_paramInfos[i].ParameterType.IsByRef)
+            {
+                outRetValues.Add(paramObjs[i]);
+            }
+        }
+
+        callRet.OutRetObjArray = outRetValues.Select(paramObj => JsonConvert.SerializeObject(paramObj, settings)).ToArray();
+
+        return callRet;
+    }
+
+    public void Dispose()
+    {
+        m_methodInfo = null;
+        m_paramInfos = null;
+    }
+}
