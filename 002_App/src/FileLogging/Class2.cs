@@ -22,7 +22,7 @@ namespace FileLogging
 
         private bool includeLevel;
 
-        private LogLevels.CacheItemPolicy minLevel;
+        private CacheItemPolicy minLevel;
 
         
         public string GetFilePath()
@@ -65,12 +65,12 @@ namespace FileLogging
             this.includeLevel = value;
         }
 
-        public LogLevels.CacheItemPolicy GetMinLevel()
+        public CacheItemPolicy GetMinLevel()
         {
             return this.minLevel;
         }
 
-        private void SetMinLevel(LogLevels.CacheItemPolicy value)
+        private void SetMinLevel(CacheItemPolicy value)
         {
             this.minLevel = value;
         }
@@ -81,7 +81,7 @@ namespace FileLogging
         /// Creates the target directory when it is absent. It then opens the file for appending as
         /// UTF-8 without a byte-order mark, so restarts add to an existing file.
         /// </summary>
-        public FileLogWriter(string filePath, bool includeTimestamp, string dateFormat, bool includeLevel, LogLevels.CacheItemPolicy minLevel)
+        public FileLogWriter(string filePath, bool includeTimestamp, string dateFormat, bool includeLevel, CacheItemPolicy minLevel)
         {
             this.SetFilePath(filePath);
             this.SetIncludeTimestamp(includeTimestamp);
@@ -140,7 +140,7 @@ namespace FileLogging
 
         
 
-        public void Write(System.DateTime time, string message, LogLevels.CacheItemPolicy level)
+        public void Write(System.DateTime time, string message, CacheItemPolicy level)
         {
             // A message passes only when its level value is less than or equal to the configured
             // minimum level.
@@ -152,7 +152,7 @@ namespace FileLogging
                 {
                     StringBuilder stringBuilder2 = stringBuilder;
                     StringBuilder stringBuilder3 = stringBuilder2;
-                    StringBuilder.AppendInterpolatedStringHandler handler = new StringBuilder.AppendInterpolatedStringHandler(2, 1, stringBuilder2);
+                    AppendInterpolatedStringHandler handler = new AppendInterpolatedStringHandler(2, 1, stringBuilder2);
                     ParameterTextAppender.Invoke(ref handler, StringResources.Labels.Get(344385580 ^ 344388390), ParameterTextAppender.AppendLiteral);
                     string b2 = DateTextFormatter.Invoke(ref time, this.GetDateFormat(), DateTextFormatter.Format);
                     ParameterTextAppender.Invoke(ref handler, b2, ParameterTextAppender.AppendFormatted);
@@ -164,7 +164,7 @@ namespace FileLogging
                 {
                     StringBuilder stringBuilder2 = stringBuilder;
                     StringBuilder stringBuilder4 = stringBuilder2;
-                    StringBuilder.AppendInterpolatedStringHandler handler = new StringBuilder.AppendInterpolatedStringHandler(2, 1, stringBuilder2);
+                    AppendInterpolatedStringHandler handler = new AppendInterpolatedStringHandler(2, 1, stringBuilder2);
                     ParameterTextAppender.Invoke(ref handler, StringResources.Labels.Get(1943767742 ^ 1943769524), ParameterTextAppender.AppendLiteral);
                     // The level name is padded to 7 characters so the message text starts in the
                     // same column whatever the level.
@@ -244,7 +244,7 @@ namespace AsyncLogging
 
         private static bool includeLevel = true;
 
-        private static LogLevels.CacheItemPolicy minLevel = LogLevels.CacheItemPolicy.Message;
+        private static CacheItemPolicy minLevel = CacheItemPolicy.Message;
 
         private static FileLogging.FileLogWriter writer = null;
 
@@ -264,7 +264,7 @@ namespace AsyncLogging
         /// Initialization runs once. Later calls return true without changing any settings, and the
         /// semaphore makes concurrent first calls take turns.
         /// </summary>
-        public static bool Initialize(string filePath, PeriodKinds.PeriodKind period = PeriodKinds.PeriodKind.AllRepeat, bool background = true, int retentionDays = 90, LogLevels.CacheItemPolicy level = LogLevels.CacheItemPolicy.Verbose, string periodFormat = "yyyy_MM_dd", bool withTimestamp = true, string timestampFormat = "yy-MM-dd HH:mm:ss", bool withLevel = true)
+        public static bool Initialize(string filePath, PeriodKinds.PeriodKind period = PeriodKinds.PeriodKind.AllRepeat, bool background = true, int retentionDays = 90, CacheItemPolicy level = CacheItemPolicy.Verbose, string periodFormat = "yyyy_MM_dd", bool withTimestamp = true, string timestampFormat = "yy-MM-dd HH:mm:ss", bool withLevel = true)
         {
             DirectoryMaker.Invoke(initLock, DirectoryMaker.Wait);
             try
@@ -330,7 +330,7 @@ namespace AsyncLogging
         /// given, the name is built from the assembly's file name, and a period part is added only
         /// when period is not None.
         /// </summary>
-        public static bool InitializeFromFolder(string fileName = null, string subFolder = null, PeriodKinds.PeriodKind period = PeriodKinds.PeriodKind.AllRepeat, bool background = true, int retentionDays = 90, LogLevels.CacheItemPolicy level = LogLevels.CacheItemPolicy.Verbose, string periodFormat = "yyyy_MM_dd", bool withTimestamp = true, string timestampFormat = "yy-MM-dd HH:mm:ss", bool withLevel = true)
+        public static bool InitializeFromFolder(string fileName = null, string subFolder = null, PeriodKinds.PeriodKind period = PeriodKinds.PeriodKind.AllRepeat, bool background = true, int retentionDays = 90, CacheItemPolicy level = CacheItemPolicy.Verbose, string periodFormat = "yyyy_MM_dd", bool withTimestamp = true, string timestampFormat = "yy-MM-dd HH:mm:ss", bool withLevel = true)
         {
             string text2 = NameAccessor.Invoke(AssemblyInfoReader.Invoke(AssemblyInfoReader.EntryAssembly), NameAccessor.Location);
             string text3 = DataPathJoiner.Invoke(text2, DataPathJoiner.DirectoryName);
@@ -496,7 +496,7 @@ namespace AsyncLogging
         }
 
         
-        public static void Log(string message, LogLevels.CacheItemPolicy level = LogLevels.CacheItemPolicy.Message)
+        public static void Log(string message, CacheItemPolicy level = CacheItemPolicy.Message)
         {
             Enqueue(new Caching.CacheEntry(ClockProvider.Invoke(ClockProvider.Now), message, level));
         }
@@ -516,7 +516,7 @@ namespace AsyncLogging
         /// context, the exception message, the inner exception's message when there is one, and the
         /// stack trace.
         /// </summary>
-        public static void LogException(System.Exception exception, string context = null, LogLevels.CacheItemPolicy level = LogLevels.CacheItemPolicy.Error)
+        public static void LogException(System.Exception exception, string context = null, CacheItemPolicy level = CacheItemPolicy.Error)
         {
             System.DateTime dateTime = ClockProvider.Invoke(ClockProvider.Now);
             DefaultInterpolatedStringHandler handler = new DefaultInterpolatedStringHandler(2, 4);
@@ -531,7 +531,7 @@ namespace AsyncLogging
         
         public static void LogError(string message)
         {
-            Enqueue(new Caching.CacheEntry(ClockProvider.Invoke(ClockProvider.Now), message, LogLevels.CacheItemPolicy.Error));
+            Enqueue(new Caching.CacheEntry(ClockProvider.Invoke(ClockProvider.Now), message, CacheItemPolicy.Error));
         }
     }
 }
@@ -544,15 +544,15 @@ namespace LogLevelHelpers
         /// Compares the levels through their integer values and returns the one with the higher
         /// value.
         /// </summary>
-        public static LogLevels.CacheItemPolicy Max(LogLevels.CacheItemPolicy first, LogLevels.CacheItemPolicy second)
+        public static CacheItemPolicy Max(CacheItemPolicy first, CacheItemPolicy second)
         {
-            return (LogLevels.CacheItemPolicy)MathHelper.Invoke((int)first, (int)second, MathHelper.Max);
+            return (CacheItemPolicy)MathHelper.Invoke((int)first, (int)second, MathHelper.Max);
         }
 
         /// <summary>
         /// A strict comparison, so equal levels are not considered below each other.
         /// </summary>
-        public static bool IsBelow(this LogLevels.CacheItemPolicy level, LogLevels.CacheItemPolicy other)
+        public static bool IsBelow(this CacheItemPolicy level, CacheItemPolicy other)
         {
             return level < other;
         }
@@ -567,11 +567,11 @@ namespace LogModels
         
         public string Text;
 
-        public LogLevels.CacheItemPolicy Level;
+        public CacheItemPolicy Level;
 
         
 
-        public LogMessage(string text, LogLevels.CacheItemPolicy level)
+        public LogMessage(string text, CacheItemPolicy level)
         {
             this.Text = text;
             this.Level = level;

@@ -76,7 +76,7 @@ internal static class MethodSignatureWriter {
             string parameterTypeName = MethodInspector.TypeNameFormatter.FormatTypeName(MemberAccessor.Get(parameter, MemberAccessor.ParameterType));
             // The handler writes straight into codeBuilder, so the modifier, type and name land
             // after any separator appended above.
-            StringBuilder.AppendInterpolatedStringHandler parameterHandler = new StringBuilder.AppendInterpolatedStringHandler(2, 3, codeBuilder);
+            AppendInterpolatedStringHandler parameterHandler = new AppendInterpolatedStringHandler(2, 3, codeBuilder);
             ParameterTextAppender.Append(ref parameterHandler, modifier, ParameterTextAppender.Formatted);
             ParameterTextAppender.Append(ref parameterHandler, StringResources.Labels.Get(341239994 ^ 1898455065 ^ 1702810549), ParameterTextAppender.Literal);
             ParameterTextAppender.Append(ref parameterHandler, parameterTypeName, ParameterTextAppender.Formatted);

@@ -208,9 +208,9 @@ namespace DateUtilities
         /// Returns the calendar period containing now, shifted by plus periods, where -1 means the
         /// previous one. End is inclusive to the second, at hh:59:59.
         /// </summary>
-        public static TimeWindow GetPeriodRange(DateTime now, RetentionUnit.PeriodKind set, int plus = 0)
+        public static Timing.TimeRange GetPeriodRange(DateTime now, RetentionUnit.PeriodKind set, int plus = 0)
         {
-            TimeWindow due = new TimeWindow();
+            Timing.TimeRange due = new Timing.TimeRange();
             switch (set)
             {
                 case RetentionUnit.PeriodKind.LastYear:

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace App.TypeNames
 {
-    internal static class TypeNameExtensions
+    internal static partial class TypeNameExtensions
     {
         private static readonly Dictionary<string, string> KeywordAliases;
         public static string GetKeywordAliasName(this Type type)

@@ -10,9 +10,9 @@ namespace App.TypeNames
 	/// Maps runtime types to C# spellings: keyword aliases for built-in types, and generic
 	/// arguments named recursively.
 	/// </summary>
-	internal static class TypeNameExtensions
+	internal static partial class TypeNameExtensions
 	{
-		private static readonly global::System.Collections.Generic.Dictionary<string, string> TypeAliases;
+		private static readonly global::System.Collections.Generic.Dictionary<string, string> TypeAliases = CreateTypeAliases();
 		public static string ToAliasedName(this global::System.Type type)
 		{
 			// A by-ref type's FullName ends in '&', so it is stripped before lookup; for example
@@ -121,7 +121,8 @@ namespace App.TypeNames
 			}
 		}
 
-		static TypeNameExtensions()
+		// The other half of this partial class owns the static constructor.
+		private static global::System.Collections.Generic.Dictionary<string, string> CreateTypeAliases()
 		{
 			// The string table must be ready before the last entry reads its pair from it.
 			StringTable.ConstantsReader.Initialize();
@@ -143,7 +144,7 @@ namespace App.TypeNames
 			dictionary.Add("System.Void", "void");
 			dictionary.Add("System.Decimal", "decimal");
 			dictionary.Add(StringTable.ConstantsReader.GetString(2766), StringTable.ConstantsReader.GetString(2800));
-			TypeAliases = dictionary;
+			return dictionary;
 		}
 	}
 }

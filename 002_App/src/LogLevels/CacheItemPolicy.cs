@@ -1,0 +1,2 @@
+// Part 002 names the log level CacheItemPolicy; it is the one LogLevels.LogLevel enum.
+global using CacheItemPolicy = LogLevels.LogLevel;

@@ -1,0 +1,14 @@
+namespace PeriodTypes
+{
+    internal enum PeriodUnit
+    {
+        Year,
+        Quarter,
+        Month,
+        Week,
+        Day,
+        Hour,
+        HalfHour,
+        QuarterHour
+    }
+}

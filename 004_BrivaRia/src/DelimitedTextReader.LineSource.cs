@@ -1,0 +1,5 @@
+internal partial class DelimitedTextReader
+{
+	/// <summary>Hands in the next line when a quoted field runs past the end of the text.</summary>
+	public delegate string LineSource();
+}

@@ -1,0 +1,16 @@
+// Stand-in for the shipped build's encrypted string table of part 002; the table data is not in
+// these sources. It decodes nothing and holds no text: a lookup returns its own key as "<id>".
+namespace StringResources
+{
+    internal static class Labels
+    {
+        public static string Get(int id) => "<" + id + ">";
+
+        public static string twkUVxjSKn(int id) => Get(id);
+
+        /// <summary>Nothing to load: the stand-in has no table.</summary>
+        public static void Initialize()
+        {
+        }
+    }
+}

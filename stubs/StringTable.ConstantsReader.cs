@@ -1,0 +1,18 @@
+// Stand-in for the shipped build's encrypted string table of part 004; the table data is not in
+// these sources. It decodes nothing and holds no text: a lookup returns its own key as "<id>".
+namespace StringTable
+{
+    internal static class ConstantsReader
+    {
+        public static string GetString(int id) => "<" + id + ">";
+
+        public static string dDVs8AaecH(int id) => GetString(id);
+
+        /// <summary>Nothing to load: the stand-in has no table.</summary>
+        public static void Initialize()
+        {
+        }
+
+        public static void meDsnR4cCQ() => Initialize();
+    }
+}
