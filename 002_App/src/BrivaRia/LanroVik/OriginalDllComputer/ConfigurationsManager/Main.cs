@@ -387,5 +387,27 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
             }
         }
         #endregion
+
+        #region ………………………… refreshListView ………………………………
+
+        /// <summary>
+        /// Lists the file locations of the selected account's assemblies; the blank entry lists
+        /// none.
+        /// </summary>
+        private void refreshListView()
+        {
+            assemblyListBox.Items.Clear();
+            var account = GetSelectedAccount();
+            if (account == null)
+            {
+                return;
+            }
+            foreach (var assemblyInfo in account.AssemblyInfos)
+            {
+                assemblyListBox.Items.Add(assemblyInfo.FileLocation);
+            }
+        }
+
+        #endregion
     }
 }
