@@ -1,0 +1,36 @@
+using System.IO;
+using PathHelpers;
+using PathUtilities2;
+
+namespace BackEnd.Tests;
+
+public class PathTests
+{
+    static readonly char S = Path.DirectorySeparatorChar;
+
+    [Fact]
+    public void ResolvePathKeepsFileNameUnderTheLevels()
+    {
+        Assert.Equal($".{S}logs{S}a.txt", PathUtility.ResolveFrom($"{S}x{S}a.txt", "./logs"));
+        // Each count past 1 climbs one level of dirLevels.
+        Assert.Equal($".{S}a{S}a.txt", PathUtility.ResolvePath("a.txt", "./a/b", 2));
+        Assert.Throws<Exception>(() => PathUtility.ResolvePath("a.txt", "logs", 1));
+    }
+
+    [Fact]
+    public void ResolveFromFindsTheFileDepthLevelsDown()
+    {
+        string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        string deep = Path.Combine(root, "a", "b");
+        Directory.CreateDirectory(deep);
+        Directory.CreateDirectory(Path.Combine(root, "c"));
+        try
+        {
+            File.WriteAllText(Path.Combine(deep, "x.txt"), "");
+            Assert.Null(PathResolver.ResolveFrom("x.txt", root, 1));
+            Assert.Equal(Path.Combine(deep, "x.txt"), PathResolver.ResolveFrom("/elsewhere/x.txt", root, 2));
+            Assert.Equal(Path.Combine(deep, "y.txt"), PathResolver.ResolveFrom("y.txt", deep, 1));
+        }
+        finally { Directory.Delete(root, true); }
+    }
+}
