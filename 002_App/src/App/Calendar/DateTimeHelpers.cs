@@ -218,12 +218,10 @@ namespace App.Calendar
                     range.Expires = range.Expires.AddYears(shift);
                     break;
                 case PeriodKinds.PeriodKind.Quarter:
-                    // Month / 3 * 3 + 1 gives the start of the quarter; for example, month 2 gives
-                    // 0 + 1, which is January.
-                    range.Created = new DateTime(date.Year, date.Month / 3 * 3 + 1, 1, 0, 0, 0);
-                    // For months 10 to 12 this gives an end month of 12 to 15, and month 13 or
-                    // above makes the DateTime constructor throw.
-                    range.Expires = new DateTime(date.Year, date.Month / 3 * 3 + 3, DateTime.DaysInMonth(date.Year, date.Month / 3 * 3 + 3), 23, 59, 59);
+                    // (Month - 1) / 3 * 3 + 1 gives the start of the quarter; for example, month 3
+                    // gives 0 + 1, which is January.
+                    range.Created = new DateTime(date.Year, (date.Month - 1) / 3 * 3 + 1, 1, 0, 0, 0);
+                    range.Expires = new DateTime(date.Year, (date.Month - 1) / 3 * 3 + 3, DateTime.DaysInMonth(date.Year, (date.Month - 1) / 3 * 3 + 3), 23, 59, 59);
                     range.Created = range.Created.AddMonths(3 * shift);
                     range.Expires = range.Expires.AddMonths(3 * shift);
                     break;

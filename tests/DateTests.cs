@@ -1,0 +1,132 @@
+using System.Globalization;
+using App.Calendar;
+using DateUtilities;
+using PeriodTypes;
+
+namespace BackEnd.Tests;
+
+// Calendar periods (002 DateTimeHelpers, 003 and 004 DateExtensions) and the text they format.
+public class CalendarPeriodTests
+{
+    [Fact]
+    public void DateTimeHelpersQuarterHoldsMarchAndDecember()
+    {
+        var first = DateTimeHelpers.GetPeriodRange(new DateTime(2024, 3, 15, 8, 0, 0), PeriodKinds.PeriodKind.Quarter);
+        Assert.Equal(new DateTime(2024, 1, 1), first.Created);
+        Assert.Equal(new DateTime(2024, 3, 31, 23, 59, 59), first.Expires);
+
+        var last = DateTimeHelpers.GetPeriodRange(new DateTime(2024, 12, 31), PeriodKinds.PeriodKind.Quarter, -1);
+        Assert.Equal(new DateTime(2024, 7, 1), last.Created);
+        Assert.Equal(new DateTime(2024, 9, 30, 23, 59, 59), last.Modified);
+    }
+
+    [Fact]
+    public void CalendarUtilitiesWeekStartsOnTheCultureFirstDay()
+    {
+        var saved = CultureInfo.CurrentCulture;
+        var monday = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        monday.DateTimeFormat.FirstDayOfWeek = DayOfWeek.Monday;
+        try
+        {
+            CultureInfo.CurrentCulture = monday;
+            // Sunday 19 May 2024 belongs to the week of Monday 13 May; one week back is 6..12 May.
+            var range = CalendarUtilities.DateExtensions.GetPeriodRange(new DateTime(2024, 5, 19, 22, 0, 0), PeriodUnit.Week, -1);
+            Assert.Equal(new DateTime(2024, 5, 6), range.Start);
+            Assert.Equal(new DateTime(2024, 5, 12, 23, 59, 59), range.End);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = saved;
+        }
+    }
+
+    [Fact]
+    public void DateUtilitiesLastPeriodsCoverTheirSlice()
+    {
+        var now = new DateTime(2024, 5, 20, 10, 42, 7);
+        var quarter = DateUtilities.DateExtensions.GetPeriodRange(now, RetentionUnit.PeriodKind.LastSemester);
+        Assert.Equal((new DateTime(2024, 4, 1), new DateTime(2024, 6, 30, 23, 59, 59)), (quarter.Start, quarter.End));
+
+        var quarterHour = DateUtilities.DateExtensions.GetPeriodRange(now, RetentionUnit.PeriodKind.Last15Minutes);
+        Assert.Equal((new DateTime(2024, 5, 20, 10, 30, 0), new DateTime(2024, 5, 20, 10, 44, 59)), (quarterHour.Start, quarterHour.End));
+
+        // The next half hour after 10:30-10:59:59.
+        var halfHour = DateUtilities.DateExtensions.GetPeriodRange(now, RetentionUnit.PeriodKind.Last30Minutes, 1);
+        Assert.Equal((new DateTime(2024, 5, 20, 11, 0, 0), new DateTime(2024, 5, 20, 11, 29, 59)), (halfHour.Start, halfHour.End));
+
+        // Daily is the logger's name for LastDay; None is no period at all.
+        var day = DateUtilities.DateExtensions.GetPeriodRange(now, RetentionUnit.PeriodKind.Daily);
+        Assert.Equal((now.Date, now.Date.AddSeconds(86399)), (day.Start, day.End));
+        Assert.Throws<ArgumentException>(() => DateUtilities.DateExtensions.GetPeriodRange(now, RetentionUnit.PeriodKind.None));
+    }
+
+    [Fact]
+    public void RelativeDescriptionPicksTheDayBranch()
+    {
+        var today = DateTime.Now.Date.AddHours(9).AddMinutes(5);
+        Assert.Equal("09:05 today", today.ToRelativeDescription(true, "UTC"));
+        Assert.Equal("09:05 yesterday", today.AddDays(-1).ToRelativeDescription(true, "UTC"));
+        Assert.Equal("09:05 tomorrow", today.AddDays(1).ToRelativeDescription(false, "UTC"));
+        Assert.Equal("in 3 days", today.AddDays(3).ToRelativeDescription(true, "UTC"));
+        Assert.Equal("6 days ago", today.AddDays(-6).ToRelativeDescription(true, "UTC"));
+        Assert.Equal(today.AddDays(-7).ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture), today.AddDays(-7).ToRelativeDescription(true, "UTC"));
+    }
+
+    [Fact]
+    public void FormatHoursJoinsDaysAndHoursOnlyWhenBothArePresent()
+    {
+        // The unit words are hidden strings ("<id>"); the numbers and the joining are computed.
+        string both = DateTimeHelpers.FormatHours(50);
+        Assert.Matches("^2<-?\\d+><-?\\d+>2<-?\\d+>$", both);
+        Assert.Matches("^2<-?\\d+>$", DateTimeHelpers.FormatHours(48));
+        Assert.Equal("", new TimeSpan(0, 59, 0).ToDurationText());
+    }
+}
+
+// Date-time offsets: the three DateTimeOffsetExtensions.
+public class DateTimeOffsetTests
+{
+    static readonly DateTimeOffset Noon = new DateTimeOffset(2024, 3, 5, 12, 0, 0, TimeSpan.Zero);
+
+    [Fact]
+    public void DateFormattingShiftsOffsetAndZone()
+    {
+        Assert.Equal("2024-03-05 17:30 +05:30", DateFormatting.DateTimeOffsetExtensions.FormatAtOffset(Noon, 330, "yyyy-MM-dd HH:mm zzz"));
+        Assert.Equal("17:30", DateFormatting.DateTimeOffsetExtensions.FormatInTimeZone(Noon, "Asia/Kolkata", "HH:mm"));
+        Assert.Equal(305, DateFormatting.DateTimeOffsetExtensions.ToMonthDayKey(Noon));
+        // DateTimeHelpers formats a DateTime through the same offset change.
+        Assert.Equal("10:00", new DateTime(2024, 3, 5, 12, 0, 0, DateTimeKind.Utc).FormatWithOffset(-120, "HH:mm"));
+    }
+
+    [Fact]
+    public void DateFormattingRelativeTextCountsDays()
+    {
+        var now = DateTimeOffset.Now;
+        Assert.Matches("^3<-?\\d+>$", DateFormatting.DateTimeOffsetExtensions.FormatRelative(now.AddDays(-3), false, 0));
+        Assert.Matches("^<-?\\d+>4<-?\\d+>$", DateFormatting.DateTimeOffsetExtensions.FormatRelativeInTimeZone(now.AddDays(4), false, "UTC"));
+        // Today: the suffix is there only when asked for.
+        string plain = DateFormatting.DateTimeOffsetExtensions.FormatRelative(now, false, 0);
+        string marked = DateFormatting.DateTimeOffsetExtensions.FormatRelative(now, true, 0);
+        Assert.StartsWith(plain, marked);
+        Assert.NotEqual(plain, marked);
+    }
+
+    [Fact]
+    public void DateTimeOffsetFormattingConvertsAndRejectsUnknownZone()
+    {
+        Assert.Equal("2024-03-05 07:00", DateTimeOffsetFormatting.DateTimeOffsetExtensions.FormatShiftedByMinutes(Noon, -300, "yyyy-MM-dd HH:mm"));
+        Assert.Equal(TimeSpan.FromMinutes(330), DateTimeOffsetFormatting.DateTimeOffsetExtensions.ConvertToTimeZone(Noon, "Asia/Kolkata").Offset);
+        Assert.Throws<TimeZoneNotFoundException>(() => DateTimeOffsetFormatting.DateTimeOffsetExtensions.ConvertToTimeZone(Noon, "No/Such_Zone"));
+    }
+
+    [Fact]
+    public void RelativeTimeFormatsByUnitAndCountsDays()
+    {
+        Assert.Equal("17:30", RelativeTime.DateTimeOffsetExtensions.FormatAddingUnit(Noon, "Asia/Kolkata", "HH:mm"));
+        var shifted = RelativeTime.DateTimeOffsetExtensions.AddMinutes(Noon, 60);
+        Assert.Equal((13, TimeSpan.FromHours(1)), (shifted.Hour, shifted.Offset));
+        var now = DateTimeOffset.Now;
+        Assert.Matches("^5<-?\\d+>$", RelativeTime.DateTimeOffsetExtensions.ToRelativeText(now.AddDays(-5), true, 0));
+        Assert.Matches("^<-?\\d+>2<-?\\d+>$", RelativeTime.DateTimeOffsetExtensions.ToRelativeTextWithUnit(now.AddDays(2), true, "UTC"));
+    }
+}
