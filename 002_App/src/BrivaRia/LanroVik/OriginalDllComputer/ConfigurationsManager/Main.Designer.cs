@@ -43,22 +43,22 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
 
             accountComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
             accountComboBox.Location = new Point(90, 12);
-            accountComboBox.Size = new Size(300, 24);
+            accountComboBox.Size = new Size(380, 24);
             accountComboBox.DisplayMember = "Display";
 
-            reloadLinkLabel.Location = new Point(400, 15);
+            reloadLinkLabel.Location = new Point(480, 15);
             reloadLinkLabel.Size = new Size(60, 20);
             reloadLinkLabel.Text = "Reload";
             reloadLinkLabel.LinkClicked += OnReloadLinkClicked;
 
-            refreshButton.Location = new Point(468, 10);
+            refreshButton.Location = new Point(548, 10);
             refreshButton.Size = new Size(80, 26);
             refreshButton.Text = "Refresh";
             refreshButton.Click += (sender, e) => CheckConfigFileChanged();
 
             // The arrow image sits behind anchorTextBox and frames it (PositionArrowIcon).
             anchorTextBox.Location = new Point(93, 48);
-            anchorTextBox.Size = new Size(294, 24);
+            anchorTextBox.Size = new Size(374, 24);
             anchorTextBox.ReadOnly = true;
             anchorTextBox.SizeChanged += PositionArrowIcon;
             anchorTextBox.TextChanged += OnNoopChanged;
@@ -66,7 +66,7 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
             arrowPictureBox.TabStop = false;
 
             assemblyListBox.Location = new Point(12, 84);
-            assemblyListBox.Size = new Size(536, 170);
+            assemblyListBox.Size = new Size(616, 170);
             assemblyListBox.HorizontalScrollbar = true;
 
             int x = 12;
@@ -89,10 +89,10 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
             statusLabel.Click += OnStatusLinkClicked;
 
             statusTextBox.Location = new Point(72, 303);
-            statusTextBox.Size = new Size(386, 24);
+            statusTextBox.Size = new Size(466, 24);
             statusTextBox.ReadOnly = true;
 
-            copyStatusButton.Location = new Point(468, 301);
+            copyStatusButton.Location = new Point(548, 301);
             copyStatusButton.Size = new Size(80, 26);
             copyStatusButton.Text = "Details";
             copyStatusButton.Click += OnCopyStatusClicked;
@@ -101,7 +101,7 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
             statusTimer.Tick += OnStatusTimerTick;
 
             AutoScaleMode = AutoScaleMode.Font;
-            ClientSize = new Size(560, 340);
+            ClientSize = new Size(640, 340);
             Controls.AddRange(new Control[] { accountLabel, accountComboBox, reloadLinkLabel, refreshButton, anchorTextBox, arrowPictureBox, assemblyListBox,
                 addAccountButton, applyButton, testButton, browseButton, saveButton, backButton, helpButton, statusLabel, statusTextBox, copyStatusButton });
             FormBorderStyle = FormBorderStyle.FixedSingle;

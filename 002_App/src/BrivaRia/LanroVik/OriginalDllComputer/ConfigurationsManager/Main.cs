@@ -131,8 +131,8 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
         }
 
         /// <summary>
-        /// If loading fails, config keeps its previous value and the list is rebuilt from it. The
-        /// error status is then replaced by the message shown below.
+        /// If loading fails, config keeps its previous value, the list is left as it was and the
+        /// error stays in the status line.
         /// </summary>
         private void OnReloadLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
@@ -146,6 +146,7 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
             catch (Exception ex)
             {
                 ShowStatus(ex.Message, CacheItemPolicy.Error);
+                return;
             }
             ReloadAccountsList();
             ShowStatus(@"尚未進行檢查...", CacheItemPolicy.Message);

@@ -1,0 +1,199 @@
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using AppDataLocator;
+using BrivaRia.LanroVik.OriginalDllComputer.BusinessLogic;
+using BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager;
+using Dialogs;
+using Selection;
+using CacheItemPolicy = LogLevels.LogLevel;
+
+namespace BackEnd.Tests;
+
+/// <summary>
+/// The OriginalDllComputer Configurations Manager window and its configuration file, which is in
+/// HOME (test.runsettings points it at a test folder); the tests of one class run one at a time.
+/// </summary>
+public class OrigWindowTests : IDisposable
+{
+    static readonly Guid FirstId = Guid.NewGuid(), SecondId = Guid.NewGuid(), ThirdId = Guid.NewGuid();
+    static string ConfigPath => OrigDllComputerConfig.GetConfigFileFullPath();
+
+    public OrigWindowTests()
+    {
+        Assert.StartsWith("/tmp/", ConfigPath);
+        Directory.CreateDirectory(Path.GetDirectoryName(ConfigPath));
+        var config = new OrigDllComputerConfig();
+        config.AddLanroVikAccount(Account(FirstId, "First", "a"));
+        config.AddLanroVikAccount(Account(SecondId, "Second", "b", "c"));
+        config.AddLanroVikAccount(Account(ThirdId, "Third"));
+        config.Save().Wait();
+    }
+
+    // The configuration file and any backup of it.
+    public void Dispose()
+    {
+        foreach (string file in Directory.GetFiles(Path.GetDirectoryName(ConfigPath), Path.GetFileNameWithoutExtension(ConfigPath) + "*"))
+            File.Delete(file);
+    }
+
+    static OrigDllAccountInfo Account(Guid id, string name, params string[] files)
+    {
+        var account = new OrigDllAccountInfo { AccountId = id, AccountName = name };
+        account.AssemblyInfos.AddRange(files.Select(f => new OrigDllAssemblyInfo { FileLocation = "/srv/" + f + ".dll" }));
+        return account;
+    }
+
+    // Opens the window on a thread of its own and runs the body there.
+    static void InWindow(Action<Main> body)
+    {
+        Exception error = null;
+        var thread = new Thread(() =>
+        {
+            try
+            {
+                using var form = new Main();
+                form.Show();
+                Application.DoEvents();
+                body(form);
+            }
+            catch (Exception ex)
+            {
+                error = ex;
+            }
+        });
+        thread.SetApartmentState(ApartmentState.STA);
+        thread.Start();
+        thread.Join();
+        if (error != null)
+            throw new Exception("In the window: " + error.Message, error);
+    }
+
+    static T Field<T>(Main form, string name) => (T)typeof(Main).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+
+    static void Call(Main form, string name, params object[] args) => typeof(Main).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, args);
+
+    static CacheItemPolicy Level(Main form) => Field<CacheItemPolicy>(form, "statusSeverity");
+
+    static Guid? Selected(Main form) => ((SelectOption<OrigDllAccountInfo>)Field<ComboBox>(form, "accountComboBox").SelectedItem).Value?.AccountId;
+
+    [Fact]
+    public void ReloadLinkFillsTheListsAndShowsAnUnreadableFilesError()
+    {
+        InWindow(form =>
+        {
+            Call(form, "OnReloadLinkClicked", null, null);
+            // Three accounts and the blank entry; the last account with assemblies is chosen.
+            Assert.Equal(4, Field<ComboBox>(form, "accountComboBox").Items.Count);
+            Assert.Equal(SecondId, Selected(form));
+            Assert.Equal(new[] { "/srv/b.dll", "/srv/c.dll" }, Field<ListBox>(form, "assemblyListBox").Items.Cast<string>());
+            Assert.Equal(CacheItemPolicy.Message, Level(form));
+
+            File.WriteAllText(ConfigPath, "{ not json");
+            Call(form, "OnReloadLinkClicked", null, null);
+            Assert.Equal(CacheItemPolicy.Error, Level(form));
+            Assert.Contains(ConfigPath, Field<TextBox>(form, "statusTextBox").Text);
+            Assert.Equal(4, Field<ComboBox>(form, "accountComboBox").Items.Count);
+            Assert.Equal(2, Directory.GetFiles(Path.GetDirectoryName(ConfigPath), Path.GetFileNameWithoutExtension(ConfigPath) + "*").Length);
+        });
+    }
+
+    [Fact]
+    public void RefreshButtonWaitsForTheLockAndReloadsOnlyAChangedFile()
+    {
+        const string lockName = "OrigDllComputerConfigLock";
+        InWindow(form =>
+        {
+            var refresh = Field<Button>(form, "refreshButton");
+            var accounts = Field<ComboBox>(form, "accountComboBox");
+            // Another program holds the lock for a moment: the notice is up while the window waits.
+            Assert.True(RuntimeContext.TryAcquireLock(lockName, 0));
+            bool noticeShown = false;
+            var other = Task.Run(() =>
+            {
+                Thread.Sleep(500);
+                noticeShown = Application.OpenForms.Count == 2;
+                RuntimeContext.ReleaseLock(lockName);
+            });
+            refresh.PerformClick();
+            other.Wait();
+            Assert.True(noticeShown);
+            Assert.Equal(1, Application.OpenForms.Count);
+            Assert.Equal(CacheItemPolicy.Warning, Level(form));
+            Assert.Equal(4, accounts.Items.Count);
+
+            // Another program drops an account and saves; the same save time again reloads nothing.
+            var changed = OrigDllComputerConfig.LoadFromFile();
+            changed.DeleteLanroVikAccount(changed.LanroVikAccountInfos[2]);
+            changed.Save().Wait();
+            File.SetLastWriteTime(ConfigPath, DateTime.Now.AddMinutes(1));
+            Call(form, "ShowStatus", "", CacheItemPolicy.Message);
+            refresh.PerformClick();
+            Assert.Equal(CacheItemPolicy.Warning, Level(form));
+            Assert.Equal(3, accounts.Items.Count);
+            Call(form, "ShowStatus", "", CacheItemPolicy.Message);
+            refresh.PerformClick();
+            Assert.Equal(CacheItemPolicy.Message, Level(form));
+            // With nothing reloaded the window keeps the lock; let it go for the next test.
+            RuntimeContext.ReleaseLock(lockName);
+        });
+    }
+
+    [Fact]
+    public void StatusLineColoursBlinksCopiesAndShowsDetails()
+    {
+        InWindow(form =>
+        {
+            var status = Field<TextBox>(form, "statusTextBox");
+            Call(form, "ShowStatus", "boom", CacheItemPolicy.Error);
+            Assert.Equal(Color.MistyRose, status.BackColor);
+            Assert.Equal(Color.Red, status.ForeColor);
+            Assert.True(Field<System.Windows.Forms.Timer>(form, "statusTimer").Enabled);
+            Call(form, "OnStatusTimerTick", null, EventArgs.Empty);
+            Assert.Equal(SystemColors.WindowText, status.ForeColor);
+            Call(form, "OnStatusTimerTick", null, EventArgs.Empty);
+            Assert.Equal(Color.Red, status.ForeColor);
+
+            Call(form, "OnStatusLinkClicked", null, EventArgs.Empty);
+            Assert.Equal("boom", Clipboard.GetText());
+
+            // Reads and closes the details dialog the way a user would.
+            string title = null, text = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.OfType<MessageDetailsForm>().FirstOrDefault();
+                if (dialog == null)
+                    return;
+                timer.Stop();
+                title = dialog.Text;
+                text = dialog.Controls.OfType<TextBox>().Single().Text;
+                dialog.Close();
+            };
+            timer.Start();
+            Field<Button>(form, "copyStatusButton").PerformClick();
+            Assert.Equal("Error", title);
+            Assert.Equal("boom", text);
+        });
+    }
+
+    [Fact]
+    public void ConfigLoadsAddsDeletesAndDescribes()
+    {
+        var config = OrigDllComputerConfig.LoadFromFile();
+        var second = config.LanroVikAccountInfos[1];
+        Assert.All(second.AssemblyInfos, a => Assert.Same(second, a.Parent));
+        Assert.All(second.AssemblyInfos, a => Assert.Equal(SecondId, a.AccountId));
+
+        Assert.Throws<Exception>(() => config.AddLanroVikAccount(new OrigDllAccountInfo { AccountId = FirstId }));
+        config.DeleteLanroVikAccount(second);
+        config.Save().Wait();
+        config = OrigDllComputerConfig.LoadFromFile();
+        Assert.Equal(new Guid?[] { FirstId, ThirdId }, config.LanroVikAccountInfos.Select(a => a.AccountId));
+
+        string description = config.GetDescription();
+        Assert.Contains("First", description);
+        Assert.Contains("/srv/a.dll", description);
+        Assert.DoesNotContain("Second", description);
+    }
+}
