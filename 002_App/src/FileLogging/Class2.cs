@@ -157,7 +157,7 @@ namespace FileLogging
                     string b2 = DateTextFormatter.Invoke(ref time, this.GetDateFormat(), DateTextFormatter.Format);
                     ParameterTextAppender.Invoke(ref handler, b2, ParameterTextAppender.AppendFormatted);
                     ParameterTextAppender.Invoke(ref handler, StringResources.Labels.Get(unchecked(-(294039247)) ^ -294041055), ParameterTextAppender.AppendLiteral);
-                    stringBuilder3.Append(ref handler);
+                    Polyfills.Polyfill.Append(stringBuilder3, ref handler);
                 }
 
                 if (this.GetIncludeLevel())
@@ -171,7 +171,7 @@ namespace FileLogging
                     string b3 = StringPadder.Invoke(level.ToString(), 7, StringPadder.PadRight);
                     ParameterTextAppender.Invoke(ref handler, b3, ParameterTextAppender.AppendFormatted);
                     ParameterTextAppender.Invoke(ref handler, StringResources.Labels.Get(-16806839 ^ -16804007), ParameterTextAppender.AppendLiteral);
-                    stringBuilder4.Append(ref handler);
+                    Polyfills.Polyfill.Append(stringBuilder4, ref handler);
                 }
 
                 // The prefix and separator are added only when a timestamp or level was written.

@@ -4,7 +4,6 @@ namespace PeriodKinds
     internal enum PeriodKind
     {
         None,
-        AllRepeat,
         Year,
         Quarter,
         Month,
@@ -12,6 +11,8 @@ namespace PeriodKinds
         Day,
         Hour,
         HalfHour,
-        QuarterHour
+        QuarterHour,
+        // The logger's default (Class2), its name for Day, as Daily is in part 004's RetentionUnit.
+        AllRepeat = Day
     }
 }

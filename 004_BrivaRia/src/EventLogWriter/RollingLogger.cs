@@ -75,7 +75,7 @@ namespace EventLogWriter
                 // With the default of 90 this keeps 90 days of files.
                 retentionPeriod = TimeSpan.FromDays(housekeepingInterval);
                 // Is the split period longer than the retention period?
-                if (filePeriod != RetentionUnit.PeriodKind.None && DateUtilities.DateExtensions.ToTimeSpan(logFileSplit) > retentionPeriod)
+                if (filePeriod != RetentionUnit.PeriodKind.None && DateUtilities.DateExtensions.GetAprox(logFileSplit) > retentionPeriod)
                 {
                     // Raise an exception stating the same.
                     throw new ArgumentException("Logger Split Name must be at the end of file name.");
