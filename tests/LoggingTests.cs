@@ -1,0 +1,97 @@
+using System.IO;
+using System.Linq;
+using System.Threading;
+using EventLogWriter;
+using LogLevels;
+using ServiceTasks;
+
+namespace BackEnd.Tests;
+
+public class LoggingTests
+{
+    internal static string NewFolder()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "backend-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        return folder;
+    }
+
+    // The loggers keep their file open for writing, so reading must share it.
+    static string[] ReadLines(string path)
+    {
+        using var reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
+        var lines = new List<string>();
+        for (string line; (line = reader.ReadLine()) != null;) lines.Add(line);
+        return lines.ToArray();
+    }
+
+    [Fact]
+    public void RegisteredTaskLogsIntoItsFolderAndRemovesOldFiles()
+    {
+        // RollingLogger is set up once per process; this is the only test that starts it.
+        string folder = NewFolder(), old = Path.Combine(folder, "old.log"), recent = Path.Combine(folder, "recent.log");
+        File.WriteAllText(old, "");
+        File.SetLastWriteTime(old, DateTime.Now.AddDays(-61));
+        File.WriteAllText(recent, "");
+        File.SetLastWriteTime(recent, DateTime.Now.AddDays(-59));
+        TaskRegistrar.SetTaskName(folder + Path.DirectorySeparatorChar);
+        TaskRegistrar.RegisterTask();
+        RollingLogger.Log("first\nline");
+        RollingLogger.LogError("failed");
+        RollingLogger.LogException(new InvalidOperationException("boom", new Exception("inner")), " context ");
+        RollingLogger.LogEmptyLine();
+        // The task keeps 60 days (plus a 10 hour margin); the background writer cleans up on its first pass.
+        string log = null;
+        for (int i = 0; i < 50 && (File.Exists(old) || log == null || ReadLines(log).Length < 4); i++)
+        {
+            Thread.Sleep(100);
+            log = Directory.GetFiles(folder).SingleOrDefault(f => f != recent && f != old);
+        }
+        RollingLogger.Shutdown();
+
+        Assert.False(File.Exists(old));
+        Assert.True(File.Exists(recent));
+        string[] lines = ReadLines(log);
+        Assert.Equal(4, lines.Length);
+        Assert.EndsWith("[Message] first line", lines[0]);
+        Assert.EndsWith("[  Error] failed", lines[1]);
+        Assert.Contains("[  Error] context:boom:inner ", lines[2]);
+        Assert.Equal("", lines[3]);
+    }
+
+    [Fact]
+    public void AsyncLoggerWritesTheDaysFileAndDropsEntriesAboveItsLevel()
+    {
+        // AsyncLogging.Logger is set up once per process; this is the only test that starts it.
+        string folder = NewFolder();
+        Assert.True(AsyncLogging.Logger.Initialize(Path.Combine(folder, "app_.log"), PeriodKinds.PeriodKind.Day, false, 90, CacheItemPolicy.Warning));
+        AsyncLogging.Logger.Log(" kept ", CacheItemPolicy.Warning);
+        AsyncLogging.Logger.Log("dropped");
+        AsyncLogging.Logger.LogError("failed");
+        AsyncLogging.Logger.LogException(new Exception("boom"), "context");
+        AsyncLogging.Logger.Flush();
+        AsyncLogging.Logger.Stop();
+
+        string[] lines = ReadLines(Path.Combine(folder, $"app_{DateTime.Now:yyyy_MM_dd}.log"));
+        Assert.Equal(4, lines.Length);
+        Assert.Contains("Warning", lines[0]);
+        Assert.EndsWith("kept", lines[0]);
+        Assert.Contains("Error  ", lines[1]);
+        Assert.EndsWith("failed", lines[1]);
+        Assert.Matches("context.*boom", lines[2]);
+        Assert.Equal("", lines[3]);
+    }
+
+    [Fact]
+    public void FileLogWriterDropsEntriesAboveItsMinimumLevel()
+    {
+        string path = Path.Combine(NewFolder(), "missing", "a.log");
+        var writer = new LogFiles.FileLogWriter(path, false, null, false, LogLevel.Warning);
+        writer.Write(DateTime.Now, "error", LogLevel.Error);
+        writer.Write(DateTime.Now, "verbose", LogLevel.Verbose);
+        writer.Write(DateTime.Now, "message", LogLevel.Message);
+        writer.Write(DateTime.Now, "warning", LogLevel.Warning);
+        writer.Close();
+        Assert.Equal(new[] { "error", "warning" }, File.ReadAllLines(path));
+    }
+}
