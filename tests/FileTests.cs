@@ -32,7 +32,7 @@ public class FileTests
     }
 
     [Fact]
-    public void FileManagerReplacesDeletesAndWritesFiles()
+    public async Task FileManagerReplacesDeletesAndWritesFiles()
     {
         string root = LoggingTests.NewFolder(), dest = Path.Combine(root, "dest");
         string target = Write(Path.Combine(dest, "a.txt"), "old");
@@ -57,7 +57,7 @@ public class FileTests
 
         // Part 002 reaches the same helpers as FileBackupWriter.RetryPolicy.
         string config = Path.Combine(root, "config.json");
-        FileBackupWriter.RetryPolicy.WriteAllTextAsync(config, "{}", 1000, 50).Wait();
+        await FileBackupWriter.RetryPolicy.WriteAllTextAsync(config, "{}", 1000, 50);
         FileBackupWriter.RetryPolicy.BackupFile(config, 1000, 50);
         Assert.False(File.Exists(config));
         Assert.Equal("{}", File.ReadAllText(Directory.GetFiles(root, "config_deleted_*.json").Single()));

@@ -62,10 +62,11 @@ public class LoggingTests
     [Fact]
     public void AsyncLoggerWritesTheDaysFileAndDropsEntriesAboveItsLevel()
     {
-        // AsyncLogging.Logger is set up once per process; this is the only test that starts it.
+        // AsyncLogging.Logger is set up once per process; this is the only test that starts it. Part 002
+        // calls the level CacheItemPolicy, an alias of LogLevel.
         string folder = NewFolder();
-        Assert.True(AsyncLogging.Logger.Initialize(Path.Combine(folder, "app_.log"), PeriodKinds.PeriodKind.Day, false, 90, CacheItemPolicy.Warning));
-        AsyncLogging.Logger.Log(" kept ", CacheItemPolicy.Warning);
+        Assert.True(AsyncLogging.Logger.Initialize(Path.Combine(folder, "app_.log"), PeriodKinds.PeriodKind.Day, false, 90, LogLevel.Warning));
+        AsyncLogging.Logger.Log(" kept ", LogLevel.Warning);
         AsyncLogging.Logger.Log("dropped");
         AsyncLogging.Logger.LogError("failed");
         AsyncLogging.Logger.LogException(new Exception("boom"), "context");
