@@ -123,12 +123,9 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             {
                 isUnchanged = true;
             }
-            // The lock file is removed only after a reload. When nothing changed it is left in
-            // place.
-            if (isUnchanged == false)
-            {
-                TaskRegistrar.RemoveFileQuietly("ConfigurationsManager.lock");
-            }
+            // The lock file is removed on both paths: left in place, it would make the next call
+            // wait for it (TaskRegistrar counts that wait in seconds) with nothing to remove it.
+            TaskRegistrar.RemoveFileQuietly("ConfigurationsManager.lock");
             return isUnchanged;
         }
         private void OnReloadLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
@@ -328,13 +325,13 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
                     // Only an account with no id (a new one) lets its id, name and key be edited.
                     // The action button is shown only for accounts that already have an id.
                     bool isEmpty = !data.AccountId.HasValue;
-                    accountIdBox.Enabled = accountNameBox.Enabled = apiKeyBox.Enabled = isEmpty;
-                    actionButton.Visible = !isEmpty;
+                    accountIdBox.ReadOnly = accountNameBox.ReadOnly = apiKeyBox.ReadOnly = !isEmpty;
+                    actionButton.Visible = actionButton.Enabled = !isEmpty;
                 }
                 // Saving the id here lets the next LoadAccountList call reselect this account. It
                 // is null for the add-new entry.
                 previousAccountId = data?.AccountId;
-                ShowAccountDetails(data);
+                ShowAccountAssemblies(data);
             }
             catch (Exception ex)
             {
