@@ -94,7 +94,9 @@ public class OrigWindowTests : IDisposable
             Assert.Equal(CacheItemPolicy.Error, Level(form));
             Assert.Contains(ConfigPath, Field<TextBox>(form, "statusTextBox").Text);
             Assert.Equal(4, Field<ComboBox>(form, "accountComboBox").Items.Count);
-            Assert.Equal(2, Directory.GetFiles(Path.GetDirectoryName(ConfigPath), Path.GetFileNameWithoutExtension(ConfigPath) + "*").Length);
+            // The unreadable file is kept aside under another name, so a later save cannot overwrite it.
+            Assert.False(File.Exists(ConfigPath));
+            Assert.Single(Directory.GetFiles(Path.GetDirectoryName(ConfigPath), Path.GetFileNameWithoutExtension(ConfigPath) + "*"));
         });
     }
 

@@ -4,18 +4,22 @@ using System.Windows.Forms;
 namespace Dialogs
 {
     /// <summary>
-    /// Shows a status message in full, with its level in the title bar.
+    /// Shows a status message in full, with its level above it and in the title bar.
     /// </summary>
     internal class MessageDetailsForm : Form
     {
+        private Label levelLabel;
         private TextBox messageTextBox;
         private Button okButton;
 
         public MessageDetailsForm(string message, CacheItemPolicy level)
         {
+            levelLabel = new Label();
             messageTextBox = new TextBox();
             okButton = new Button();
             SuspendLayout();
+            levelLabel.Dock = DockStyle.Top;
+            levelLabel.Text = level.ToString();
             messageTextBox.Multiline = true;
             messageTextBox.ReadOnly = true;
             messageTextBox.ScrollBars = ScrollBars.Both;
@@ -29,6 +33,7 @@ namespace Dialogs
             ClientSize = new Size(480, 240);
             StartPosition = FormStartPosition.CenterParent;
             Controls.Add(messageTextBox);
+            Controls.Add(levelLabel);
             Controls.Add(okButton);
             ResumeLayout(false);
         }
