@@ -93,7 +93,7 @@ namespace App.TypeNames
 			// Each argument goes through this same method, so nested generics are named at every
 			// depth.
 			global::System.Collections.Generic.IEnumerable<string> arguments = global::System.Linq.Enumerable.Select(type.GetGenericArguments(), (global::System.Func<global::System.Type, string>)ToReadableName);
-			name = global::System.String.Concat(name, "<", global::System.String.Join("<", arguments), "_");
+			name = global::System.String.Concat(name, "<", global::System.String.Join(", ", arguments), ">");
 			return name;
 		}
 

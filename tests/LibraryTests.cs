@@ -1,0 +1,81 @@
+using System.Windows.Forms;
+using App.TypeNames;
+using ConcurrentCaching;
+using NumericInput;
+using ProcessRunner;
+
+namespace BackEnd.Tests;
+
+public class LibraryTests
+{
+    [Fact]
+    public void TypeNamesFromBothHalves()
+    {
+        Assert.Equal("int", typeof(int).GetKeywordAliasName());
+        Assert.Equal("int", typeof(int).MakeByRefType().ToAliasedName());
+        Assert.Equal("object", typeof(object).ToAliasedName());
+        Assert.Equal("System.Collections.Generic.Dictionary<System.String, System.Int32>", typeof(Dictionary<string, int>).GetCSharpTypeName());
+        Assert.Equal("Dictionary<System.String, List<System.Int32>>", typeof(Dictionary<string, List<int>>).ToReadableName());
+        TypeNameExtensions.DescribeReturnType(typeof(LibraryTests).GetMethod(nameof(AsyncText)), out bool isStatic, out Type returnType, out bool isAsync, out Type resultType);
+        Assert.Equal((true, typeof(Task<string>), true, typeof(string)), (isStatic, returnType, isAsync, resultType));
+    }
+
+    public static async Task<string> AsyncText() => await Task.FromResult("");
+
+    [Fact]
+    public async Task LinkedMapWalksWhileItemsAreRemoved()
+    {
+        var map = new LinkedConcurrentMap<int, string>();
+        for (int i = 1; i <= 5; i++) map.AddOrReplace(i, "v" + i);
+        Assert.Equal("v3", map.Get(3));
+        Assert.Throws<ArgumentException>(() => map.AddOrReplace(3, "again"));
+        var seen = new List<int>();
+        // Removing the current item and the next one still walks on to the rest.
+        Assert.True(map.ForEach((key, value) => { seen.Add(key); if (key == 2) { map.Remove(2); map.Remove(3); } }));
+        Assert.Equal(new[] { 1, 2, 4, 5 }, seen);
+        seen.Clear();
+        Assert.True(await map.ForEachAsync(async (key, value) => { seen.Add(key); map.Remove(key); await Task.Yield(); }));
+        Assert.Equal(new[] { 1, 4, 5 }, seen);
+        Assert.Equal(0, map.Count);
+        map.AddOrReplace(7, "v7");
+        map.Clear();
+        Assert.Equal((0, (string)null), map.First);
+        Assert.Null(map.Get(7));
+    }
+
+    [Fact]
+    public void ShellRunnerReturnsOutputAndThrowsOnErrorText()
+    {
+        Assert.Equal("hi\n", ShellRunner.RunProcess("/bin/sh", "-c \"echo hi\"", true));
+        var error = Assert.Throws<Exception>(() => ShellRunner.RunProcess("/bin/sh", "-c \"echo bad >&2\"", true));
+        Assert.Equal("bad\n", error.Message);
+    }
+
+    class Box : NumericTextBox
+    {
+        public bool Rejects(char key)
+        {
+            var e = new KeyPressEventArgs(key);
+            OnKeyPress(e);
+            return e.Handled;
+        }
+    }
+
+    [Fact]
+    public void NumericTextBoxRejectsKeysAndParses()
+    {
+        using var box = new Box();
+        Assert.False(box.Rejects('7'));
+        Assert.False(box.Rejects('\b'));
+        Assert.True(box.Rejects('a'));
+        Assert.True(box.Rejects('.'));
+        box.SetAllowDecimal(true);
+        Assert.False(box.Rejects('.'));
+        box.Text = " 12.5 ";
+        Assert.Equal(12.5, box.DoubleValue());
+        box.Text = "42.";
+        Assert.Equal(42L, box.LongValue());
+        box.Text = "";
+        Assert.Equal(0.0, box.DoubleValue());
+    }
+}

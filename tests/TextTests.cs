@@ -1,0 +1,25 @@
+using System.Linq;
+using static StringTable.ConstantsReader;
+
+namespace BackEnd.Tests;
+
+public class TextTests
+{
+    [Fact]
+    public void TextHelpersComputeTheirResults()
+    {
+        // Both random-text members draw through the one generator, only from the given ranges.
+        string s3 = TextUtilities.StringExtensions.RandomString(200, "b", ('a', 'c'), ('x', 'x'));
+        Assert.Equal(200, s3.Length);
+        Assert.True(s3.All(c => c == 'a' || c == 'c' || c == 'x'));
+        Assert.Equal(new[] { 'a', 'c', 'x' }, s3.Distinct().OrderBy(c => c));
+        Assert.Matches("^[A-Z2-9]{4}-[A-Z2-9]{4}-[A-Z2-9]{4}$", Utilities.Text.StringExtensions.RandomGroupedCode(12, '-'));
+        Assert.Matches("^[A-Z2-9]{4}~[A-Z2-9]{4}$", TextUtilities.StringExtensions.RandomGroupedKey(8, '~'));
+        Assert.Equal("b", TextUtilities.StringExtensions.SubstringBefore("b.c", "."));
+        Assert.Equal("a<b", TextTransforms.TextHelper.ExtractValue("serialize}a&lt;b"));
+        Assert.Null(TextTransforms.TextHelper.ExtractValue("&lt;x&gt;"));
+        // Passes run in order: the newline placeholder becomes the one that the next passes yield too.
+        Assert.Equal("a" + GetString(1802) + "b" + GetString(1802) + "c",
+            LocalizedText.StringTable.DecodeText("a" + GetString(2054) + "b" + GetString(3168) + "c"));
+    }
+}
