@@ -101,7 +101,7 @@ internal static class OrigDllLoader
         // always has a folder cache.
         try
         {
-            proxyDllRegistry.AssemblyProxies().ForEach((assemblyGuid, listener) =>
+            proxyDllRegistry.AssemblyProxies.ForEach((assemblyGuid, listener) =>
             {
                 if (!listener.IsStopped())
                 {
@@ -116,7 +116,7 @@ internal static class OrigDllLoader
             // Second pass, per registered proxy: absent from the active config means it is removed
             // along with its copied folder. The same file path means it is kept as is. A different
             // path means it is reloaded.
-            await proxyDllRegistry.AssemblyProxies().ForEachAsync(async (assemblyGuid, listener) =>
+            await proxyDllRegistry.AssemblyProxies.ForEachAsync(async (assemblyGuid, listener) =>
             {
                 // Caught per proxy, so one failing reload does not stop the rest.
                 try
@@ -219,7 +219,7 @@ internal static class OrigDllLoader
     {
         // Builds a separate list, so callers get the process ids as they were at call time.
         List<int> pids = new();
-        proxyDllRegistry.AssemblyProxies().ForEach((guid, listener) => { pids.Add(listener.ProcessId()); });
+        proxyDllRegistry.AssemblyProxies.ForEach((guid, listener) => { pids.Add(listener.ProcessId()); });
         return pids;
     }
 }
