@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using BrivaRia.LanroVik.OriginalDllComputer.BusinessLogic;
 using Dispatch;
-using BrivaRia.LanroVik.OrigAndProxyDllShared.InstantRemoting;
 using Newtonsoft.Json;
 using BrivaRia.LanroVik.OrigAndProxyDllShared;
 

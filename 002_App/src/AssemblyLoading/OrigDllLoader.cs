@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using AsyncLogging;
 using BrivaRia.LanroVik.OriginalDllComputer.BusinessLogic;
-using KAThlg44CrPGNgin0cH;
 using PathHelpers;
 
 namespace AssemblyLoading;
