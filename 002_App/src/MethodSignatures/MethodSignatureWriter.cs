@@ -82,7 +82,7 @@ internal static class MethodSignatureWriter {
             ParameterTextAppender.Append(ref parameterHandler, parameterTypeName, ParameterTextAppender.Formatted);
             ParameterTextAppender.Append(ref parameterHandler, StringResources.Labels.Get(-238400578 ^ -238399320), ParameterTextAppender.Literal);
             ParameterTextAppender.Append(ref parameterHandler, NameAccessor.Get(parameter, NameAccessor.ParameterName), ParameterTextAppender.Formatted);
-            codeBuilder.Append(ref parameterHandler);
+            Polyfills.Polyfill.Append(codeBuilder, ref parameterHandler);
             parameterTypeNames.Add(parameter, parameterTypeName);
         }
         // Closes the parameter list whether or not any parameters were written.
