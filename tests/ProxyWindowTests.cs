@@ -230,4 +230,20 @@ public class ProxyWindowTests : IDisposable
             Assert.Equal(LogLevels.LogLevel.Message, Level(form));
         });
     }
+
+    [Fact]
+    public void AnUnreadableFileIsKeptAsideAndReplacedByOneEmptyAccount()
+    {
+        string path = ProxyDllComputerConfig.GetConfigFileFullPath();
+        File.WriteAllText(path, "{ not json");
+        foreach (string old in Directory.GetFiles(Path.GetDirectoryName(path), "*_deleted_*"))
+            File.Delete(old);
+        InWindow(form =>
+        {
+            Assert.Equal(LogLevels.LogLevel.Error, Level(form));
+            Assert.Equal(2, Control<ComboBox>(form, "accountList").Items.Count);
+        });
+        Assert.Null(Saved().LanroVikAccountInfos.Single().AccountId);
+        Assert.Equal("{ not json", File.ReadAllText(Directory.GetFiles(Path.GetDirectoryName(path), "*_deleted_*").Single()));
+    }
 }
