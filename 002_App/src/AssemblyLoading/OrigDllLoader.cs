@@ -95,14 +95,14 @@ internal static class OrigDllLoader
 
     internal static async Task ActivateAssembliesAsync(List<OrigDllAssemblyInfo> activeAssemblyInfosInConfig)
     {
-        // First pass: every running listener loses its mappings and folder entry, but its copied
+        // First pass: every stopped listener loses its mappings and folder entry, but its copied
         // folder is kept (false) so the later passes can reuse it. The ! assumes a loaded assembly
         // always has a folder cache.
         try
         {
             proxyDllRegistry.AssemblyProxies.ForEach((assemblyGuid, listener) =>
             {
-                if (!listener.IsStopped())
+                if (listener.IsStopped())
                 {
                     OrigDllAssemblyInfo assemblyInfo = listener.AssemblyInfo();
                     proxyDllRegistry.RemoveAssemblyMappings(assemblyInfo);

@@ -1,0 +1,116 @@
+using System.IO;
+using System.Linq;
+using AssemblyLoading;
+using BrivaRia.LanroVik.InstantRemoting;
+using BrivaRia.LanroVik.OrigAndProxyDllShared;
+using BrivaRia.LanroVik.OriginalDllComputer.BusinessLogic;
+using Newtonsoft.Json;
+
+namespace BackEnd.Tests;
+
+// OrigDllLoader keeps one registry per process; the tests of this class run one at a time.
+public class RemoteCallTests
+{
+    static OrigDllAssemblyInfo Info(string dllPath, string copiedFolder = null, Guid? guid = null) => new OrigDllAssemblyInfo
+    {
+        Parent = new OrigDllAccountInfo { AccountId = Guid.NewGuid(), AccountApiKey = "key" },
+        AssemblyGuid = guid ?? Guid.NewGuid(),
+        FileLocation = dllPath,
+        CopiedFolderOfOrigDllBinFolder = copiedFolder,
+        InstantRemotingServiceName = "svc-" + Guid.NewGuid().ToString("N"),
+        TypeNames = new List<string> { "OrigLib.Calc" },
+    };
+
+    // A FuncCall as the proxy DLL sends it: each parameter's type name and its value's JSON.
+    static string Call(string function, params (string type, string json)[] parameters) => JsonConvert.SerializeObject(new FuncCall
+    {
+        ClassType = "OrigLib.Calc",
+        FunctionName = function,
+        FunctionParameters = parameters.Select(p => new FuncCallParam { Type = p.type, ParamValueJsonString = p.json }).ToArray(),
+    });
+
+    static async Task<FuncCallResp> Send(OrigDllAssemblyInfo info, string request)
+    {
+        InstantRemotingClient client = await InstantRemotingClient.CreateAsync();
+        return JsonConvert.DeserializeObject<FuncCallResp>(await client.CallAsync(info.InstantRemotingServiceName, request));
+    }
+
+    [Fact]
+    public void ProxyAnswersACallWithTheReturnAndRefOutValues()
+    {
+        var proxy = new OrigDllRemotingProxy(Info(OrigDllFixture.DllPath));
+        byte[] reply = proxy.HandleRequest(Call("Swap", ("System.Int32", "3"), ("System.Int32", "5"), ("System.String", null)));
+        var resp = JsonConvert.DeserializeObject<FuncCallResp>(System.Text.Encoding.ASCII.GetString(reply));
+        Assert.Equal("null", resp.RetJson);
+        Assert.Equal(new[] { "15", "\"5\"" }, resp.OutRetObjArray);
+    }
+
+    [Fact]
+    public async Task ActivatingStartsReloadsRefreshesAndRemovesHosts()
+    {
+        string root = LoggingTests.NewFolder(), copy = Path.Combine(root, "copy");
+        OrigDllAssemblyInfo copied = Info(OrigDllFixture.Build(Path.Combine(root, "bin")), copy), plain = Info(OrigDllFixture.DllPath);
+        try
+        {
+            await OrigDllLoader.ActivateAssembliesAsync(new List<OrigDllAssemblyInfo> { copied, plain });
+            Assert.Equal(2, OrigDllLoader.ListListenerIds().Count());
+            Assert.True(File.Exists(Path.Combine(copy, "OrigLib.dll")));
+
+            // A file added to the original bin folder reaches the copy once the watcher has seen it.
+            File.WriteAllText(Path.Combine(root, "bin", "new.txt"), "");
+            for (int i = 0; i < 50 && !File.Exists(Path.Combine(copy, "new.txt")); i++)
+            {
+                await Task.Delay(100);
+                await OrigDllLoader.CleanupAssembliesAsync(new List<OrigDllAssemblyInfo> { copied });
+            }
+            Assert.True(File.Exists(Path.Combine(copy, "new.txt")));
+
+            // The copied assembly now loads from another path without a copy; the plain one is no
+            // longer active.
+            OrigDllAssemblyInfo moved = Info(OrigDllFixture.Build(Path.Combine(root, "moved")), null, copied.AssemblyGuid);
+            moved.InstantRemotingServiceName = copied.InstantRemotingServiceName;
+            await OrigDllLoader.ActivateAssembliesAsync(new List<OrigDllAssemblyInfo> { moved });
+            Assert.Single(OrigDllLoader.ListListenerIds());
+            Assert.False(Directory.Exists(copy));
+            Assert.Equal("5", (await Send(moved, Call("Add", ("System.Int32", "2"), ("System.Int32", "3")))).RetJson);
+            await Assert.ThrowsAsync<InvalidOperationException>(() => Send(plain, Call("Add", ("System.Int32", "2"), ("System.Int32", "3"))));
+        }
+        finally
+        {
+            OrigDllLoader.ResetCache();
+        }
+        Assert.Empty(OrigDllLoader.ListListenerIds());
+    }
+
+    [Fact]
+    public async Task CallThroughTheServiceReachesTheActivatedAssembly()
+    {
+        OrigDllAssemblyInfo info = Info(OrigDllFixture.DllPath);
+        try
+        {
+            await OrigDllLoader.ActivateAssembliesAsync(new List<OrigDllAssemblyInfo> { info });
+            Assert.Equal("\"hello\"", (await Send(info, Call("EchoAsync", ("System.String", "\"hello\"")))).RetJson);
+
+            // A method that throws answers with its message instead of a value.
+            FuncCallResp failed = await Send(info, Call("Fail", ("System.String", "\"bad input\"")));
+            Assert.Null(failed.RetJson);
+            Assert.Contains("bad input", failed.ErrorMessage);
+        }
+        finally
+        {
+            OrigDllLoader.ResetCache();
+        }
+    }
+
+    [Fact]
+    public void UnlistedTypesAndTypesMissingFromTheDllGiveTheirErrors()
+    {
+        var proxy = new OrigDllRemotingProxy(Info(OrigDllFixture.DllPath));
+        string unlisted = Call("Add", ("System.Int32", "1"), ("System.Int32", "2")).Replace("OrigLib.Calc", "OrigLib.Other");
+        Assert.Contains("OrigLib.Other", Assert.Throws<ProxyErrors.ProxyException>(() => proxy.HandleRequest(unlisted)).Message);
+
+        OrigDllAssemblyInfo missing = Info(OrigDllFixture.DllPath);
+        missing.TypeNames.Add("OrigLib.Missing");
+        Assert.Contains("OrigLib.Missing", Assert.Throws<ProxyErrors.ProxyException>(() => new OrigDllRemotingProxy(missing)).Message);
+    }
+}
