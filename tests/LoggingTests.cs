@@ -7,8 +7,18 @@ using ServiceTasks;
 
 namespace BackEnd.Tests;
 
+[Collection("AsyncLogger")]
 public class LoggingTests
 {
+    // AsyncLogging.Logger is set up once per process, here; other tests that reach it (the remote
+    // calls log) take it first and share the "AsyncLogger" collection, so none writes alongside.
+    internal static readonly Lazy<string> AsyncLogFolder = new(() =>
+    {
+        string folder = NewFolder();
+        AsyncLogging.Logger.Initialize(Path.Combine(folder, "app_.log"), PeriodKinds.PeriodKind.Day, false, 90, LogLevel.Warning);
+        return folder;
+    });
+
     internal static string NewFolder()
     {
         string folder = Path.Combine(Path.GetTempPath(), "backend-" + Guid.NewGuid().ToString("N"));
@@ -62,9 +72,8 @@ public class LoggingTests
     [Fact]
     public void AsyncLoggerWritesTheDaysFileAndDropsEntriesAboveItsLevel()
     {
-        // AsyncLogging.Logger is set up once per process; this is the only test that starts it. Part 002
-        // calls the level CacheItemPolicy, an alias of LogLevel.
-        string folder = NewFolder();
+        // Part 002 calls the level CacheItemPolicy, an alias of LogLevel.
+        string folder = AsyncLogFolder.Value;
         Assert.True(AsyncLogging.Logger.Initialize(Path.Combine(folder, "app_.log"), PeriodKinds.PeriodKind.Day, false, 90, LogLevel.Warning));
         AsyncLogging.Logger.Log(" kept ", LogLevel.Warning);
         AsyncLogging.Logger.Log("dropped");

@@ -8,17 +8,21 @@ using Newtonsoft.Json;
 
 namespace BackEnd.Tests;
 
-// OrigDllLoader keeps one registry per process; the tests of this class run one at a time.
+// OrigDllLoader keeps one registry per process; the tests of this class run one at a time. Loading
+// logs, and the test host has no entry assembly for the logger to find its folder by.
+[Collection("AsyncLogger")]
 public class RemoteCallTests
 {
-    static OrigDllAssemblyInfo Info(string dllPath, string copiedFolder = null, Guid? guid = null) => new OrigDllAssemblyInfo
+    public RemoteCallTests() => _ = LoggingTests.AsyncLogFolder.Value;
+
+    static OrigDllAssemblyInfo Info(string dllPath, string copiedFolder = null, Guid? guid = null, string typeName = "OrigLib.Calc") => new OrigDllAssemblyInfo
     {
         Parent = new OrigDllAccountInfo { AccountId = Guid.NewGuid(), AccountApiKey = "key" },
         AssemblyGuid = guid ?? Guid.NewGuid(),
         FileLocation = dllPath,
         CopiedFolderOfOrigDllBinFolder = copiedFolder,
         InstantRemotingServiceName = "svc-" + Guid.NewGuid().ToString("N"),
-        TypeNames = new List<string> { "OrigLib.Calc" },
+        TypeNames = new List<string> { typeName },
     };
 
     // A FuncCall as the proxy DLL sends it: each parameter's type name and its value's JSON.
@@ -48,8 +52,9 @@ public class RemoteCallTests
     [Fact]
     public async Task ActivatingStartsReloadsRefreshesAndRemovesHosts()
     {
+        // A type name is served by one assembly only, so the second one lists the fixture's enum.
         string root = LoggingTests.NewFolder(), copy = Path.Combine(root, "copy");
-        OrigDllAssemblyInfo copied = Info(OrigDllFixture.Build(Path.Combine(root, "bin")), copy), plain = Info(OrigDllFixture.DllPath);
+        OrigDllAssemblyInfo copied = Info(OrigDllFixture.Build(Path.Combine(root, "bin")), copy), plain = Info(OrigDllFixture.DllPath, typeName: "OrigLib.Shade");
         try
         {
             await OrigDllLoader.ActivateAssembliesAsync(new List<OrigDllAssemblyInfo> { copied, plain });
@@ -73,7 +78,7 @@ public class RemoteCallTests
             Assert.Single(OrigDllLoader.ListListenerIds());
             Assert.False(Directory.Exists(copy));
             Assert.Equal("5", (await Send(moved, Call("Add", ("System.Int32", "2"), ("System.Int32", "3")))).RetJson);
-            await Assert.ThrowsAsync<InvalidOperationException>(() => Send(plain, Call("Add", ("System.Int32", "2"), ("System.Int32", "3"))));
+            await Assert.ThrowsAsync<InvalidOperationException>(() => Send(plain, Call("Add")));
         }
         finally
         {
