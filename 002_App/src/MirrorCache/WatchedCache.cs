@@ -15,7 +15,7 @@ internal class WatchedCache
     private readonly string origBinFolder;
     private readonly string copiedFolder;
     private readonly Dictionary<Guid, ProxyDllLauncher.ProxyDllHost> entries = new();
-    private readonly FileSystemWatcher? watcher;
+    private readonly FileSystemWatcher watcher;
     private DateTime? changeTime;
 
     public WatchedCache(string origBinFolder, string copiedFolder)
@@ -75,7 +75,7 @@ internal class WatchedCache
         entries.Remove(assemblyGuid);
         if (removeCopiedFolder && entries.Count == 0 && copiedFolder is not null)
         {
-            watcher!.Dispose();
+            watcher.Dispose();
             FileSyncer.DeleteWithRetries(copiedFolder);
         }
     }
