@@ -8,6 +8,10 @@ using Dialogs;
 using Selection;
 using CacheItemPolicy = LogLevels.LogLevel;
 
+// Mono's drawing libraries (fontconfig through libgdiplus) crash when two test classes create
+// windows or controls at the same time, so the test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace BackEnd.Tests;
 
 /// <summary>
