@@ -140,7 +140,7 @@ public class OrigWindowTests : IDisposable
             Call(form, "ShowStatus", "", CacheItemPolicy.Message);
             refresh.PerformClick();
             Assert.Equal(CacheItemPolicy.Message, Level(form));
-            // With nothing reloaded the window keeps the lock; let it go for the next test.
+            Assert.True(RuntimeContext.TryAcquireLock(lockName, 0));
             RuntimeContext.ReleaseLock(lockName);
         });
     }

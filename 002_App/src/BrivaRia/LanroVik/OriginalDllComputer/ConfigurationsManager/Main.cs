@@ -202,11 +202,9 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
                 unchanged = true;
             }
 
-            // The lock is released here only on the reload path.
-            if (!unchanged)
-            {
-                AppDataLocator.RuntimeContext.ReleaseLock(ConfigFileLockName);
-            }
+            // The lock is released on both paths: left in place, it would make the next call wait
+            // 15 seconds for it with nothing to remove it.
+            AppDataLocator.RuntimeContext.ReleaseLock(ConfigFileLockName);
             return unchanged;
         }
 
