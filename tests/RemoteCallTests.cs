@@ -17,7 +17,7 @@ public class RemoteCallTests
 
     static OrigDllAssemblyInfo Info(string dllPath, string copiedFolder = null, Guid? guid = null, string typeName = "OrigLib.Calc") => new OrigDllAssemblyInfo
     {
-        Parent = new BrivaRia.LanroVik.ProxyDll.BusinessLogic.ProxyDllAccountInfo { AccountId = Guid.NewGuid(), AccountApiKey = "key" },
+        Parent = new OrigDllAccountInfo { AccountId = Guid.NewGuid(), AccountApiKey = "key" },
         AssemblyGuid = guid ?? Guid.NewGuid(),
         FileLocation = dllPath,
         CopiedFolderOfOrigDllBinFolder = copiedFolder,
