@@ -48,30 +48,7 @@ public class OrigWindowTests : IDisposable
         return account;
     }
 
-    // Opens the window on a thread of its own and runs the body there.
-    static void InWindow(Action<Main> body)
-    {
-        Exception error = null;
-        var thread = new Thread(() =>
-        {
-            try
-            {
-                using var form = new Main();
-                form.Show();
-                Application.DoEvents();
-                body(form);
-            }
-            catch (Exception ex)
-            {
-                error = ex;
-            }
-        });
-        thread.SetApartmentState(ApartmentState.STA);
-        thread.Start();
-        thread.Join();
-        if (error != null)
-            throw new Exception("In the window: " + error.Message, error);
-    }
+    static void InWindow(Action<Main> body) => WindowThread.Run(() => new Main(), body);
 
     static T Field<T>(Main form, string name) => (T)typeof(Main).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
 

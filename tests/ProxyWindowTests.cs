@@ -41,30 +41,7 @@ public class ProxyWindowTests : IDisposable
 
     static ProxyDllComputerConfig Saved() => ProxyDllComputerConfig.LoadFromFile();
 
-    // Opens the window on a thread of its own and runs the body there.
-    static void InWindow(Action<Main> body)
-    {
-        Exception error = null;
-        var thread = new Thread(() =>
-        {
-            try
-            {
-                using var form = new Main();
-                form.Show();
-                Application.DoEvents();
-                body(form);
-            }
-            catch (Exception ex)
-            {
-                error = ex;
-            }
-        });
-        thread.SetApartmentState(ApartmentState.STA);
-        thread.Start();
-        thread.Join();
-        if (error != null)
-            throw new Exception("In the window: " + error.Message, error);
-    }
+    static void InWindow(Action<Main> body) => WindowThread.Run(() => new Main(), body);
 
     static T Control<T>(Main form, string name) where T : Control => (T)form.Controls.Find(name, true).Single();
 
