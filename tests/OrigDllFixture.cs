@@ -18,6 +18,7 @@ namespace OrigLib {
         public static int Add(int a, int b) { return a + b; }
         public static async Task<string> EchoAsync(string text) { await Task.Yield(); return text; }
         public static void Swap(int factor, ref int value, out string text) { text = value.ToString(); value *= factor; }
+        public static int Divide(int a, int b, out int remainder) { remainder = a % b; return a / b; }
         public static void Fail(string message) { throw new InvalidOperationException(message); }
     }
 }";

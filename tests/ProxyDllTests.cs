@@ -51,15 +51,15 @@ namespace OrigLib {
         Assert.Contains("public static class Calc {", source);
         Assert.Contains("System.Threading.Tasks.Task<System.String>", source);
         var called = Regex.Matches(source, @"Calc<\d+>\s*<\d+>(\w+)<\d+>").Cast<Match>().Select(m => m.Groups[1].Value);
-        Assert.Equal(new[] { "Add", "EchoAsync", "Swap", "Fail" }, called);
+        Assert.Equal(new[] { "Add", "EchoAsync", "Swap", "Divide", "Fail" }, called);
         // Per stub: the argument array's size, then each parameter's index.
         var numbers = Regex.Matches(source, @"^\s*<\d+>(\d+)<\d+>\r?$", RegexOptions.Multiline).Cast<Match>().Select(m => m.Groups[1].Value);
-        Assert.Equal("2 0 1 1 0 3 0 1 2 1 0", string.Join(" ", numbers));
+        Assert.Equal("2 0 1 1 0 3 0 1 2 3 0 1 2 1 0", string.Join(" ", numbers));
         // ref and out values are copied back by their position among the ByRef parameters.
         var copyBack = Regex.Matches(source, @"^\s*(\w+)<\d+>([\w.]+)<\d+>(\d+)<\d+>\r?$", RegexOptions.Multiline).Cast<Match>().Select(m => m.Value.Trim());
-        Assert.Equal(2, copyBack.Count());
+        Assert.Equal(3, copyBack.Count());
         Assert.Matches(@"^value<\d+>System.Int32<\d+>0<", copyBack.First());
-        Assert.Matches(@"^text<\d+>System.String<\d+>1<", copyBack.Last());
+        Assert.Matches(@"^text<\d+>System.String<\d+>1<", copyBack.ElementAt(1));
     }
 
     [Fact]

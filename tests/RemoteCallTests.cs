@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using AssemblyLoading;
@@ -47,6 +48,52 @@ public class RemoteCallTests
         var resp = JsonConvert.DeserializeObject<FuncCallResp>(System.Text.Encoding.ASCII.GetString(reply));
         Assert.Equal("null", resp.RetJson);
         Assert.Equal(new[] { "15", "\"5\"" }, resp.OutRetObjArray);
+
+        // An out value of a value type arrives empty and comes back with the return.
+        reply = proxy.HandleRequest(Call("Divide", ("System.Int32", "7"), ("System.Int32", "2"), ("System.Int32", null)));
+        resp = JsonConvert.DeserializeObject<FuncCallResp>(System.Text.Encoding.ASCII.GetString(reply));
+        Assert.Equal(("3", "1"), (resp.RetJson, resp.OutRetObjArray.Single()));
+    }
+
+    [Fact]
+    public async Task TheServiceStartAnswersAnotherProcessAndFollowsItsConfigFile()
+    {
+        // The service's start as built, in its own process, with HOME at a folder holding its
+        // configuration: one account with one active assembly.
+        string home = LoggingTests.NewFolder(), file = Path.Combine(home, "OrigDllComputerConfig.json");
+        OrigDllAssemblyInfo info = Info(OrigDllFixture.DllPath);
+        var config = new OrigDllComputerConfig { LanroVikAccountInfos = { (OrigDllAccountInfo)info.Parent } };
+        config.LanroVikAccountInfos[0].AssemblyInfos.Add(info);
+        File.WriteAllText(file, JsonConvert.SerializeObject(config));
+        var start = new ProcessStartInfo("mono", Path.Combine(AppContext.BaseDirectory, "OrigDllComputerService.exe")) { UseShellExecute = false, RedirectStandardOutput = true };
+        start.EnvironmentVariables["HOME"] = home;
+        using Process service = Process.Start(start);
+        string NextLine()
+        {
+            Task<string> line = service.StandardOutput.ReadLineAsync();
+            Assert.True(line.Wait(60000), "The service printed no line.");
+            return line.Result;
+        }
+        try
+        {
+            Assert.Equal("Listeners: 1", NextLine());
+            FuncCallResp resp = await Send(info, Call("Divide", ("System.Int32", "7"), ("System.Int32", "2"), ("System.Int32", null)));
+            Assert.Equal(("3", "1"), (resp.RetJson, resp.OutRetObjArray.Single()));
+
+            // Saved inactive, the assembly stops answering; saved active again, it answers again.
+            info.Active = false;
+            File.WriteAllText(file, JsonConvert.SerializeObject(config));
+            Assert.Equal("Listeners: 0", NextLine());
+            Assert.Contains("No listener serves", (await Assert.ThrowsAsync<InvalidOperationException>(() => Send(info, Call("Add")))).Message);
+            info.Active = true;
+            File.WriteAllText(file, JsonConvert.SerializeObject(config));
+            Assert.Equal("Listeners: 1", NextLine());
+            Assert.Equal("5", (await Send(info, Call("Add", ("System.Int32", "2"), ("System.Int32", "3")))).RetJson);
+        }
+        finally
+        {
+            service.Kill();
+        }
     }
 
     [Fact]

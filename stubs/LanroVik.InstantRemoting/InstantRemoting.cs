@@ -1,8 +1,13 @@
 // Stand-in for the maker's LanroVik.InstantRemoting library and its Instant Remoting service, which
-// are not available. It works in process only: a listener registers a handler under a service
-// name, and a client call to that name runs that handler and returns what it computed.
+// are not available. It relays on this machine only: a listener serves a service name on a loopback
+// endpoint whose system-picked port is recorded under that name in a folder under the temp path, and
+// a client call to that name, from this or another process, runs that listener's handler and returns
+// what it computed.
 using System;
 using System.Collections.Concurrent;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -10,8 +15,10 @@ namespace BrivaRia.LanroVik.InstantRemoting
 {
     public sealed class InstantRemotingClient
     {
-        private static readonly ConcurrentDictionary<string, Func<string, Task<string>>> Listeners =
-            new ConcurrentDictionary<string, Func<string, Task<string>>>(StringComparer.Ordinal);
+        private static readonly ConcurrentDictionary<string, TcpListener> Listeners =
+            new ConcurrentDictionary<string, TcpListener>(StringComparer.Ordinal);
+
+        private static readonly string RecordFolder = Path.Combine(Path.GetTempPath(), "LanroVik.InstantRemoting");
 
         private InstantRemotingClient(Guid? accountId)
         {
@@ -52,18 +59,42 @@ namespace BrivaRia.LanroVik.InstantRemoting
             return Task.CompletedTask;
         }
 
-        /// <summary>Registers the handler that answers calls to the service name.</summary>
+        /// <summary>Serves the service name with the handler and records its port.</summary>
         public static void Listen(string serviceName, Func<string, Task<string>> handler)
         {
-            if (!Listeners.TryAdd(serviceName, handler))
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            if (!Listeners.TryAdd(serviceName, listener))
             {
                 throw new InvalidOperationException("A listener already serves " + serviceName + ".");
             }
+
+            listener.Start();
+            Directory.CreateDirectory(RecordFolder);
+            File.WriteAllText(Path.Combine(RecordFolder, serviceName), ((IPEndPoint)listener.LocalEndpoint).Port.ToString());
+            Task.Run(async () =>
+            {
+                while (true)
+                {
+                    TcpClient connection = await listener.AcceptTcpClientAsync();
+                    _ = Task.Run(async () =>
+                    {
+                        using (connection)
+                        {
+                            NetworkStream stream = connection.GetStream();
+                            new BinaryWriter(stream).Write(await handler(new BinaryReader(stream).ReadString()));
+                        }
+                    });
+                }
+            });
         }
 
         public static void StopListening(string serviceName)
         {
-            Listeners.TryRemove(serviceName, out _);
+            if (Listeners.TryRemove(serviceName, out TcpListener listener))
+            {
+                listener.Stop();
+                File.Delete(Path.Combine(RecordFolder, serviceName));
+            }
         }
 
         /// <summary>Sends a request to the listener of the service name and returns its answer.</summary>
@@ -74,12 +105,25 @@ namespace BrivaRia.LanroVik.InstantRemoting
                 throw new ObjectDisposedException(nameof(InstantRemotingClient));
             }
 
-            if (!Listeners.TryGetValue(serviceName, out Func<string, Task<string>> handler))
+            string record = Path.Combine(RecordFolder, serviceName);
+            return Task.Run(() =>
             {
-                throw new InvalidOperationException("No listener serves " + serviceName + ".");
-            }
-
-            return handler(request);
+                try
+                {
+                    using (var connection = new TcpClient())
+                    {
+                        connection.Connect(IPAddress.Loopback, int.Parse(File.ReadAllText(record)));
+                        NetworkStream stream = connection.GetStream();
+                        new BinaryWriter(stream).Write(request);
+                        return new BinaryReader(stream).ReadString();
+                    }
+                }
+                catch (Exception ex) when (ex is FileNotFoundException || ex is DirectoryNotFoundException || ex is SocketException)
+                {
+                    // No record, or one left by a process that has ended.
+                    throw new InvalidOperationException("No listener serves " + serviceName + ".");
+                }
+            });
         }
     }
 

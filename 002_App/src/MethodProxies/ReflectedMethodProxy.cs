@@ -72,8 +72,8 @@ internal class ReflectedMethodProxy : IDisposable
             System.Type paramType = System.Type.GetType(param.ParamTypeFullName);
 
             // Primitive values are converted to the caller-sent type, for example a JSON integer
-            // read into a wider type.
-            if (paramType != null && paramType.IsPrimitive)
+            // read into a wider type; an out value that arrives empty stays null.
+            if (paramType != null && paramType.IsPrimitive && paramObj != null)
             {
                 paramObjs[i] = Convert.ChangeType(paramObj, paramType);
             }
