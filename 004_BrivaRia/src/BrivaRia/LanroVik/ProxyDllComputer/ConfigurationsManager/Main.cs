@@ -98,12 +98,12 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
         private bool TryReloadConfig()
         {
             bool isUnchanged;
-            // A zero timeout only probes the lock; on failure it logs, then waits up to 15000 ms.
+            // A zero timeout only probes the lock; on failure it logs, then waits up to 15 seconds.
             // The outcome of that longer wait is not checked, so loading goes ahead either way.
             if (TaskRegistrar.WaitForFileAccess("ConfigurationsManager.lock", 0) == false)
             {
                 DiagnosticsLog.Logger.Write($"{Constants.McStrings.ProcessNotMatch}: {15}, {Constants.McStrings.ProcessNotMatch}");
-                TaskRegistrar.WaitForFileAccess("ConfigurationsManager.lock", 15000);
+                TaskRegistrar.WaitForFileAccess("ConfigurationsManager.lock", 15);
                 DiagnosticsLog.Logger.Flush();
             }
             DateTime configFileSaveTime = ProxyDll.BusinessLogic.ProxyDllComputerConfig.GetConfigFileSaveTime();
