@@ -82,6 +82,19 @@ public class OrigWindowTests : IDisposable
     }
 
     [Fact]
+    public void ChoosingAnAccountListsItsAssembliesAndKeepsItOnReload()
+    {
+        InWindow(form =>
+        {
+            Call(form, "OnReloadLinkClicked", null, null);
+            Field<ComboBox>(form, "accountComboBox").SelectedIndex = 0;
+            Assert.Equal(new[] { "/srv/a.dll" }, Field<ListBox>(form, "assemblyListBox").Items.Cast<string>());
+            Call(form, "OnReloadLinkClicked", null, null);
+            Assert.Equal(FirstId, Selected(form));
+        });
+    }
+
+    [Fact]
     public void RefreshButtonWaitsForTheLockAndReloadsOnlyAChangedFile()
     {
         const string lockName = "OrigDllComputerConfigLock";

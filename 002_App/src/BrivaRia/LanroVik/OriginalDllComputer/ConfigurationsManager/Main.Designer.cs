@@ -45,6 +45,7 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
             accountComboBox.Location = new Point(90, 12);
             accountComboBox.Size = new Size(380, 24);
             accountComboBox.DisplayMember = "Display";
+            accountComboBox.SelectedIndexChanged += OnAccountSelectionChanged;
 
             reloadLinkLabel.Location = new Point(480, 15);
             reloadLinkLabel.Size = new Size(60, 20);

@@ -131,6 +131,20 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
         }
 
         /// <summary>
+        /// Remembers the chosen account's id for the next ReloadAccountsList and lists its
+        /// assemblies; a rebuild's own selection changes are ignored.
+        /// </summary>
+        private void OnAccountSelectionChanged(object sender, EventArgs e)
+        {
+            if (isRebuildingAccounts)
+            {
+                return;
+            }
+            selectedAccountId = GetSelectedAccount()?.AccountId;
+            refreshListView();
+        }
+
+        /// <summary>
         /// If loading fails, config keeps its previous value, the list is left as it was and the
         /// error stays in the status line.
         /// </summary>
