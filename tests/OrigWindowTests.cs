@@ -95,7 +95,7 @@ public class OrigWindowTests : IDisposable
     }
 
     [Fact]
-    public void RefreshButtonWaitsForTheLockAndReloadsOnlyAChangedFile()
+    public void RefreshButtonWaitsForTheLockReloadsOnlyAChangedFileAndShowsAnUnreadableFilesError()
     {
         const string lockName = "OrigDllComputerConfigLock";
         InWindow(form =>
@@ -130,6 +130,14 @@ public class OrigWindowTests : IDisposable
             Call(form, "ShowStatus", "", CacheItemPolicy.Message);
             refresh.PerformClick();
             Assert.Equal(CacheItemPolicy.Message, Level(form));
+            Assert.True(RuntimeContext.TryAcquireLock(lockName, 0));
+            RuntimeContext.ReleaseLock(lockName);
+
+            // Another program saves an unreadable file: the error is shown and no lock is left.
+            File.WriteAllText(ConfigPath, "{ not json");
+            refresh.PerformClick();
+            Assert.Equal(CacheItemPolicy.Error, Level(form));
+            Assert.Contains(ConfigPath, Field<TextBox>(form, "statusTextBox").Text);
             Assert.True(RuntimeContext.TryAcquireLock(lockName, 0));
             RuntimeContext.ReleaseLock(lockName);
         });

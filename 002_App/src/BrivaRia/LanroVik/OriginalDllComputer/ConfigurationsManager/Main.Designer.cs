@@ -55,7 +55,19 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
             refreshButton.Location = new Point(548, 10);
             refreshButton.Size = new Size(80, 26);
             refreshButton.Text = "Refresh";
-            refreshButton.Click += (sender, e) => CheckConfigFileChanged();
+            // An unreadable file's error goes to the status line, and its lock is released.
+            refreshButton.Click += (sender, e) =>
+            {
+                try
+                {
+                    CheckConfigFileChanged();
+                }
+                catch (Exception ex)
+                {
+                    AppDataLocator.RuntimeContext.ReleaseLock(ConfigFileLockName);
+                    ShowStatus(ex.Message, CacheItemPolicy.Error);
+                }
+            };
 
             // The arrow image sits behind anchorTextBox and frames it (PositionArrowIcon).
             anchorTextBox.Location = new Point(93, 48);
