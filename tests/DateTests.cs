@@ -18,6 +18,10 @@ public class CalendarPeriodTests
         var last = DateTimeHelpers.GetPeriodRange(new DateTime(2024, 12, 31), PeriodKinds.PeriodKind.Quarter, -1);
         Assert.Equal(new DateTime(2024, 7, 1), last.Created);
         Assert.Equal(new DateTime(2024, 9, 30, 23, 59, 59), last.Modified);
+
+        // A shifted month ends on its own last day, not on the day clamped from April's 30th.
+        var march = DateTimeHelpers.GetPeriodRange(new DateTime(2024, 4, 10), PeriodKinds.PeriodKind.Month, -1);
+        Assert.Equal((new DateTime(2024, 3, 1), new DateTime(2024, 3, 31, 23, 59, 59)), (march.Created, march.Expires));
     }
 
     [Fact]
@@ -33,6 +37,16 @@ public class CalendarPeriodTests
             var range = CalendarUtilities.DateExtensions.GetPeriodRange(new DateTime(2024, 5, 19, 22, 0, 0), PeriodUnit.Week, -1);
             Assert.Equal(new DateTime(2024, 5, 6), range.Start);
             Assert.Equal(new DateTime(2024, 5, 12, 23, 59, 59), range.End);
+
+            // A shifted quarter ends on its own last day: Jan..Mar ends on 31 March, not 30.
+            var quarter = CalendarUtilities.DateExtensions.GetPeriodRange(new DateTime(2024, 5, 19), PeriodUnit.Quarter, -1);
+            Assert.Equal((new DateTime(2024, 1, 1), new DateTime(2024, 3, 31, 23, 59, 59)), (quarter.Start, quarter.End));
+
+            // Every 15 minutes on weekdays from Wednesday 10:07, last run on Monday: the search
+            // starts on the later day, Wednesday.
+            var weekdays = new[] { DayOfWeek.Monday, DayOfWeek.Tuesday, DayOfWeek.Wednesday, DayOfWeek.Thursday, DayOfWeek.Friday };
+            Assert.Equal(new DateTime(2024, 5, 22, 10, 15, 0), CalendarUtilities.DateExtensions.FindNextScheduledTime(
+                new DateTime(2024, 5, 22, 10, 7, 0), 15, 0, true, new DateTime(2024, 5, 20, 8, 0, 0), DateTime.MaxValue, new SortedList<TimeSpan, TimeSpan>(), weekdays));
         }
         finally
         {
@@ -46,6 +60,8 @@ public class CalendarPeriodTests
         var now = new DateTime(2024, 5, 20, 10, 42, 7);
         var quarter = DateUtilities.DateExtensions.GetPeriodRange(now, RetentionUnit.PeriodKind.LastSemester);
         Assert.Equal((new DateTime(2024, 4, 1), new DateTime(2024, 6, 30, 23, 59, 59)), (quarter.Start, quarter.End));
+        var previousQuarter = DateUtilities.DateExtensions.GetPeriodRange(now, RetentionUnit.PeriodKind.LastSemester, -1);
+        Assert.Equal((new DateTime(2024, 1, 1), new DateTime(2024, 3, 31, 23, 59, 59)), (previousQuarter.Start, previousQuarter.End));
 
         var quarterHour = DateUtilities.DateExtensions.GetPeriodRange(now, RetentionUnit.PeriodKind.Last15Minutes);
         Assert.Equal((new DateTime(2024, 5, 20, 10, 30, 0), new DateTime(2024, 5, 20, 10, 44, 59)), (quarterHour.Start, quarterHour.End));
@@ -80,6 +96,8 @@ public class CalendarPeriodTests
         Assert.Matches("^2<-?\\d+><-?\\d+>2<-?\\d+>$", both);
         Assert.Matches("^2<-?\\d+>$", DateTimeHelpers.FormatHours(48));
         Assert.Equal("", new TimeSpan(0, 59, 0).ToDurationText());
+        // 004's copy writes its units as plain text: the rest of 50 hours is hours.
+        Assert.Equal("2 days 2 hours", DateUtilities.DateExtensions.FormatHoursAsDuration(50));
     }
 }
 

@@ -82,9 +82,9 @@ namespace CalendarUtilities
             {
                 //排除結束時間不為最大值  & 小於 基準時間 則不會發生
                 if (exclusiveUntil != System.DateTime.MaxValue && exclusiveUntil <= baseTime) return System.DateTime.MaxValue;
-                // Starts from the earlier calendar date of baseTime and lastCron, so a slot later
-                // on baseTime's own day is still found.
-                System.DateTime DateMoveNSomeTime = (baseTime < lastCron ? baseTime.Date : lastCron.Date);
+                // Starts from the later calendar date of baseTime and lastCron, at midnight, so a
+                // slot later on that day is still found.
+                System.DateTime DateMoveNSomeTime = (baseTime > lastCron ? baseTime.Date : lastCron.Date);
                 int n = 0;
                 // Scans at most nine days, n from 0 to 8 inclusive; the first pass may consume its
                 // match by stepping back a day, so this span still reaches every listed weekday at
@@ -256,10 +256,9 @@ namespace CalendarUtilities
                         59,
                         59);
                     p.Start = p.Start.AddMonths(3 * offset);
-                    // AddMonths clamps the day, so moving a quarter End of Jun 30 by one quarter
-                    // gives Sep 30 and from Mar 31 gives Jun 30; the End day is not recomputed for
-                    // the target quarter.
-                    p.End = p.End.AddMonths(3 * offset);
+                    // AddMonths clamps the day, so End is moved from the day after it, the 1st, and
+                    // stepped back: Mar 31 moved by one quarter gives Jun 30, Jun 30 gives Sep 30.
+                    p.End = p.End.AddDays(1).AddMonths(3 * offset).AddDays(-1);
                     break;
 
                 case PeriodTypes.PeriodUnit.Month:
@@ -273,7 +272,7 @@ namespace CalendarUtilities
                         59,
                         59);
                     p.Start = p.Start.AddMonths(offset);
-                    p.End = p.End.AddMonths(offset);
+                    p.End = p.End.AddDays(1).AddMonths(offset).AddDays(-1);
                     break;
 
                 case PeriodTypes.PeriodUnit.Day:

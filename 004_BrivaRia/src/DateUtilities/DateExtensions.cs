@@ -225,13 +225,13 @@ namespace DateUtilities
                     due.Start = new DateTime(now.Year, (now.Month - 1) / 3 * 3 + 1, 1, 0, 0, 0);
                     due.End = new DateTime(now.Year, (now.Month - 1) / 3 * 3 + 3, DateTime.DaysInMonth(now.Year, (now.Month - 1) / 3 * 3 + 3), 23, 59, 59);
                     due.Start = due.Start.AddMonths(3 * plus);
-                    due.End = due.End.AddMonths(3 * plus);
+                    due.End = due.End.AddDays(1).AddMonths(3 * plus).AddDays(-1);
                     break;
                 case RetentionUnit.PeriodKind.LastMonth:
                     due.Start = new DateTime(now.Year, now.Month, 1, 0, 0, 0);
                     due.End = new DateTime(now.Year, now.Month, DateTime.DaysInMonth(now.Year, now.Month), 23, 59, 59);
                     due.Start = due.Start.AddMonths(plus);
-                    due.End = due.End.AddMonths(plus);
+                    due.End = due.End.AddDays(1).AddMonths(plus).AddDays(-1);
                     break;
                 case RetentionUnit.PeriodKind.LastWeek:
                     due.Start = StartOfCurrentWeek(now);
@@ -396,11 +396,11 @@ namespace DateUtilities
             }
             if (md == 1)
             {
-                sm = "1 min";
+                sm = "1 hour";
             }
             else if (md > 1)
             {
-                sm = $"{md} mins";
+                sm = $"{md} hours";
             }
 
             // A single space is inserted only when both parts are present. Zero hours gives an

@@ -223,15 +223,15 @@ namespace App.Calendar
                     range.Created = new DateTime(date.Year, (date.Month - 1) / 3 * 3 + 1, 1, 0, 0, 0);
                     range.Expires = new DateTime(date.Year, (date.Month - 1) / 3 * 3 + 3, DateTime.DaysInMonth(date.Year, (date.Month - 1) / 3 * 3 + 3), 23, 59, 59);
                     range.Created = range.Created.AddMonths(3 * shift);
-                    range.Expires = range.Expires.AddMonths(3 * shift);
+                    range.Expires = range.Expires.AddDays(1).AddMonths(3 * shift).AddDays(-1);
                     break;
                 case PeriodKinds.PeriodKind.Month:
                     range.Created = new DateTime(date.Year, date.Month, 1, 0, 0, 0);
                     range.Expires = new DateTime(date.Year, date.Month, DateTime.DaysInMonth(date.Year, date.Month), 23, 59, 59);
-                    // AddMonths clamps to the last valid day, so a shifted month-end such as 31
-                    // January plus one month lands on 28 or 29 February, not on the true last day.
+                    // AddMonths clamps to the last valid day, so the end is shifted from the day
+                    // after it, the 1st, and then stepped back to the true last day.
                     range.Created = range.Created.AddMonths(shift);
-                    range.Expires = range.Expires.AddMonths(shift);
+                    range.Expires = range.Expires.AddDays(1).AddMonths(shift).AddDays(-1);
                     break;
                 case PeriodKinds.PeriodKind.Week:
                     // The week start follows CultureInfo.CurrentCulture, so the bounds depend on
