@@ -135,6 +135,15 @@ public class DateTimeOffsetTests
         Assert.Equal("2024-03-05 07:00", DateTimeOffsetFormatting.DateTimeOffsetExtensions.FormatShiftedByMinutes(Noon, -300, "yyyy-MM-dd HH:mm"));
         Assert.Equal(TimeSpan.FromMinutes(330), DateTimeOffsetFormatting.DateTimeOffsetExtensions.ConvertToTimeZone(Noon, "Asia/Kolkata").Offset);
         Assert.Throws<TimeZoneNotFoundException>(() => DateTimeOffsetFormatting.DateTimeOffsetExtensions.ConvertToTimeZone(Noon, "No/Such_Zone"));
+        Assert.Equal(202403, DateTimeOffsetFormatting.DateTimeOffsetExtensions.ToYearMonthKey(Noon));
+        // The relative day count is positive in the past: one day back is yesterday, one ahead
+        // tomorrow, and more than one ahead is a count of days ahead.
+        var now = DateTimeOffset.Now;
+        Assert.Equal("Yesterday ", DateTimeOffsetFormatting.DateTimeOffsetExtensions.ToRelativeTime(now.AddHours(-25), false, 0));
+        Assert.Equal("Tomorrow ", DateTimeOffsetFormatting.DateTimeOffsetExtensions.ToRelativeTime(now.AddHours(25), false, 0));
+        Assert.Equal("in 3 days", DateTimeOffsetFormatting.DateTimeOffsetExtensions.ToRelativeTime(now.AddDays(3.5), false, 0));
+        Assert.Equal("Yesterday ", DateTimeOffsetFormatting.DateTimeOffsetExtensions.ToRelativeTimeWithFormat(now.AddHours(-25), false, "UTC"));
+        Assert.Equal("Tomorrow ", DateTimeOffsetFormatting.DateTimeOffsetExtensions.ToRelativeTimeWithFormat(now.AddHours(25), false, "UTC"));
     }
 
     [Fact]

@@ -34,17 +34,17 @@ namespace DateTimeOffsetFormatting {
 			// gives 1 and 1.9 days ahead gives -1.
 			int days = (int)(System.DateTimeOffset.Now.UtcDateTime - value.UtcDateTime).TotalDays;
 			if( days< -1) {
-				string prefix = "";
+				string prefix = "in ";
 				int count = -days;
 				result = prefix
 					+ count.ToString()
-					+ " days ago";
+					+ " days";
 			} else if( days== -1) {
-				result = value.FormatShiftedByMinutes (offsetMinutes, "'Yesterday'") + " ";
+				result = value.FormatShiftedByMinutes (offsetMinutes, "'Tomorrow'") + " ";
 			} else if( days== 0) {
 				result = value.FormatShiftedByMinutes (offsetMinutes, "'Today'") + (includeAt ? "[ at ]" : "");
 			} else if( days== 1) {
-				result = value.FormatShiftedByMinutes (offsetMinutes, "'Tomorrow'") + " ";
+				result = value.FormatShiftedByMinutes (offsetMinutes, "'Yesterday'") + " ";
 			} else if( days< 7) {
 				result = days.ToString() + "on ";
 			} else {
@@ -63,17 +63,17 @@ namespace DateTimeOffsetFormatting {
 			// in that zone.
 			int days = (int)(System.DateTimeOffset.Now.UtcDateTime - value.UtcDateTime).TotalDays;
 			if( days< -1) {
-				string prefix = "";
+				string prefix = "in ";
 				int count = -days;
 				result = prefix
 					+ count.ToString()
-					+ " days ago";
+					+ " days";
 			} else if( days== -1) {
-				result = value.FormatInTimeZone (timeZoneId, "'Yesterday'") + " ";
+				result = value.FormatInTimeZone (timeZoneId, "'Tomorrow'") + " ";
 			} else if( days== 0) {
 				result = value.FormatInTimeZone (timeZoneId, "'Today'") + (includeAt ? "[ at ]" : "");
 			} else if( days== 1) {
-				result = value.FormatInTimeZone (timeZoneId, "'Tomorrow'") + " ";
+				result = value.FormatInTimeZone (timeZoneId, "'Yesterday'") + " ";
 			} else if( days< 7) {
 				result = days.ToString() + "on ";
 			} else {
@@ -82,9 +82,9 @@ namespace DateTimeOffsetFormatting {
 			return result;
 		}
 		/// <summary>
-		/// The result is hour * 100 + minute in value's own offset, with no shift applied. For
-		/// example, 14:05 gives 1405.
+		/// The result is year * 100 + month in value's own offset, with no shift applied. For
+		/// example, March 2024 gives 202403.
 		/// </summary>
-		public static int ToYearMonthKey(this System.DateTimeOffset value) => value.Hour * 100 + value.Minute;
+		public static int ToYearMonthKey(this System.DateTimeOffset value) => value.Year * 100 + value.Month;
 	}
 }
