@@ -16,6 +16,10 @@ public class TextTests
         Assert.Matches("^[A-Z2-9]{4}-[A-Z2-9]{4}-[A-Z2-9]{4}$", Utilities.Text.StringExtensions.RandomGroupedCode(12, '-'));
         Assert.Matches("^[A-Z2-9]{4}~[A-Z2-9]{4}$", TextUtilities.StringExtensions.RandomGroupedKey(8, '~'));
         Assert.Equal("b", TextUtilities.StringExtensions.SubstringBefore("b.c", "."));
+        // A replacement that holds the search text is stepped over, and one that empties the end is
+        // not searched past.
+        Assert.Equal("a--b", TextUtilities.StringExtensions.ReplaceAll("a-b", "-", "--"));
+        Assert.Equal("a ", TextUtilities.StringExtensions.ReplaceWholeWord("a cat", "cat", ""));
         Assert.Equal("a<b", TextTransforms.TextHelper.ExtractValue("serialize}a&lt;b"));
         Assert.Null(TextTransforms.TextHelper.ExtractValue("&lt;x&gt;"));
         // Passes run in order: the newline placeholder becomes the one that the next passes yield too.

@@ -306,7 +306,7 @@ namespace TextUtilities
                 }
 
                 a = a.Substring(0, num) + strReplace + a.Substring(num + strFind.Length);
-                num++;
+                num += strFind.Length == 0 ? 1 : (strReplace == null ? 0 : strReplace.Length);
                 if (num >= a.Length)
                 {
                     break;
@@ -539,7 +539,7 @@ namespace TextUtilities
                     a = a.Substring(0, num) + strReplace + a.Substring(num + strFind.Length);
                 }
 
-                num = a.IndexOf(strFind, num + 1);
+                num = num + 1 <= a.Length ? a.IndexOf(strFind, num + 1) : -1;
             }
 
             return a;
