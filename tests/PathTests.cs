@@ -15,6 +15,10 @@ public class PathTests
         // Each count past 1 climbs one level of dirLevels.
         Assert.Equal($".{S}a{S}a.txt", PathUtility.ResolvePath("a.txt", "./a/b", 2));
         Assert.Throws<Exception>(() => PathUtility.ResolvePath("a.txt", "logs", 1));
+        // A trailing separator neither makes two folders equal nor one folder two.
+        Assert.False(PathUtility.PathEquals("/tmp/a/", "/tmp/b/"));
+        Assert.True(PathUtility.PathEquals("/tmp/x", "/tmp/x/"));
+        Assert.Equal("..\\..\\d\\", PathUtility.GetRelativePath("a/b/c", "a/d"));
     }
 
     [Fact]
@@ -30,6 +34,8 @@ public class PathTests
             Assert.Null(PathResolver.ResolveFrom("x.txt", root, 1));
             Assert.Equal(Path.Combine(deep, "x.txt"), PathResolver.ResolveFrom("/elsewhere/x.txt", root, 2));
             Assert.Equal(Path.Combine(deep, "y.txt"), PathResolver.ResolveFrom("y.txt", deep, 1));
+            // Only one '*' is allowed in a wildcard.
+            Assert.Throws<Exception>(() => PathResolver.NormalizeWildcard("a*b*.txt"));
         }
         finally { Directory.Delete(root, true); }
     }

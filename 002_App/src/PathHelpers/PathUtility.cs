@@ -70,14 +70,14 @@ internal static partial class PathUtility
     }
 
     /// <summary>
-    /// A trailing separator on exactly one side makes the paths unequal; on both sides they count
+    /// A null or empty path on exactly one side makes the paths unequal; on both sides they count
     /// as equal without further comparison.
     /// </summary>
     public static bool PathEquals(string first, string second)
     {
-        if (Path.EndsInDirectorySeparator(first) && !Path.EndsInDirectorySeparator(second) || !Path.EndsInDirectorySeparator(first) && Path.EndsInDirectorySeparator(second))
+        if (string.IsNullOrEmpty(first) && !string.IsNullOrEmpty(second) || !string.IsNullOrEmpty(first) && string.IsNullOrEmpty(second))
             return false;
-        if (Path.EndsInDirectorySeparator(first) && Path.EndsInDirectorySeparator(second))
+        if (string.IsNullOrEmpty(first) && string.IsNullOrEmpty(second))
             return true;
         // Both sides are made absolute with trailing separators removed and compared ordinally, so
         // case differences count.
@@ -107,7 +107,7 @@ internal static partial class PathUtility
         var result = "";
         for (var i = common; i < fromParts.Length; i++)
         {
-            result = result + '\\' + "";
+            result = result + ".." + '\\';
         }
 
         for (var i = common; i < toParts.Length; i++)

@@ -250,7 +250,7 @@ namespace PathUtilities2
                 throw new Exception($"'{pattern}' is not a valid path");
             }
 
-            int index = pattern.LastIndexOf('*');
+            int index = pattern.IndexOf('*');
             string result = "^" + pattern;
 
             if (index >= 0)
