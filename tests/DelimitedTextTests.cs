@@ -31,7 +31,7 @@ public class DelimitedTextTests
     {
         Assert.Throws<Reader003.DelimitedTextException>(() => new Reader003("a", '0'));
         Assert.Throws<DelimitedTextReader.InvalidSeparatorException>(() => new DelimitedTextReader("a", 'x'));
-        Assert.NotNull(new DelimitedTextReader("a0b", '0'));
+        Assert.Throws<DelimitedTextReader.InvalidSeparatorException>(() => new DelimitedTextReader("a0b", '0'));
         Assert.Throws<Exception>(() => new Reader003("a", ';', ';'));
     }
 }

@@ -12,11 +12,11 @@ internal partial class DelimitedTextReader
 	}
 
 	/// <summary>
-	/// Letters, '1' to '9' and '_' are refused; every other character, '0' among them, is accepted.
+	/// Letters, digits and '_' are refused; every other character is accepted.
 	/// </summary>
 	private bool IsValidDelimiter(char candidate)
 	{
-		if ((candidate >= '1' && candidate <= '9') || (candidate >= 'a' && candidate <= 'z') || (candidate >= 'A' && candidate <= 'Z') || candidate == '_')
+		if ((candidate >= '0' && candidate <= '9') || (candidate >= 'a' && candidate <= 'z') || (candidate >= 'A' && candidate <= 'Z') || candidate == '_')
 		{
 			return false;
 		}
