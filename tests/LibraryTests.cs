@@ -49,6 +49,8 @@ public class LibraryTests
         Assert.Equal("hi\n", ShellRunner.RunProcess("/bin/sh", "-c \"echo hi\"", true));
         var error = Assert.Throws<Exception>(() => ShellRunner.RunProcess("/bin/sh", "-c \"echo bad >&2\"", true));
         Assert.Equal("bad\n", error.Message);
+        // Output past a pipe's 64 KiB comes back whole.
+        Assert.Equal(100000, ShellRunner.RunProcess("/bin/sh", "-c \"printf %0100000d 0\"", true).Length);
     }
 
     class Box : NumericTextBox

@@ -52,7 +52,7 @@ namespace ProcessRunner
 
     internal static class ControlPropertyApplier
     {
-        public static readonly Action<Process> KY76vkbsvT = process => process.WaitForExit();
+        public static readonly Action<Process> KY76vkbsvT = process => process.Refresh();
         public static void QbnB6MLfNO(Process process, Action<Process> op) => op(process);
     }
 
