@@ -29,4 +29,21 @@ public class AesCipherTests
         Assert.Contains("8", error.Message);
         Assert.Throws<Exception>(() => AesCipher.Decrypt(key, new byte[32], new byte[16]));
     }
+
+    [Fact]
+    public void DecryptIntoABufferTooSmallForThePlaintextIsRefused()
+    {
+        AesCipher.GenerateKey(AesSettings.KeySize.Bits128, out byte[] key, out byte[] iv);
+        byte[] plain = System.Text.Encoding.UTF8.GetBytes("twenty bytes of text");
+        byte[] cipher = AesCipher.Encrypt(key, iv, plain);
+        Assert.Equal(32, cipher.Length);
+        // Room for 16 bytes is the ciphertext less one block, but padding took only 12 bytes.
+        Assert.Throws<ArgumentException>(() => AesCipher.Decrypt(key, iv, cipher, 0, 32, new byte[16], 0));
+        // -1 and -1 stand for the whole array, whose length the room is checked against.
+        Assert.Throws<ArgumentException>(() => AesCipher.Decrypt(key, iv, cipher, -1, -1, new byte[8], 0));
+        // Room for exactly the plaintext takes all of it.
+        byte[] output = new byte[20];
+        Assert.Equal(20, AesCipher.Decrypt(key, iv, cipher, -1, -1, output, 0));
+        Assert.Equal(plain, output);
+    }
 }

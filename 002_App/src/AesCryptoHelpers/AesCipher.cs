@@ -249,17 +249,17 @@ internal static class AesCipher
                 throw new ArgumentException("Offset and count had to be -1 or both > 0");
             }
 
+            if (offset == -1)
+            {
+                offset = 0;
+                count = cipherText.Length;
+            }
+            
             // Requires room for count minus 16 bytes after outIndex. Padding removes up to one
             // block from the plaintext.
             if (resultBuffer.Length - outIndex < count - 16)
             {
                 throw new ArgumentException("Output size will be greater than space on buffer . Provide a bigger buffer");
-            }
-            
-            if (offset == -1)
-            {
-                offset = 0;
-                count = cipherText.Length;
             }
             
             using var Aes = System.Security.Cryptography.Aes.Create();
@@ -280,10 +280,15 @@ internal static class AesCipher
                     // Each read fills only the space left after the bytes already written. Output
                     // lands at outIndex onward.
                     int bytesDecrypted = StreamBuffer.Read( resultBuffer, outIndex + totalBytesDecrypted, resultBuffer.Length - outIndex - totalBytesDecrypted );
-                    // The CryptoStream returns 0 only after the final block has been decrypted and
-                    // its padding removed.
+                    // The CryptoStream returns 0 after the final block has been decrypted and its
+                    // padding removed, or when the buffer is full; a byte still to come then means
+                    // the plaintext does not fit.
                     if (bytesDecrypted == 0)
                     {
+                        if (outIndex + totalBytesDecrypted == resultBuffer.Length && StreamBuffer.ReadByte() != -1)
+                        {
+                            throw new ArgumentException("Output size will be greater than space on buffer . Provide a bigger buffer");
+                        }
                         break; // Found all the data to decrypt
                     }
                     totalBytesDecrypted += bytesDecrypted;
