@@ -45,13 +45,13 @@ public class RemoteCallTests
     {
         var proxy = new OrigDllRemotingProxy(Info(OrigDllFixture.DllPath));
         byte[] reply = proxy.HandleRequest(Call("Swap", ("System.Int32", "3"), ("System.Int32", "5"), ("System.String", null)));
-        var resp = JsonConvert.DeserializeObject<FuncCallResp>(System.Text.Encoding.ASCII.GetString(reply));
+        var resp = JsonConvert.DeserializeObject<FuncCallResp>(System.Text.Encoding.UTF8.GetString(reply));
         Assert.Equal("null", resp.RetJson);
         Assert.Equal(new[] { "15", "\"5\"" }, resp.OutRetObjArray);
 
         // An out value of a value type arrives empty and comes back with the return.
         reply = proxy.HandleRequest(Call("Divide", ("System.Int32", "7"), ("System.Int32", "2"), ("System.Int32", null)));
-        resp = JsonConvert.DeserializeObject<FuncCallResp>(System.Text.Encoding.ASCII.GetString(reply));
+        resp = JsonConvert.DeserializeObject<FuncCallResp>(System.Text.Encoding.UTF8.GetString(reply));
         Assert.Equal(("3", "1"), (resp.RetJson, resp.OutRetObjArray.Single()));
     }
 
@@ -135,6 +135,54 @@ public class RemoteCallTests
     }
 
     [Fact]
+    public async Task AnAssemblyWhoseCopiedFolderEndsInASeparatorIsRemovedAndLoadedAgain()
+    {
+        string root = LoggingTests.NewFolder(), copy = Path.Combine(root, "copy");
+        OrigDllAssemblyInfo info = Info(OrigDllFixture.Build(Path.Combine(root, "bin")), copy + Path.DirectorySeparatorChar);
+        try
+        {
+            await OrigDllLoader.ActivateAssembliesAsync(new List<OrigDllAssemblyInfo> { info });
+            await OrigDllLoader.ActivateAssembliesAsync(new List<OrigDllAssemblyInfo>());
+            Assert.Empty(OrigDllLoader.ListListenerIds());
+            Assert.False(Directory.Exists(copy));
+
+            // Loaded again, it gets a new copy, not the dropped folder's record.
+            await OrigDllLoader.ActivateAssembliesAsync(new List<OrigDllAssemblyInfo> { info });
+            Assert.Single(OrigDllLoader.ListListenerIds());
+            Assert.True(File.Exists(Path.Combine(copy, "OrigLib.dll")));
+        }
+        finally
+        {
+            OrigDllLoader.ResetCache();
+        }
+    }
+
+    [Fact]
+    public async Task ATypeNameStaysWithTheLibraryStartedLastForIt()
+    {
+        var registry = new ProxyDllCache.ProxyDllRegistry();
+        OrigDllAssemblyInfo first = Info(OrigDllFixture.DllPath), second = Info(OrigDllFixture.DllPath), third = Info(OrigDllFixture.DllPath);
+        var typeNames = new List<string> { "OrigLib.Calc" };
+        try
+        {
+            var firstHost = await registry.StartProxyAsync(first);
+            await registry.StartProxyAsync(second);
+            await registry.StartProxyAsync(third);
+            // Dropping a stopped earlier library, or unregistering one, leaves the name to the third.
+            firstHost.durcyNdklR();
+            registry.RemoveAssemblyMappings(first);
+            registry.UnregisterAssembly(second);
+            Assert.Equal(typeNames, registry.FilterKnownTypeNames(typeNames));
+            registry.UnregisterAssembly(third);
+            Assert.Empty(registry.FilterKnownTypeNames(typeNames));
+        }
+        finally
+        {
+            registry.ClearAll();
+        }
+    }
+
+    [Fact]
     public async Task CallThroughTheServiceReachesTheActivatedAssembly()
     {
         OrigDllAssemblyInfo info = Info(OrigDllFixture.DllPath);
@@ -142,6 +190,8 @@ public class RemoteCallTests
         {
             await OrigDllLoader.ActivateAssembliesAsync(new List<OrigDllAssemblyInfo> { info });
             Assert.Equal("\"hello\"", (await Send(info, Call("EchoAsync", ("System.String", "\"hello\"")))).RetJson);
+            // Text beyond ASCII comes back as it was sent.
+            Assert.Equal("\"grüße, 世界\"", (await Send(info, Call("EchoAsync", ("System.String", "\"grüße, 世界\"")))).RetJson);
 
             // A method that throws answers with its message instead of a value.
             FuncCallResp failed = await Send(info, Call("Fail", ("System.String", "\"bad input\"")));

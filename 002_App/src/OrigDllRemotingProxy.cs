@@ -65,8 +65,7 @@ internal class OrigDllRemotingProxy : MarshalByRefObject {
             this.InvokeFunctionCall(fc)
         );
 
-        // ASCII turns any non-ASCII character in the JSON reply into '?', so callers only get
-        // exact text for ASCII payloads.
-        return Encoding.ASCII.GetBytes(fcrSerialized);
+        // UTF-8 keeps every character of the JSON reply, ASCII or not.
+        return Encoding.UTF8.GetBytes(fcrSerialized);
     }
 }

@@ -79,7 +79,7 @@ internal static class OrigDllLoader
 
     private static void RemoveLoadedAssembly(OrigDllAssemblyInfo assemblyInfo, bool removeCopiedFolder)
     {
-        string folderToLoadAssemblyFrom = assemblyInfo.GetFolderToLoadAssemblyFrom();
+        string folderToLoadAssemblyFrom = PathUtility.SplitPathSegments(assemblyInfo.GetFolderToLoadAssemblyFrom());
         MirrorCache.WatchedCache? copiedFolder = GetCopiedFolder(folderToLoadAssemblyFrom);
         if (copiedFolder == null)
         {

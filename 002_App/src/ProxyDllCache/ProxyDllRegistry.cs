@@ -77,6 +77,9 @@ namespace ProxyDllCache
                 AssemblyProxies.Remove(assemblyInfo.AssemblyGuid);
                 foreach (string typeName in assemblyInfo.TypeNames)
                 {
+                    // A name that a library started later took over stays with that library.
+                    if (assemblyGuidsByTypeName.TryGetValue(typeName, out Guid owner) && owner != assemblyInfo.AssemblyGuid)
+                        continue;
                     proxiesByTypeName.Remove(typeName);
                     assemblyGuidsByTypeName.Remove(typeName);
                 }
@@ -93,6 +96,9 @@ namespace ProxyDllCache
                 AssemblyProxies.Remove(assemblyInfo.AssemblyGuid);
                 foreach (string typeName in assemblyInfo.TypeNames)
                 {
+                    // A name that a library started later took over stays with that library.
+                    if (assemblyGuidsByTypeName.TryGetValue(typeName, out Guid owner) && owner != assemblyInfo.AssemblyGuid)
+                        continue;
                     proxiesByTypeName.Remove(typeName);
                     assemblyGuidsByTypeName.Remove(typeName);
                 }

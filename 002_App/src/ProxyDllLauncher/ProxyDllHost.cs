@@ -38,7 +38,7 @@ internal class ProxyDllHost
     {
         try
         {
-            return Encoding.ASCII.GetString(proxy.HandleRequest(request));
+            return Encoding.UTF8.GetString(proxy.HandleRequest(request));
         }
         catch (Exception ex)
         {
