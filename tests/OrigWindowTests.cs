@@ -133,6 +133,15 @@ public class OrigWindowTests : IDisposable
             Assert.True(RuntimeContext.TryAcquireLock(lockName, 0));
             RuntimeContext.ReleaseLock(lockName);
 
+            // Another program keeps the lock past the 15 seconds: its new save is not read, the
+            // error is shown, and its lock stays.
+            Assert.True(RuntimeContext.TryAcquireLock(lockName, 0));
+            File.SetLastWriteTime(ConfigPath, DateTime.Now.AddMinutes(2));
+            refresh.PerformClick();
+            Assert.Equal(CacheItemPolicy.Error, Level(form));
+            Assert.False(RuntimeContext.TryAcquireLock(lockName, 0));
+            RuntimeContext.ReleaseLock(lockName);
+
             // Another program saves an unreadable file: the error is shown and no lock is left.
             File.WriteAllText(ConfigPath, "{ not json");
             refresh.PerformClick();

@@ -187,9 +187,9 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
         #region ………………………… CheckConfigFileChanged ………………………………
 
         /// <summary>
-        /// Returns true when the file's save time matches the last one seen, and false after a
-        /// reload. First tries the lock with no wait. If that fails, it shows a notice while
-        /// waiting up to 15000 ms, which matches the 15 seconds in the message.
+        /// Returns true when the file's save time matches the last one seen or the lock could not
+        /// be had, and false after a reload. First tries the lock with no wait. If that fails, it
+        /// shows a notice while waiting up to 15000 ms, which matches the 15 seconds in the message.
         /// </summary>
         private bool CheckConfigFileChanged()
         {
@@ -197,8 +197,15 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
             if (!AppDataLocator.RuntimeContext.TryAcquireLock(ConfigFileLockName, 0))
             {
                 WaitNotice.ShowNotice($"設定檔正被其他程式使用，最多等待 {15} 秒...");
-                AppDataLocator.RuntimeContext.TryAcquireLock(ConfigFileLockName, 15000);
+                bool acquired = AppDataLocator.RuntimeContext.TryAcquireLock(ConfigFileLockName, 15000);
                 WaitNotice.CloseNotice();
+                // The other program still holds the lock: the file is not read, and its lock is
+                // left to it.
+                if (!acquired)
+                {
+                    ShowStatus(@"設定檔仍被其他程式使用，未能重新載入。", CacheItemPolicy.Error);
+                    return true;
+                }
             }
 
             DateTime saveTime = OrigDllComputerConfig.GetConfigFileSaveTime();
