@@ -28,7 +28,9 @@ public class LibraryTests
         var map = new LinkedConcurrentMap<int, string>();
         for (int i = 1; i <= 5; i++) map.AddOrReplace(i, "v" + i);
         Assert.Equal("v3", map.Get(3));
-        Assert.Throws<ArgumentException>(() => map.AddOrReplace(3, "again"));
+        // A present key gets the new value and gives back the old one.
+        Assert.Equal("v3", map.AddOrReplace(3, "again"));
+        Assert.Equal("again", map.Get(3));
         var seen = new List<int>();
         // Removing the current item and the next one still walks on to the rest.
         Assert.True(map.ForEach((key, value) => { seen.Add(key); if (key == 2) { map.Remove(2); map.Remove(3); } }));

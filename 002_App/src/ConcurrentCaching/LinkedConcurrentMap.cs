@@ -101,11 +101,6 @@ namespace ConcurrentCaching
 
 			lock (_lock)
 			{
-				if (_dictionary.ContainsKey(key))
-				{
-					throw new ArgumentException("Item already exists by key: " + key );
-				}
-
 				if (_dictionary.TryGetValue(key, out var node))
 				{
 					var oldValue = node.GetValue();
@@ -407,7 +402,9 @@ namespace ConcurrentCaching
 			lock (_lock)
 			{
 				// The head node is reused as the empty sentinel, and the dictionary is emptied
-				// under the same lock.
+				// under the same lock. Every other node is flagged as removed too, so a running walk
+				// stops at the node it holds.
+				for (var node = _head.Next; node != null; node = node.Next) node.SetSentinel(true);
 				_head.SetSentinel(true);
 				_head.SetValue(default(TValue));
 				_head.Previous = null;
