@@ -76,6 +76,11 @@ namespace OrigLib {
         var fromBytes = Assembly.Load(info.CreateProxyDll_IntoBytes(false, ProxySource));
         Assert.Equal("OrigLib", fromBytes.GetName().Name);
         Assert.NotNull(fromBytes.GetType("OrigLib.Proxy"));
+
+        // Forced to the original DLL, into bytes as into a file, a copied folder that holds no
+        // copy yet is not used.
+        var forced = NewInfo(copiedFolder: TempFolder());
+        Assert.NotNull(Assembly.Load(forced.CreateProxyDll_IntoBytes(true, ProxySource)).GetType("OrigLib.Proxy"));
     }
 
     [Fact]

@@ -164,7 +164,8 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.BusinessLogic {
             if (sourceCode == null)
                 sourceCode = this.GenerateProxyDllSourceCode(forceUseOrigDllInsteadOfCopiedDll);
 
-            string dllFilePath = this.GetOrigDllFilePathToLoad();
+            string dllFilePath =
+                forceUseOrigDllInsteadOfCopiedDll ? this.FileLocation : this.GetOrigDllFilePathToLoad();
 
             var folder = Path.GetDirectoryName(dllFilePath);
             if (File.Exists(Path.Combine(AppContext.BaseDirectory, "LanroVik.InstantRemoting.dll")) == false)
