@@ -93,6 +93,38 @@ public class LoggingTests
     }
 
     [Fact]
+    public void AsyncLoggerTakesABareFileNameAndLinesFromThreadsAtOnce()
+    {
+        // The logger is set up once per domain, so this one gets a domain of its own, whose
+        // current folder is a new one.
+        string folder = NewFolder(), current = Environment.CurrentDirectory;
+        AppDomain domain = AppDomain.CreateDomain("logger", null, AppDomain.CurrentDomain.SetupInformation);
+        try
+        {
+            Environment.CurrentDirectory = folder;
+            domain.DoCallBack(LogFromFourThreads);
+        }
+        finally
+        {
+            Environment.CurrentDirectory = current;
+            AppDomain.Unload(domain);
+        }
+        string[] lines = ReadLines(Path.Combine(folder, "bare.log"));
+        Assert.Equal(4 * 5000, lines.Length);
+        Assert.All(lines, line => Assert.Matches(@"^line \d+$", line));
+    }
+
+    // Without the background writer, each thread writes what it logs itself.
+    static void LogFromFourThreads()
+    {
+        if (!AsyncLogging.Logger.Initialize("bare.log", PeriodKinds.PeriodKind.None, false, 90, LogLevel.Verbose, withTimestamp: false, withLevel: false))
+            throw new InvalidOperationException("The logger did not start.");
+        var threads = Enumerable.Range(0, 4).Select(_ => new Thread(() => { for (int i = 0; i < 5000; i++) AsyncLogging.Logger.Log("line " + i); })).ToList();
+        threads.ForEach(thread => thread.Start());
+        threads.ForEach(thread => thread.Join());
+    }
+
+    [Fact]
     public void FileLogWriterDropsEntriesAboveItsMinimumLevel()
     {
         string path = Path.Combine(NewFolder(), "missing", "a.log");

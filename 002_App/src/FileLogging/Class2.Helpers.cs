@@ -14,6 +14,7 @@ internal static class DataPathJoiner
     public static readonly Func<string, string> DirectoryName = Path.GetDirectoryName;
     public static readonly Func<string, string> FileNameWithoutExtension = Path.GetFileNameWithoutExtension;
     public static readonly Func<string, string> Extension = Path.GetExtension;
+    public static readonly Func<string, string> FullPath = Path.GetFullPath;
 
     public static string Invoke(string path, Func<string, string> op) => op(path);
 }

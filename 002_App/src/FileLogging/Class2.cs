@@ -274,6 +274,8 @@ namespace AsyncLogging
                     return true;
                 }
 
+                // A bare file name lies in the current folder, which then names the log folder.
+                filePath = DataPathJoiner.Invoke(filePath, DataPathJoiner.FullPath);
                 basePath = filePath;
                 periodKind = period;
                 runInBackground = background;
@@ -487,10 +489,13 @@ namespace AsyncLogging
             {
                 queue.Enqueue(entry);
                 // Without a background loop, the queue is drained synchronously on the calling
-                // thread.
+                // thread, one thread at a time, as they share the writer.
                 if (!runInBackground)
                 {
-                    ProcessQueue();
+                    lock (queue)
+                    {
+                        ProcessQueue();
+                    }
                 }
             }
         }
