@@ -25,6 +25,17 @@ public class CalendarPeriodTests
     }
 
     [Fact]
+    public void DateTimeHelpersSingleDailyRunIsNeverInThePast()
+    {
+        // Runs once at 09:00 on Mondays and Wednesdays; 13 May 2024 is a Monday.
+        var start = new DateTime(2024, 5, 6, 9, 0, 0);
+        var days = new[] { DayOfWeek.Monday, DayOfWeek.Wednesday };
+        DateTime Next(DateTime from) => DateTimeHelpers.NextOccurrence(from, 0, 0, false, start, DateTime.MaxValue, new SortedList<TimeSpan, TimeSpan>(), days);
+        Assert.Equal(new DateTime(2024, 5, 13, 9, 0, 0), Next(new DateTime(2024, 5, 13, 8, 0, 0)));
+        Assert.Equal(new DateTime(2024, 5, 15, 9, 0, 0), Next(new DateTime(2024, 5, 13, 10, 0, 0)));
+    }
+
+    [Fact]
     public void CalendarUtilitiesWeekStartsOnTheCultureFirstDay()
     {
         var saved = CultureInfo.CurrentCulture;

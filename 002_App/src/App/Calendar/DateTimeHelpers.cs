@@ -102,8 +102,9 @@ namespace App.Calendar
 
                     if (!recurring)
                     {
+                        // On the day of from, start's time of day counts only if still ahead.
                         candidate = candidate + start.TimeOfDay;
-                        found = true;
+                        found = candidate > from;
                     }
                     else if (intervalMinutes > 0)
                     {
