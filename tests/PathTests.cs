@@ -19,6 +19,10 @@ public class PathTests
         Assert.False(PathUtility.PathEquals("/tmp/a/", "/tmp/b/"));
         Assert.True(PathUtility.PathEquals("/tmp/x", "/tmp/x/"));
         Assert.Equal("..\\..\\d\\", PathUtility.GetRelativePath("a/b/c", "a/d"));
+        // The parent and ancestors of an absolute or a nested path are taken from its own folders.
+        Assert.Equal($"{S}tmp{S}a{S}f.txt", PathUtility.ResolveParent($"{S}tmp{S}a{S}f.txt"));
+        Assert.Equal($"{S}tmp{S}f.txt", PathUtility.ResolveAncestor($"{S}tmp{S}a{S}f.txt", 2));
+        Assert.Equal($".{S}a{S}b{S}f.txt", PathUtility.ResolveParent($"a{S}b{S}f.txt"));
     }
 
     [Fact]

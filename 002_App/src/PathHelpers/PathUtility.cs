@@ -10,12 +10,12 @@ internal static partial class PathUtility
 {
     public static string ResolveAncestor(string path, int levels)
     {
-        return ResolvePath(path, Path.GetDirectoryName(path), levels);
+        return ResolvePath(path, Path.Combine(".", Path.GetDirectoryName(path)), levels);
     }
 
     public static string ResolveParent(string path)
     {
-        return ResolvePath(path, Path.GetDirectoryName(path), 1);
+        return ResolvePath(path, Path.Combine(".", Path.GetDirectoryName(path)), 1);
     }
 
     public static string ResolveFrom(string path, string dirLevels)
@@ -30,9 +30,9 @@ internal static partial class PathUtility
     public static string ResolvePath(string path, string dirLevels, int count)
     {
         path = Path.GetFileName(path);
-        // A relative level string such as "." or "..\\" is required; anything else is rejected
-        // before splitting.
-        if (!dirLevels.StartsWith('.'))
+        // A relative level string such as "." or "..\\", or a rooted folder, is required; anything
+        // else is rejected before splitting.
+        if (!dirLevels.StartsWith('.') && !Path.IsPathRooted(dirLevels))
             throw new Exception($"Dir levels { dirLevels } must start with '.', such as '.' or '.\\'!");
         // A trailing separator is added so the split ends with an empty segment, e.g. "..\\x"
         // becomes "..\\x\\".
@@ -184,7 +184,7 @@ internal static partial class PathUtility
 
     public static string NormalizePattern(string pattern)
     {
-        if (pattern == null && pattern == string.Empty)
+        if (pattern == null || pattern == string.Empty)
             throw new Exception("Path to convert can't be empty!");
         // Stars are swapped for spaces so the wildcard itself passes the invalid character check.
         if (ContainsInvalidFileNameChars(pattern.Replace('*', ' ')))
