@@ -126,9 +126,11 @@ namespace FolderSync
                 // A random GUID name keeps the probe file from colliding with existing files or
                 // with concurrent probes.
                 string fileName = System.IO.Path.Combine(path, Guid.NewGuid().ToString() + ".txt");
-                StreamWriter sw = new StreamWriter(fileName);
-                sw.Write("Write access test.");
-                sw.Close();
+                using (StreamWriter sw = new StreamWriter(fileName))
+                {
+                    sw.Write("Write access test.");
+                    sw.Close();
+                }
                 File.Delete(fileName);
                 return null;
             }
@@ -191,7 +193,7 @@ namespace FolderSync
             string baseTemporaryDownloadFolder = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
             if (!CanWriteTo(baseTemporaryDownloadFolder))
             {
-                baseTemporaryDownloadFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Assembly.GetEntryAssembly().GetCustomAttribute<AssemblyProductAttribute>().Product + Path.PathSeparator.ToString());
+                baseTemporaryDownloadFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Assembly.GetEntryAssembly().GetCustomAttribute<AssemblyProductAttribute>().Product + Path.DirectorySeparatorChar.ToString());
                 if (!CanWriteTo(baseTemporaryDownloadFolder))
                 {
                     throw new Exception("Could not write into the data folder " + baseTemporaryDownloadFolder + ".");
