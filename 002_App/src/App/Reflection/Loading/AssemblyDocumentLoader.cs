@@ -78,7 +78,9 @@ internal class AssemblyDocumentLoader
             if (LoadedAssembly == null)
             {
                 // The handler is attached before loading, so dependencies found during the load
-                // can be resolved.
+                // can be resolved; it is detached first, so a retry after a failed load does not
+                // attach it twice.
+                AppDomain.CurrentDomain.AssemblyResolve -= ResolveMissingAssembly;
                 AppDomain.CurrentDomain.AssemblyResolve +=
                     ResolveMissingAssembly;
                 LoadedAssembly = System.Reflection.Assembly.LoadFile(assemblyPath);
@@ -97,6 +99,7 @@ internal class AssemblyDocumentLoader
     {
         if (LoadedAssembly == null)
         {
+            AppDomain.CurrentDomain.AssemblyResolve -= ResolveMissingAssembly;
             AppDomain.CurrentDomain.AssemblyResolve += ResolveMissingAssembly;
             LoadedAssembly = System.Reflection.Assembly.LoadFile(assemblyPath);
         }
