@@ -20,6 +20,11 @@ public class TextTests
         // not searched past.
         Assert.Equal("a--b", TextUtilities.StringExtensions.ReplaceAll("a-b", "-", "--"));
         Assert.Equal("a ", TextUtilities.StringExtensions.ReplaceWholeWord("a cat", "cat", ""));
+        // An empty replacement skips no match; an empty or all-underscore name gives empty text; a
+        // replacement that holds the whole word is stepped over.
+        Assert.Equal("ab", TextUtilities.StringExtensions.ReplaceAll("a--b", "-", ""));
+        Assert.Equal(("", ""), (TextUtilities.StringExtensions.FromUnderscoredWords(""), TextUtilities.StringExtensions.FromUnderscoredWords("__")));
+        Assert.Equal("a big cat", TextUtilities.StringExtensions.ReplaceWholeWord("a cat", "cat", "big cat"));
         Assert.Equal("a<b", TextTransforms.TextHelper.ExtractValue("serialize}a&lt;b"));
         Assert.Null(TextTransforms.TextHelper.ExtractValue("&lt;x&gt;"));
         // Passes run in order: the newline placeholder becomes the one that the next passes yield too.

@@ -254,7 +254,8 @@ namespace TextUtilities
             while (true)
             {
                 num = a.IndexOf('_');
-                if (!isFirst || (isFirst && bCase))
+                // Text that is empty after trimming has no first letter to raise.
+                if (a.Length > 0 && (!isFirst || (isFirst && bCase)))
                 {
                     var c = char.ToUpper(a[0]);
                     a = c.ToString() + a.Substring(1);
@@ -537,6 +538,9 @@ namespace TextUtilities
                 if ((num == 0 || !IsWordChar(a[num - 1])) && ((num + strFind.Length == a.Length) || (!IsWordChar(a[num + strFind.Length]))))
                 {
                     a = a.Substring(0, num) + strReplace + a.Substring(num + strFind.Length);
+                    // The search goes on past the inserted text, so a replacement that holds the
+                    // word is not replaced again.
+                    num += (strReplace == null ? 0 : strReplace.Length) - 1;
                 }
 
                 num = num + 1 <= a.Length ? a.IndexOf(strFind, num + 1) : -1;
