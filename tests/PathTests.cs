@@ -36,6 +36,8 @@ public class PathTests
             Assert.Equal(Path.Combine(deep, "y.txt"), PathResolver.ResolveFrom("y.txt", deep, 1));
             // Only one '*' is allowed in a wildcard.
             Assert.Throws<Exception>(() => PathResolver.NormalizeWildcard("a*b*.txt"));
+            // Climbing out of an absolute base path keeps it absolute.
+            Assert.Equal(Path.Combine(root, "c", "x.txt"), PathResolver.ResolveInSearchPath(deep, Path.Combine("..", "..", "c", "x.txt")));
         }
         finally { Directory.Delete(root, true); }
     }

@@ -187,7 +187,9 @@ namespace PathUtilities2
                 return basePath + relativePath.TrimStart(new char[] { '/', '\\' });
             }
 
-            string[] baseSegments = basePath.Trim(new char[] { '/', '\\' }).Split(new char[] { '/', '\\' });
+            // Only the end is trimmed, so a leading root separator stays as an empty first segment
+            // and the result is as absolute as basePath.
+            string[] baseSegments = basePath.TrimEnd(new char[] { '/', '\\' }).Split(new char[] { '/', '\\' });
             // Only the directory part is split here, and the file name is added back at the end.
             string[] relativeSegments = Path.GetDirectoryName(relativePath).Trim(new char[] { '/', '\\' }).Split(new char[] { '/', '\\' });
 
@@ -200,8 +202,9 @@ namespace PathUtilities2
                 parentCount++;
             }
 
-            // At least one base segment must remain. For example, "C:\app\data" with
-            // "..\logs\x.txt" has a parent count of 1, which gives "C:\app\logs\x.txt".
+            // At least one base segment must remain (on Unix the root's empty one). For example,
+            // "C:\app\data" with "..\logs\x.txt" has a parent count of 1, which gives
+            // "C:\app\logs\x.txt".
             if (parentCount >= baseSegments.Length)
             {
                 throw new Exception($"'{relativePath}' is not a parent directory");
@@ -281,7 +284,8 @@ namespace PathUtilities2
             }
             else
             {
-                result = result + "$";
+                // A name without a star matches itself only: its dots are literal too.
+                result = result.Replace(".", "\\.") + "$";
             }
             return result;
         }
