@@ -15,6 +15,11 @@ public class LibraryTests
         Assert.Equal("int", typeof(int).MakeByRefType().ToAliasedName());
         Assert.Equal("object", typeof(object).ToAliasedName());
         Assert.Equal("System.Collections.Generic.Dictionary<System.String, System.Int32>", typeof(Dictionary<string, int>).GetCSharpTypeName());
+        // An array or by-ref type of a generic one keeps its arguments and rank, and a type nested
+        // in a generic one keeps its own name.
+        Assert.Equal("System.Collections.Generic.List<System.Int32>[,]", typeof(List<int>[,]).GetCSharpTypeName());
+        Assert.Equal("System.Collections.Generic.List<System.Int32>[]", typeof(List<int>[]).MakeByRefType().GetCSharpTypeName());
+        Assert.Equal("System.Collections.Generic.Dictionary<System.String, System.Int32>.KeyCollection", typeof(Dictionary<string, int>.KeyCollection).GetCSharpTypeName());
         Assert.Equal("Dictionary<System.String, List<System.Int32>>", typeof(Dictionary<string, List<int>>).ToReadableName());
         TypeNameExtensions.DescribeReturnType(typeof(LibraryTests).GetMethod(nameof(AsyncText)), out bool isStatic, out Type returnType, out bool isAsync, out Type resultType);
         Assert.Equal((true, typeof(Task<string>), true, typeof(string)), (isStatic, returnType, isAsync, resultType));

@@ -47,6 +47,16 @@ namespace App.TypeNames
             {
                 return (type.ToString(), true);
             }
+            // An array or by-ref type is named from its element type, so a generic element keeps
+            // its arguments; an array adds its rank, e.g. "...List<System.Int32>[,]".
+            if (type.IsArray)
+            {
+                return (GetCSharpTypeName(type.GetElementType()) + "[" + new string(',', type.GetArrayRank() - 1) + "]", true);
+            }
+            if (type.IsByRef)
+            {
+                return (GetCSharpTypeName(type.GetElementType()), true);
+            }
             // The false flag tells the caller that generic arguments still need rewriting.
             return (type.FullName.Split('&')[0], false);
         }
@@ -59,8 +69,8 @@ namespace App.TypeNames
             }
             var name = type.FullName.Split('&')[0];
             // FullName marks generic arity with a backtick, e.g.
-            // "System.Collections.Generic.List`1[...]"; everything from it on is replaced with
-            // C#-style angle brackets.
+            // "System.Collections.Generic.List`1[...]"; each such mark gets C#-style angle
+            // brackets below.
             var indexOfGenericTypeArguments = name.IndexOf('`');
             if (!type.IsGenericType && indexOfGenericTypeArguments < 0)
             {
@@ -70,11 +80,16 @@ namespace App.TypeNames
                 }
                 return name.Split('&')[0];
             }
-            name = name.Substring(0, indexOfGenericTypeArguments);
             // Arguments are rendered recursively, so List<Dictionary<string,int>> nests fully,
-            // though each argument keeps its namespace-qualified name.
-            var elements = type.GetGenericArguments().Select(GetCSharpTypeName);
-            name = name + $"<{string.Join(", ", elements)}>";
+            // though each argument keeps its namespace-qualified name. Each '+'-joined part of the
+            // name, a type and then the types nested in it, takes as many of them as its own "`n"
+            // counts, so "Dictionary`2+KeyCollection" gives "Dictionary<..., ...>.KeyCollection".
+            var elements = new Queue<string>(type.GetGenericArguments().Select(GetCSharpTypeName));
+            name = string.Join(".", name.Split('[')[0].Split('+').Select(part =>
+            {
+                var tick = part.IndexOf('`');
+                return tick < 0 ? part : part.Substring(0, tick) + $"<{string.Join(", ", Enumerable.Range(0, int.Parse(part.Substring(tick + 1))).Select(_ => elements.Dequeue()))}>";
+            }));
             return name;
         }
         public static void GetMethodReturnInfo(MethodInfo methodInfo, out bool isStatic, out Type returnType, out bool isAsync, out Type asyncResultType)
