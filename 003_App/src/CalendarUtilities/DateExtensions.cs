@@ -142,9 +142,10 @@ namespace CalendarUtilities
                                     DateMoveNSomeTime = baseTime;
                                 }
                                 //依據頻率規則區塊 取得第一個大於起始時間的時段
+                                // On a later day a slot at midnight itself counts too.
                                 foreach (var key in freqRuleTimeDict.Keys)
                                 {
-                                    if (key > DateMoveNSomeTime.TimeOfDay)
+                                    if (key > DateMoveNSomeTime.TimeOfDay || DateMoveNSomeTime.Date > baseTime.Date)
                                     {
                                         DateMNSTDateTime = DateMoveNSomeTime.Date;
                                         DateMoveNSomeTime = DateMNSTDateTime.Add(key);
