@@ -41,6 +41,9 @@ public class CalendarPeriodTests
             // A shifted quarter ends on its own last day: Jan..Mar ends on 31 March, not 30.
             var quarter = CalendarUtilities.DateExtensions.GetPeriodRange(new DateTime(2024, 5, 19), PeriodUnit.Quarter, -1);
             Assert.Equal((new DateTime(2024, 1, 1), new DateTime(2024, 3, 31, 23, 59, 59)), (quarter.Start, quarter.End));
+            // So does a shifted month: April moved by one is 1..31 May, not 1..30.
+            var may = CalendarUtilities.DateExtensions.GetPeriodRange(new DateTime(2024, 4, 10), PeriodUnit.Month, 1);
+            Assert.Equal((new DateTime(2024, 5, 1), new DateTime(2024, 5, 31, 23, 59, 59)), (may.Start, may.End));
 
             // Every 15 minutes on weekdays from Wednesday 10:07, last run on Monday: the search
             // starts on the later day, Wednesday.
@@ -144,6 +147,7 @@ public class DateTimeOffsetTests
         Assert.Equal("in 3 days", DateTimeOffsetFormatting.DateTimeOffsetExtensions.ToRelativeTime(now.AddDays(3.5), false, 0));
         Assert.Equal("Yesterday ", DateTimeOffsetFormatting.DateTimeOffsetExtensions.ToRelativeTimeWithFormat(now.AddHours(-25), false, "UTC"));
         Assert.Equal("Tomorrow ", DateTimeOffsetFormatting.DateTimeOffsetExtensions.ToRelativeTimeWithFormat(now.AddHours(25), false, "UTC"));
+        Assert.Equal("in 3 days", DateTimeOffsetFormatting.DateTimeOffsetExtensions.ToRelativeTimeWithFormat(now.AddDays(3.5), false, "UTC"));
     }
 
     [Fact]
