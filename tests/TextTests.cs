@@ -20,6 +20,10 @@ public class TextTests
         // not searched past.
         Assert.Equal("a--b", TextUtilities.StringExtensions.ReplaceAll("a-b", "-", "--"));
         Assert.Equal("a ", TextUtilities.StringExtensions.ReplaceWholeWord("a cat", "cat", ""));
+        // 004's copy steps past a replacement that holds the word as a whole word.
+        var whole = Task.Run(() => Utilities.Text.StringExtensions.ReplaceWholeWord("a cat, cat.", "cat", "big cat"));
+        Assert.True(whole.Wait(10000));
+        Assert.Equal("a big cat, big cat.", whole.Result);
         Assert.Equal("a<b", TextTransforms.TextHelper.ExtractValue("serialize}a&lt;b"));
         Assert.Null(TextTransforms.TextHelper.ExtractValue("&lt;x&gt;"));
         // Passes run in order: the newline placeholder becomes the one that the next passes yield too.

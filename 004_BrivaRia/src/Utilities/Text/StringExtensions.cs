@@ -567,10 +567,12 @@ namespace Utilities.Text
 				if ((num == 0 || !StringExtensions.IsWordChar(text[num - 1])) && (num + word.Length == text.Length || !StringExtensions.IsWordChar(text[num + word.Length])))
 				{
 					text = text.Substring(0, num) + replacement + text.Substring(num + word.Length);
+					// The search goes on past the inserted replacement, so a replacement that holds
+					// the word is not matched again.
+					num += string.IsNullOrEmpty(replacement) ? 0 : replacement.Length - 1;
 				}
-				// Searching restarts one past the match start, not past the replacement, so a
-				// replacement containing the word can be seen again; the bound check keeps IndexOf
-				// from being given a start beyond the text.
+				// Searching restarts one past the match start or the replacement's last char; the
+				// bound check keeps IndexOf from being given a start beyond the text.
 				num = num + 1 <= text.Length ? text.IndexOf(word, num + 1) : -1;
 			}
 			return text;
