@@ -51,6 +51,10 @@ public class LibraryTests
         Assert.Equal("bad\n", error.Message);
         // Output past a pipe's 64 KiB comes back whole.
         Assert.Equal(100000, ShellRunner.RunProcess("/bin/sh", "-c \"printf %0100000d 0\"", true).Length);
+        // So does error text past 64 KiB while the output is still being read.
+        var run = Task.Run(() => Assert.Throws<Exception>(() => ShellRunner.RunProcess("/bin/sh", "-c \"printf %0100000d 0 >&2; echo hi\"", true)));
+        Assert.True(run.Wait(30000));
+        Assert.Equal(100000, run.Result.Message.Length);
     }
 
     class Box : NumericTextBox

@@ -11,7 +11,7 @@ namespace ProcessRunner
         /// </summary>
         public static string RunProcess(string fileName,string arguments,bool waitForOutput = false)
         {
-            System.Diagnostics.Process process = new System.Diagnostics.Process();
+            using System.Diagnostics.Process process = new System.Diagnostics.Process();
             StreamWriterHelper.QbnB6MLfNO(b2MaY8v3q0NeF0wx2OX.QbnB6MLfNO(process,b2MaY8v3q0NeF0wx2OX.g6ovmccb33),fileName,StreamWriterHelper.c786F24o9P);
             StreamWriterHelper.QbnB6MLfNO(b2MaY8v3q0NeF0wx2OX.QbnB6MLfNO(process,b2MaY8v3q0NeF0wx2OX.g6ovmccb33),arguments,StreamWriterHelper.x1m6COvbVe);
             // Shell execution is on only when output is not awaited, because redirected streams
@@ -27,9 +27,11 @@ namespace ProcessRunner
             {
                 ControlPropertyApplier.QbnB6MLfNO(process,ControlPropertyApplier.KY76vkbsvT);
                 // Both streams are read to the end, so this call blocks until the program closes
-                // them.
+                // them. The error stream is read alongside the output, so a program that fills
+                // either one is never left waiting on the other.
+                System.Threading.Tasks.Task<string> errorRead = Ij7hPk66xp8mPTJbkbL.QbnB6MLfNO(process,Ij7hPk66xp8mPTJbkbL.UfO6Ao6Q7X).ReadToEndAsync();
                 string output = ExceptionFormatter.QbnB6MLfNO(Ij7hPk66xp8mPTJbkbL.QbnB6MLfNO(process,Ij7hPk66xp8mPTJbkbL.PGR6IEMV0h),ExceptionFormatter.YAt6yTJrIk);
-                string error = ExceptionFormatter.QbnB6MLfNO(Ij7hPk66xp8mPTJbkbL.QbnB6MLfNO(process,Ij7hPk66xp8mPTJbkbL.UfO6Ao6Q7X),ExceptionFormatter.YAt6yTJrIk);
+                string error = errorRead.Result;
                 // Output is returned only when the error stream passes this check. Otherwise the
                 // error text becomes the exception message.
                 if(FileQuery.QbnB6MLfNO(error,FileQuery.a6i6fkmQXm))
