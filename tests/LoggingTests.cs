@@ -69,6 +69,65 @@ public class LoggingTests
         Assert.Equal("", lines[3]);
     }
 
+    // RollingLogger keeps its settings for the process; these cases each start it afresh in an
+    // application domain of their own, with the folder given as "folder".
+    static void InOwnDomain(string folder, CrossAppDomainDelegate job)
+    {
+        var domain = AppDomain.CreateDomain("RollingLogger", null, AppDomain.CurrentDomain.SetupInformation);
+        try
+        {
+            domain.SetData("folder", folder);
+            domain.DoCallBack(job);
+        }
+        finally
+        {
+            AppDomain.Unload(domain);
+        }
+    }
+
+    [Fact]
+    public void RollingLoggerWithoutBufferingWritesEveryEntryFromManyThreads()
+    {
+        string folder = NewFolder();
+        InOwnDomain(folder, () =>
+        {
+            RollingLogger.Initialize(Path.Combine((string)AppDomain.CurrentDomain.GetData("folder"), "app.log"), RetentionUnit.PeriodKind.None, false);
+            var threads = Enumerable.Range(0, 8).Select(t => new Thread(() => { for (int i = 0; i < 500; i++) RollingLogger.Log("entry " + t); })).ToList();
+            threads.ForEach(thread => thread.Start());
+            threads.ForEach(thread => thread.Join());
+        });
+        string[] lines = ReadLines(Path.Combine(folder, "app.log"));
+        Assert.Equal(4000, lines.Length);
+        Assert.All(lines, line => Assert.Matches("\\[Message\\] entry \\d$", line));
+    }
+
+    [Fact]
+    public void RollingLoggerNamedWithoutFolderKeepsItsFilesInTheWorkingFolder()
+    {
+        string folder = NewFolder(), old = Path.Combine(folder, "app_old.log");
+        File.WriteAllText(old, "");
+        File.SetLastWriteTime(old, DateTime.Now.AddDays(-100));
+        string saved = Directory.GetCurrentDirectory();
+        try
+        {
+            InOwnDomain(folder, () =>
+            {
+                Directory.SetCurrentDirectory((string)AppDomain.CurrentDomain.GetData("folder"));
+                RollingLogger.Initialize("app.log", RetentionUnit.PeriodKind.None);
+                RollingLogger.Log("first");
+                // The background writer removes old files on its first pass.
+                for (int i = 0; i < 50 && File.Exists("app_old.log"); i++) Thread.Sleep(100);
+                RollingLogger.Shutdown();
+            });
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(saved);
+        }
+        Assert.False(File.Exists(old));
+        Assert.EndsWith("[Message] first", ReadLines(Path.Combine(folder, "app.log")).Single());
+    }
+
     [Fact]
     public void AsyncLoggerWritesTheDaysFileAndDropsEntriesAboveItsLevel()
     {

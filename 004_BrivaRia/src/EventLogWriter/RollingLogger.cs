@@ -16,6 +16,8 @@ namespace EventLogWriter
         private static bool hasFailed = false;
         // Prevents simultaneous initialization
         private static readonly SemaphoreSlim initLock = new SemaphoreSlim(1, 1);
+        // Lets one caller's thread at a time write the queue when buffering is off
+        private static readonly object flushLock = new object();
         // Store logs to be printed later
         private static readonly ConcurrentQueue<Sessions.SessionToken> pendingEntries = new();
         // Used to stop the background writer thread
@@ -61,8 +63,8 @@ namespace EventLogWriter
             {
                 // If it has been executed before, we don't want to execute it again.
                 if (isInitialized) return true;
-                // Member Initialization
-                logFileName = fileName;
+                // Member Initialization; a name without a folder lies in the working folder
+                logFileName = Path.GetFullPath(fileName);
                 // Settings are stored before validation, so a rejected call still leaves them
                 // changed while isInitialized stays false.
                 filePeriod = logFileSplit;
@@ -81,7 +83,7 @@ namespace EventLogWriter
                     throw new ArgumentException("Logger Split Name must be at the end of file name.");
                 }
                 // Initializing file and directory names
-                logDirectory = Path.GetDirectoryName(fileName);
+                logDirectory = Path.GetDirectoryName(logFileName);
                 // Creating the directory if it doesn't exist
                 if (!string.IsNullOrEmpty(logDirectory) && !Directory.Exists(logDirectory))
                 {
@@ -245,8 +247,17 @@ namespace EventLogWriter
             //print synchronously
             if (!isBufferedMode)
             {
-                // Without buffering, the caller's thread writes the queue straight away.
-                FlushQueue();
+                // Without buffering, the caller's thread writes the queue straight away, one
+                // caller at a time, and deletes old logs as the background loop would.
+                lock (flushLock)
+                {
+                    FlushQueue();
+                    if ((DateTime.Now - lastHousekeeping).TotalSeconds > 60)
+                    {
+                        DeleteOldLogs();
+                        lastHousekeeping = DateTime.Now;
+                    }
+                }
             }
         }
         // Pushing the log to the printing queue
