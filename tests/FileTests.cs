@@ -40,6 +40,9 @@ public class FileTests
         Assert.Equal("new", File.ReadAllText(target));
         // The replaced file goes to a Backup folder beside the destination.
         Assert.Equal("old", File.ReadAllText(Path.Combine(root, "Backup", "a.txt")));
+        // Replacing it again moves the replaced file over that backup.
+        FileManager.ReplaceFile(Write(Path.Combine(root, "in", "a.txt"), "new"), dest, true);
+        Assert.Equal(("new", "new"), (File.ReadAllText(target), File.ReadAllText(Path.Combine(root, "Backup", "a.txt"))));
 
         FileManager.DeletePath(target);
         Assert.False(File.Exists(target));

@@ -34,7 +34,9 @@ internal static class FileManager
 
                     string backupFilePath = PathUtil.ResolvePathInBase(Path.GetFileName(destinationFilePath), backupDirPath);
                     // The existing file must leave the destination before the move below, because
-                    // File.Move without overwrite throws when the target exists.
+                    // File.Move without overwrite throws when the target exists; for the same
+                    // reason an earlier backup of the same name makes way for this one.
+                    File.Delete(backupFilePath);
                     File.Move(destinationFilePath, backupFilePath);
                 }
                 else
