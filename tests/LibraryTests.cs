@@ -83,5 +83,10 @@ public class LibraryTests
         Assert.Equal(42L, box.LongValue());
         box.Text = "";
         Assert.Equal(0.0, box.DoubleValue());
+        // A lone point is no number either; a leading one starts the fraction.
+        box.Text = ".";
+        Assert.Equal((0.0, 0L), (box.DoubleValue(), box.LongValue()));
+        box.Text = ".5";
+        Assert.Equal(0.5, box.DoubleValue());
     }
 }

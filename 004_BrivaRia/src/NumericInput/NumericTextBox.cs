@@ -26,20 +26,23 @@ namespace NumericInput
 
 		public double DoubleValue()
 		{
-			// Empty text yields zero instead of a parse failure.
-			if (Text != string.Empty)
+			// Outer spaces and a trailing dot are stripped first, so "12." parses as 12 and ".5"
+			// as 0.5.
+			string text = Text.Trim(' ').TrimEnd('.');
+			// Empty text, or a lone dot, yields zero instead of a parse failure.
+			if (text != string.Empty)
 			{
-				// Outer dots and spaces are stripped first, so "12." parses as 12.
-				return double.Parse(Text.Trim(new char[2] { '.', ' ' }), CultureInfo.InvariantCulture);
+				return double.Parse(text, CultureInfo.InvariantCulture);
 			}
 			return 0.0;
 		}
 
 		public long LongValue()
 		{
-			if (Text != string.Empty)
+			string text = Text.Trim(new char[2] { '.', ' ' });
+			if (text != string.Empty)
 			{
-				return long.Parse(Text.Trim(new char[2] { '.', ' ' }), CultureInfo.InvariantCulture);
+				return long.Parse(text, CultureInfo.InvariantCulture);
 			}
 			return 0L;
 		}
