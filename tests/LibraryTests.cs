@@ -16,11 +16,18 @@ public class LibraryTests
         Assert.Equal("object", typeof(object).ToAliasedName());
         Assert.Equal("System.Collections.Generic.Dictionary<System.String, System.Int32>", typeof(Dictionary<string, int>).GetCSharpTypeName());
         Assert.Equal("Dictionary<System.String, List<System.Int32>>", typeof(Dictionary<string, List<int>>).ToReadableName());
+        // A class nested in a generic one is generic by its outer class only: its name has no tick.
+        Assert.Equal(typeof(Outer<int>.Inner).FullName, typeof(Outer<int>.Inner).ToReadableName());
+        // The type's own last dot, not one inside its argument list.
+        Assert.StartsWith("List`1[[System.Int32, mscorlib", typeof(List<int>).ToUnqualifiedName());
+        Assert.Equal("Int32[]", typeof(int[]).ToUnqualifiedName());
         TypeNameExtensions.DescribeReturnType(typeof(LibraryTests).GetMethod(nameof(AsyncText)), out bool isStatic, out Type returnType, out bool isAsync, out Type resultType);
         Assert.Equal((true, typeof(Task<string>), true, typeof(string)), (isStatic, returnType, isAsync, resultType));
     }
 
     public static async Task<string> AsyncText() => await Task.FromResult("");
+
+    class Outer<T> { public class Inner { } }
 
     [Fact]
     public async Task LinkedMapWalksWhileItemsAreRemoved()

@@ -31,9 +31,10 @@ namespace App.TypeNames
 		public static string ToUnqualifiedName(this global::System.Type type)
 		{
 			string fullName = type.FullName;
-			// Only the last '.' counts, so a namespace-qualified name such as "App.TypeNames.Foo"
-			// gives "Foo"; a name without a dot is returned as it stands.
-			int index = fullName.LastIndexOf('.');
+			// Only the last '.' before any generic argument list counts, so a namespace-qualified
+			// name such as "App.TypeNames.Foo" gives "Foo"; a name without a dot is returned as it
+			// stands.
+			int index = fullName.Split('[')[0].LastIndexOf('.');
 			if (index < 0)
 			{
 				return fullName;
@@ -73,9 +74,10 @@ namespace App.TypeNames
 				'&'
 			});
 			// A generic type definition's name carries "`n" with its parameter count, e.g.
-			// "List`1"; everything from the tick on is cut before the arguments are appended.
+			// "List`1"; everything from the tick on is cut before the arguments are appended. A
+			// class nested in a generic one has no tick of its own and is named as it stands.
 			int tick = name.IndexOf('`');
-			if (!type.IsGenericType && tick < 0)
+			if (!type.IsGenericType || tick < 0)
 			{
 				if (!type.IsArray)
 				{
