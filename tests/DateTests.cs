@@ -62,6 +62,11 @@ public class CalendarPeriodTests
         Assert.Equal((new DateTime(2024, 4, 1), new DateTime(2024, 6, 30, 23, 59, 59)), (quarter.Start, quarter.End));
         var previousQuarter = DateUtilities.DateExtensions.GetPeriodRange(now, RetentionUnit.PeriodKind.LastSemester, -1);
         Assert.Equal((new DateTime(2024, 1, 1), new DateTime(2024, 3, 31, 23, 59, 59)), (previousQuarter.Start, previousQuarter.End));
+        // Shifted months and quarters end on their own last day, not on one clamped from another month.
+        var afterApril = DateUtilities.DateExtensions.GetPeriodRange(new DateTime(2024, 4, 10), RetentionUnit.PeriodKind.LastMonth, -1);
+        var afterFebruary = DateUtilities.DateExtensions.GetPeriodRange(new DateTime(2023, 2, 10), RetentionUnit.PeriodKind.LastMonth, 1);
+        var afterSummer = DateUtilities.DateExtensions.GetPeriodRange(new DateTime(2024, 8, 10), RetentionUnit.PeriodKind.LastSemester, 1);
+        Assert.Equal((new DateTime(2024, 3, 31, 23, 59, 59), new DateTime(2023, 3, 31, 23, 59, 59), new DateTime(2024, 12, 31, 23, 59, 59)), (afterApril.End, afterFebruary.End, afterSummer.End));
 
         var quarterHour = DateUtilities.DateExtensions.GetPeriodRange(now, RetentionUnit.PeriodKind.Last15Minutes);
         Assert.Equal((new DateTime(2024, 5, 20, 10, 30, 0), new DateTime(2024, 5, 20, 10, 44, 59)), (quarterHour.Start, quarterHour.End));
@@ -86,6 +91,27 @@ public class CalendarPeriodTests
         Assert.Equal("in 3 days", today.AddDays(3).ToRelativeDescription(true, "UTC"));
         Assert.Equal("6 days ago", today.AddDays(-6).ToRelativeDescription(true, "UTC"));
         Assert.Equal(today.AddDays(-7).ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture), today.AddDays(-7).ToRelativeDescription(true, "UTC"));
+        // The day is the one in the zone the time is shown in, at either end of that day.
+        foreach (var (zone, hours) in new[] { ("Etc/GMT-12", 12), ("Etc/GMT+11", -11) })
+        {
+            DateTime zoneToday = DateTime.UtcNow.AddHours(hours).Date;
+            Assert.Equal("00:30 today", zoneToday.AddMinutes(30).AddHours(-hours).ToRelativeDescription(true, zone));
+            Assert.Equal("23:30 today", zoneToday.AddMinutes(23 * 60 + 30).AddHours(-hours).ToRelativeDescription(true, zone));
+        }
+    }
+
+    [Fact]
+    public void NextScheduledTimeIsAtOrAfterNow()
+    {
+        var weekdays = new[] { DayOfWeek.Wednesday, DayOfWeek.Thursday };
+        var wednesday = new DateTime(2024, 5, 22, 13, 0, 0);
+        // At the from date's time of day: 08:00 has passed on Wednesday, so Thursday's is next.
+        Assert.Equal(new DateTime(2024, 5, 23, 8, 0, 0), DateUtilities.DateExtensions.NextScheduledTime(
+            wednesday, 0, 0, false, new DateTime(2024, 5, 1, 8, 0, 0), DateTime.MaxValue, new SortedList<TimeSpan, TimeSpan>(), weekdays));
+        // At slots: after 12:00 on Wednesday, Thursday's first slot is midnight.
+        var slots = new SortedList<TimeSpan, TimeSpan> { { TimeSpan.Zero, TimeSpan.Zero }, { TimeSpan.FromHours(12), TimeSpan.Zero } };
+        Assert.Equal(new DateTime(2024, 5, 23), DateUtilities.DateExtensions.NextScheduledTime(
+            wednesday, 0, 0, true, DateTime.MinValue, DateTime.MaxValue, slots, weekdays));
     }
 
     [Fact]

@@ -85,9 +85,9 @@ namespace DateUtilities
                         if (!isRelative)
                         {
                             // Absolute mode runs at the from date's time of day on each matching
-                            // weekday.
+                            // weekday, today only if that time has not passed yet.
                             next = next + fromDate.TimeOfDay;
-                            found = true;
+                            found = next >= now;
                         }
                         // relative time
                         else if (ival > 0)
@@ -126,8 +126,9 @@ namespace DateUtilities
                             foreach (TimeSpan ts in timeslots.Keys)
                             {
                                 // Keys of a SortedList are in ascending order, so the first match
-                                // is the earliest remaining slot on that day.
-                                if (ts > next.TimeOfDay)
+                                // is the earliest remaining slot on that day; on a later day that
+                                // may be a slot at midnight.
+                                if (next.Date == now.Date ? ts > next.TimeOfDay : ts >= next.TimeOfDay)
                                 {
                                         var date = next.Date;
                                         next = date.Add(ts);
@@ -331,14 +332,14 @@ namespace DateUtilities
         }
 
         /// <summary>
-        /// The day difference is taken between local calendar dates, so 23:59 yesterday already
-        /// counts as one day ago.
+        /// The day difference is taken between calendar dates in tz, the zone the time is shown
+        /// in, so 23:59 yesterday already counts as one day ago.
         /// </summary>
         public static string ToRelativeDescription(this DateTime that, bool showDate, string tz)
         {
             string result = null;
-            DateTime today = DateTime.Now;
-            int days = (int)((today.Date - that.Date).TotalDays);
+            DateTime today = ToTimeZone(DateTime.UtcNow, tz);
+            int days = (int)((today.Date - ToTimeZone(that.ToUtc(), tz).Date).TotalDays);
 
             if (days < -1)
             {
