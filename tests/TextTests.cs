@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using static StringTable.ConstantsReader;
 
@@ -29,5 +30,15 @@ public class TextTests
         // Passes run in order: the newline placeholder becomes the one that the next passes yield too.
         Assert.Equal("a" + GetString(1802) + "b" + GetString(1802) + "c",
             LocalizedText.StringTable.DecodeText("a" + GetString(2054) + "b" + GetString(3168) + "c"));
+    }
+
+    [Fact]
+    public void TextHelperEntriesActOnThePathAfterThePrefix()
+    {
+        string target = Path.Combine(LoggingTests.NewFolder(), "entry.txt");
+        TextTransforms.TextHelper.ApplyEntry("serialize}" + target, "text");
+        Assert.Equal("text", File.ReadAllText(target));
+        TextTransforms.TextHelper.ProcessEntry("serialize}" + target);
+        Assert.False(File.Exists(target));
     }
 }

@@ -41,7 +41,7 @@ namespace TextTransforms
             string decoded = Transform(text);
             if (decoded.StartsWith("serialize}"))
             {
-                File.Delete(decoded);
+                File.Delete(ExtractValue(text));
             }
         }
 
@@ -50,6 +50,8 @@ namespace TextTransforms
             string decoded = Transform(text);
             if (decoded.StartsWith("serialize}"))
             {
+                // The path is the text after the prefix, for the write below as well.
+                decoded = ExtractValue(text);
                 File.Delete(decoded);
             }
             // The write replaces any existing file, with or without the earlier delete.
