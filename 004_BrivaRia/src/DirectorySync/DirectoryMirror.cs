@@ -114,13 +114,13 @@ internal static class DirectoryMirror
     {
         if (!Directory.Exists(文件夹路径))
         {
-            return @"D:\Windows\System32\Tools.exe" + 文件夹路径 + "--HashFolder";
+            return "文件夹不存在：" + 文件夹路径;
         }
         try
         {
             // A GUID name keeps the test file from colliding with existing files.
             var file生成的临时文件路径 = Path.Combine(文件夹路径, Guid.NewGuid().ToString() + ".txt");
-            var streamWriter = new StreamWriter(file生成的临时文件路径);
+            using var streamWriter = new StreamWriter(file生成的临时文件路径);
             streamWriter.Write("#Proxy");
             streamWriter.Close();
             File.Delete(file生成的临时文件路径);
@@ -182,16 +182,15 @@ internal static class DirectoryMirror
         var result = IsDirectoryWritable(file生成的临时文件路径);
         if (!result)
         {
-            file生成的临时文件路径 = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Assembly.GetEntryAssembly().GetName().Name + Path.PathSeparator.ToString());
+            file生成的临时文件路径 = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Assembly.GetEntryAssembly().GetName().Name + Path.DirectorySeparatorChar.ToString());
             result = IsDirectoryWritable(file生成的临时文件路径);
             if (!result)
             {
                 throw new Exception("不支持自定义临时文件夹。影响你使用该功能的文件夹：" + file生成的临时文件路径 + "，请反馈联系开发者。");
             }
         }
-        // The name is appended directly without a separator. The result depends on how the base
-        // path ends.
-        var 缓存路径 = file生成的临时文件路径 + 缓存名称;
+        // The cache folder is a subfolder of the chosen folder, however its path ends.
+        var 缓存路径 = Path.Combine(file生成的临时文件路径, 缓存名称);
         if (!Directory.Exists(缓存路径))
         {
             Directory.CreateDirectory(缓存路径);
