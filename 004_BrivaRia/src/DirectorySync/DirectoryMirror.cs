@@ -183,6 +183,9 @@ internal static class DirectoryMirror
         if (!result)
         {
             file生成的临时文件路径 = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Assembly.GetEntryAssembly().GetName().Name + Path.DirectorySeparatorChar.ToString());
+            // The program's folder under ApplicationData is made on first use, as the check below
+            // writes into it.
+            Directory.CreateDirectory(file生成的临时文件路径);
             result = IsDirectoryWritable(file生成的临时文件路径);
             if (!result)
             {
