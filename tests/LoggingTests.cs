@@ -38,7 +38,8 @@ public class LoggingTests
     [Fact]
     public void RegisteredTaskLogsIntoItsFolderAndRemovesOldFiles()
     {
-        // RollingLogger is set up once per process; this is the only test that starts it.
+        // RollingLogger is set up once per process; this is the only test that starts it in the
+        // tests' own domain.
         string folder = NewFolder(), old = Path.Combine(folder, "old.log"), recent = Path.Combine(folder, "recent.log");
         File.WriteAllText(old, "");
         File.SetLastWriteTime(old, DateTime.Now.AddDays(-61));
