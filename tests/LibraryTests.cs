@@ -21,11 +21,18 @@ public class LibraryTests
         Assert.Equal("System.Collections.Generic.List<System.Int32>[]", typeof(List<int>[]).MakeByRefType().GetCSharpTypeName());
         Assert.Equal("System.Collections.Generic.Dictionary<System.String, System.Int32>.KeyCollection", typeof(Dictionary<string, int>.KeyCollection).GetCSharpTypeName());
         Assert.Equal("Dictionary<System.String, List<System.Int32>>", typeof(Dictionary<string, List<int>>).ToReadableName());
+        // A class nested in a generic one is generic by its outer class only: its name has no tick.
+        Assert.Equal(typeof(Outer<int>.Inner).FullName, typeof(Outer<int>.Inner).ToReadableName());
+        // The type's own last dot, not one inside its argument list.
+        Assert.StartsWith("List`1[[System.Int32, mscorlib", typeof(List<int>).ToUnqualifiedName());
+        Assert.Equal("Int32[]", typeof(int[]).ToUnqualifiedName());
         TypeNameExtensions.DescribeReturnType(typeof(LibraryTests).GetMethod(nameof(AsyncText)), out bool isStatic, out Type returnType, out bool isAsync, out Type resultType);
         Assert.Equal((true, typeof(Task<string>), true, typeof(string)), (isStatic, returnType, isAsync, resultType));
     }
 
     public static async Task<string> AsyncText() => await Task.FromResult("");
+
+    class Outer<T> { public class Inner { } }
 
     [Fact]
     public async Task LinkedMapWalksWhileItemsAreRemoved()
@@ -58,6 +65,10 @@ public class LibraryTests
         Assert.Equal("bad\n", error.Message);
         // Output past a pipe's 64 KiB comes back whole.
         Assert.Equal(100000, ShellRunner.RunProcess("/bin/sh", "-c \"printf %0100000d 0\"", true).Length);
+        // So does error text past 64 KiB while the output is still being read.
+        var run = Task.Run(() => Assert.Throws<Exception>(() => ShellRunner.RunProcess("/bin/sh", "-c \"printf %0100000d 0 >&2; echo hi\"", true)));
+        Assert.True(run.Wait(30000));
+        Assert.Equal(100000, run.Result.Message.Length);
     }
 
     class Box : NumericTextBox
@@ -86,5 +97,10 @@ public class LibraryTests
         Assert.Equal(42L, box.LongValue());
         box.Text = "";
         Assert.Equal(0.0, box.DoubleValue());
+        // A lone point is no number either; a leading one starts the fraction.
+        box.Text = ".";
+        Assert.Equal((0.0, 0L), (box.DoubleValue(), box.LongValue()));
+        box.Text = ".5";
+        Assert.Equal(0.5, box.DoubleValue());
     }
 }

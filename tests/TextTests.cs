@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using static StringTable.ConstantsReader;
 
@@ -25,10 +26,24 @@ public class TextTests
         Assert.Equal("ab", TextUtilities.StringExtensions.ReplaceAll("a--b", "-", ""));
         Assert.Equal(("", ""), (TextUtilities.StringExtensions.FromUnderscoredWords(""), TextUtilities.StringExtensions.FromUnderscoredWords("__")));
         Assert.Equal("a big cat", TextUtilities.StringExtensions.ReplaceWholeWord("a cat", "cat", "big cat"));
+        // 004's copy steps past a replacement that holds the word as a whole word.
+        var whole = Task.Run(() => Utilities.Text.StringExtensions.ReplaceWholeWord("a cat, cat.", "cat", "big cat"));
+        Assert.True(whole.Wait(10000));
+        Assert.Equal("a big cat, big cat.", whole.Result);
         Assert.Equal("a<b", TextTransforms.TextHelper.ExtractValue("serialize}a&lt;b"));
         Assert.Null(TextTransforms.TextHelper.ExtractValue("&lt;x&gt;"));
         // Passes run in order: the newline placeholder becomes the one that the next passes yield too.
         Assert.Equal("a" + GetString(1802) + "b" + GetString(1802) + "c",
             LocalizedText.StringTable.DecodeText("a" + GetString(2054) + "b" + GetString(3168) + "c"));
+    }
+
+    [Fact]
+    public void TextHelperEntriesActOnThePathAfterThePrefix()
+    {
+        string target = Path.Combine(LoggingTests.NewFolder(), "entry.txt");
+        TextTransforms.TextHelper.ApplyEntry("serialize}" + target, "text");
+        Assert.Equal("text", File.ReadAllText(target));
+        TextTransforms.TextHelper.ProcessEntry("serialize}" + target);
+        Assert.False(File.Exists(target));
     }
 }
