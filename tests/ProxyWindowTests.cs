@@ -68,6 +68,31 @@ public class ProxyWindowTests : IDisposable
         timer.Start();
     }
 
+    // Types the path into the next file dialog the window opens and saves, then answers Yes to
+    // each box that follows, until the returned timer is disposed.
+    static System.Windows.Forms.Timer SaveAs(string path)
+    {
+        var timer = new System.Windows.Forms.Timer { Interval = 50 };
+        bool typed = false;
+        timer.Tick += (s, e) =>
+        {
+            Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => !(f is Main) && f.Visible);
+            if (box == null)
+                return;
+            if (!box.Controls.OfType<ComboBox>().Any())
+                box.DialogResult = DialogResult.Yes;
+            else if (!typed)
+            {
+                typed = true;
+                box.Controls.OfType<ComboBox>().Single(c => c.Text.EndsWith(".dll")).Text = path;
+                // Clicked after this tick, so that the timer can answer the boxes the click opens.
+                box.BeginInvoke((Action)box.AcceptButton.PerformClick);
+            }
+        };
+        timer.Start();
+        return timer;
+    }
+
     [Fact]
     public void SavesANewAccountAndRefusesAMalformedId()
     {
@@ -205,6 +230,29 @@ public class ProxyWindowTests : IDisposable
 
             Call(form, "OnReloadLinkClicked", null, null);
             Assert.Equal(LogLevels.LogLevel.Message, Level(form));
+        });
+    }
+
+    [Fact]
+    public void MovesAnAssemblyFileAndKeepsItWhenTheNewOneCannotBeWritten()
+    {
+        InWindow(form =>
+        {
+            string file = Path.Combine(dir, "a.dll"), busy = Path.Combine(dir, "busy.dll"), moved = Path.Combine(dir, "moved.dll");
+            // The chosen file is held open with no sharing, as by another program, so it cannot be written.
+            using (new FileStream(busy, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
+            using (SaveAs(busy))
+                Control<Button>(form, "helpButton").PerformClick();
+            Assert.Equal(LogLevels.LogLevel.Error, Level(form));
+            Assert.Equal("dll a", File.ReadAllText(file));
+            Assert.Equal(file, Saved().LanroVikAccountInfos[0].AssemblyInfos[0].FileLocation);
+
+            using (SaveAs(moved))
+                Control<Button>(form, "helpButton").PerformClick();
+            Assert.Equal(LogLevels.LogLevel.Message, Level(form));
+            Assert.False(File.Exists(file));
+            Assert.Equal("dll a", File.ReadAllText(moved));
+            Assert.Equal(moved, Saved().LanroVikAccountInfos[0].AssemblyInfos[0].FileLocation);
         });
     }
 

@@ -92,16 +92,14 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
 
 						try
 						{
-							// The bytes are read into memory before the source is deleted, so the
-							// copy can still be written afterwards. If the write fails, the source
-							// file is already gone.
+							// The copy is written before the source is deleted, so a failed write
+							// leaves the source file where it was.
 							var bytes = File.ReadAllBytes( config.FileLocation );
-							// The delete helper is given 2000 and 200 as arguments. The status
-							// message only says the save failed; it does not say that the original
-							// may have been removed.
-							FileHelpers.FileManager.DeleteFile( config.FileLocation , 2000 , 200 );
-																					
 							File.WriteAllBytes( dialog.FileName , bytes );
+							// The delete helper is given 2000 and 200 as arguments. The status
+							// message only says the save failed; if the delete fails, the copy
+							// has already been written.
+							FileHelpers.FileManager.DeleteFile( config.FileLocation , 2000 , 200 );
 						}
 						catch(Exception ex)
 						{
