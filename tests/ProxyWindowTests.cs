@@ -234,6 +234,36 @@ public class ProxyWindowTests : IDisposable
     }
 
     [Fact]
+    public void DeleteTestAndAssemblyActiveBoxShowTheirErrorsInTheStatusLine()
+    {
+        InWindow(form =>
+        {
+            // Delete with the add-new entry chosen: there is no account to delete.
+            Control<ComboBox>(form, "accountList").SelectedIndex = 2;
+            Answer(DialogResult.Yes);
+            Control<Button>(form, "deleteButton").PerformClick();
+            Assert.Equal(LogLevels.LogLevel.Error, Level(form));
+            Assert.Equal(2, Saved().LanroVikAccountInfos.Count);
+
+            // Test connection with a malformed account id.
+            Control<TextBox>(form, "accountIdBox").Text = "not a guid";
+            Call(form, "ShowStatus", "", LogLevels.LogLevel.Message);
+            Control<Button>(form, "testButton").PerformClick();
+            Assert.Equal(LogLevels.LogLevel.Error, Level(form));
+
+            // Switching off the active box of an account whose last assembly was removed.
+            Control<ComboBox>(form, "accountList").SelectedIndex = 1;
+            Answer(DialogResult.Yes);
+            Control<Button>(form, "moveDownButton").PerformClick();
+            Assert.Empty(Control<ComboBox>(form, "assemblyComboBox").Items);
+            Assert.Equal(LogLevels.LogLevel.Message, Level(form));
+            Answer(DialogResult.Yes);
+            Control<CheckBox>(form, "activeCheckBox").Checked = false;
+            Assert.Equal(LogLevels.LogLevel.Error, Level(form));
+        });
+    }
+
+    [Fact]
     public void MovesAnAssemblyFileAndKeepsItWhenTheNewOneCannotBeWritten()
     {
         InWindow(form =>

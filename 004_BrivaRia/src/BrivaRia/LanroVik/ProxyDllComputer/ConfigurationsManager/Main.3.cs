@@ -166,6 +166,10 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
 				this.LoadAccountList( );
 				this.ShowStatus( $"Account has been removed successfully ({message})." , LogLevels.LogLevel.Message );
 			}
+			catch( Exception ex )
+			{
+				this.ShowStatus( ex.ExceptionMessageUserFriendly( ) , LogLevels.LogLevel.Error );
+			}
 			finally
 			{
 				ServiceTasks.TaskRegistrar.RemoveFileQuietly( "AccountDelete" );

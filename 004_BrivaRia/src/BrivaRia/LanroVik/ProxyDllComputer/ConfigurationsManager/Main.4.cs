@@ -7,23 +7,23 @@ using BrivaRia.LanroVik.ProxyDll.BusinessLogic;
 namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager {
     public partial class Main : Form {
         /// <summary>
-        /// The client stays null if either factory throws, and the finally block still hands that
-        /// null client to the closer.
+        /// The client stays null if the account id is malformed or either factory throws, and the
+        /// finally block still hands that null client to the closer.
         /// </summary>
         private async void TestConnection() {
-            Guid? accountId = null;
-            if (PathComparer.Invoke(ExceptionFormatter.Invoke(accountIdBox, ExceptionFormatter.TextToken), "", PathComparer.Default)) {
-                accountId = new Guid(ExceptionFormatter.Invoke(accountIdBox, ExceptionFormatter.TextToken));
-            }
-
-            string apiKey = null;
-            if (apiKeyBox != null) {
-                apiKey = ExceptionFormatter.Invoke(apiKeyBox, ExceptionFormatter.TextToken);
-            }
-
             InstantRemotingClient client = null;
             try {
                 try {
+                    Guid? accountId = null;
+                    if (PathComparer.Invoke(ExceptionFormatter.Invoke(accountIdBox, ExceptionFormatter.TextToken), "", PathComparer.Default)) {
+                        accountId = new Guid(ExceptionFormatter.Invoke(accountIdBox, ExceptionFormatter.TextToken));
+                    }
+
+                    string apiKey = null;
+                    if (apiKeyBox != null) {
+                        apiKey = ExceptionFormatter.Invoke(apiKeyBox, ExceptionFormatter.TextToken);
+                    }
+
                     // With an account id, the account-specific factory is used with the API key,
                     // which is null when there is no key box. Without an id, the general factory
                     // is used.
@@ -119,6 +119,8 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager {
                 await config.Save();
                 lastConfigSaveTime = ProxyDllComputerConfig.GetConfigFileSaveTime();
                 ShowStatus(StringFormatter.Invoke(StringTable.ConstantsReader.GetString(-996371617 ^ -996359123), DirectoryChecks.Invoke(activeCheckBox, DirectoryChecks.Default) ? StringTable.ConstantsReader.GetString(-1059103058 ^ -716650749 ^ 362270217) : StringTable.ConstantsReader.GetString(-296704058 ^ -296685492), StringTable.ConstantsReader.GetString(-2097865687 ^ -2097865347), StringFormatter.Default), LogLevels.LogLevel.Message);
+            } catch (Exception ex) {
+                ShowStatus(ExceptionFormatter.Invoke(ex, ExceptionFormatter.MessageToken), LogLevels.LogLevel.Error);
             } finally {
                 ServiceTasks.TaskRegistrar.RemoveFileQuietly(StringTable.ConstantsReader.GetString(unchecked(923648438 + 523741834) ^ 1447393148));
             }
