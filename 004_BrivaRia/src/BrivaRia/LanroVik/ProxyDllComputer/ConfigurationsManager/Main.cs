@@ -77,7 +77,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             toolTip.SetToolTip(testButton, KeyString.AddSettingHint);
             toolTip.SetToolTip(moveDownButton, $"{KeyString.DeleteSettingHint}");
             toolTip.SetToolTip(helpButton, $"{KeyString.ApplySettingHint}");
-            toolTip.SetToolTip(moveDownButton, $"{KeyString.DeleteSettingHint}");
+            toolTip.SetToolTip(deleteButton, $"{KeyString.DeleteSettingHint}");
         }
         private void PositionMarker(object sender, EventArgs e)
         {
