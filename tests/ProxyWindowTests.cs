@@ -68,6 +68,31 @@ public class ProxyWindowTests : IDisposable
         timer.Start();
     }
 
+    // Types the path into the next file dialog the window opens and saves, then answers Yes to
+    // each box that follows, until the returned timer is disposed.
+    static System.Windows.Forms.Timer SaveAs(string path)
+    {
+        var timer = new System.Windows.Forms.Timer { Interval = 50 };
+        bool typed = false;
+        timer.Tick += (s, e) =>
+        {
+            Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => !(f is Main) && f.Visible);
+            if (box == null)
+                return;
+            if (!box.Controls.OfType<ComboBox>().Any())
+                box.DialogResult = DialogResult.Yes;
+            else if (!typed)
+            {
+                typed = true;
+                box.Controls.OfType<ComboBox>().Single(c => c.Text.EndsWith(".dll")).Text = path;
+                // Clicked after this tick, so that the timer can answer the boxes the click opens.
+                box.BeginInvoke((Action)box.AcceptButton.PerformClick);
+            }
+        };
+        timer.Start();
+        return timer;
+    }
+
     [Fact]
     public void SavesANewAccountAndRefusesAMalformedId()
     {
@@ -205,6 +230,59 @@ public class ProxyWindowTests : IDisposable
 
             Call(form, "OnReloadLinkClicked", null, null);
             Assert.Equal(LogLevels.LogLevel.Message, Level(form));
+        });
+    }
+
+    [Fact]
+    public void DeleteTestAndAssemblyActiveBoxShowTheirErrorsInTheStatusLine()
+    {
+        InWindow(form =>
+        {
+            // Delete with the add-new entry chosen: there is no account to delete.
+            Control<ComboBox>(form, "accountList").SelectedIndex = 2;
+            Answer(DialogResult.Yes);
+            Control<Button>(form, "deleteButton").PerformClick();
+            Assert.Equal(LogLevels.LogLevel.Error, Level(form));
+            Assert.Equal(2, Saved().LanroVikAccountInfos.Count);
+
+            // Test connection with a malformed account id.
+            Control<TextBox>(form, "accountIdBox").Text = "not a guid";
+            Call(form, "ShowStatus", "", LogLevels.LogLevel.Message);
+            Control<Button>(form, "testButton").PerformClick();
+            Assert.Equal(LogLevels.LogLevel.Error, Level(form));
+
+            // Switching off the active box of an account whose last assembly was removed.
+            Control<ComboBox>(form, "accountList").SelectedIndex = 1;
+            Answer(DialogResult.Yes);
+            Control<Button>(form, "moveDownButton").PerformClick();
+            Assert.Empty(Control<ComboBox>(form, "assemblyComboBox").Items);
+            Assert.Equal(LogLevels.LogLevel.Message, Level(form));
+            Answer(DialogResult.Yes);
+            Control<CheckBox>(form, "activeCheckBox").Checked = false;
+            Assert.Equal(LogLevels.LogLevel.Error, Level(form));
+        });
+    }
+
+    [Fact]
+    public void MovesAnAssemblyFileAndKeepsItWhenTheNewOneCannotBeWritten()
+    {
+        InWindow(form =>
+        {
+            string file = Path.Combine(dir, "a.dll"), busy = Path.Combine(dir, "busy.dll"), moved = Path.Combine(dir, "moved.dll");
+            // The chosen file is held open with no sharing, as by another program, so it cannot be written.
+            using (new FileStream(busy, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
+            using (SaveAs(busy))
+                Control<Button>(form, "helpButton").PerformClick();
+            Assert.Equal(LogLevels.LogLevel.Error, Level(form));
+            Assert.Equal("dll a", File.ReadAllText(file));
+            Assert.Equal(file, Saved().LanroVikAccountInfos[0].AssemblyInfos[0].FileLocation);
+
+            using (SaveAs(moved))
+                Control<Button>(form, "helpButton").PerformClick();
+            Assert.Equal(LogLevels.LogLevel.Message, Level(form));
+            Assert.False(File.Exists(file));
+            Assert.Equal("dll a", File.ReadAllText(moved));
+            Assert.Equal(moved, Saved().LanroVikAccountInfos[0].AssemblyInfos[0].FileLocation);
         });
     }
 
