@@ -61,6 +61,9 @@ public class CalendarPeriodTests
             var weekdays = new[] { DayOfWeek.Monday, DayOfWeek.Tuesday, DayOfWeek.Wednesday, DayOfWeek.Thursday, DayOfWeek.Friday };
             Assert.Equal(new DateTime(2024, 5, 22, 10, 15, 0), CalendarUtilities.DateExtensions.FindNextScheduledTime(
                 new DateTime(2024, 5, 22, 10, 7, 0), 15, 0, true, new DateTime(2024, 5, 20, 8, 0, 0), DateTime.MaxValue, new SortedList<TimeSpan, TimeSpan>(), weekdays));
+            // At the last run's time of day: 08:00 has passed on Wednesday, so Thursday's is next.
+            Assert.Equal(new DateTime(2024, 5, 23, 8, 0, 0), CalendarUtilities.DateExtensions.FindNextScheduledTime(
+                new DateTime(2024, 5, 22, 10, 7, 0), 0, 0, false, new DateTime(2024, 5, 20, 8, 0, 0), DateTime.MaxValue, new SortedList<TimeSpan, TimeSpan>(), weekdays));
         }
         finally
         {

@@ -25,6 +25,7 @@ public class TextTests
         // replacement that holds the whole word is stepped over.
         Assert.Equal("ab", TextUtilities.StringExtensions.ReplaceAll("a--b", "-", ""));
         Assert.Equal(("", ""), (TextUtilities.StringExtensions.FromUnderscoredWords(""), TextUtilities.StringExtensions.FromUnderscoredWords("__")));
+        Assert.Equal(("", ""), (Utilities.Text.StringExtensions.ToCamelCase(""), Utilities.Text.StringExtensions.ToCamelCase("__")));
         Assert.Equal("a big cat", TextUtilities.StringExtensions.ReplaceWholeWord("a cat", "cat", "big cat"));
         // 004's copy steps past a replacement that holds the word as a whole word.
         var whole = Task.Run(() => Utilities.Text.StringExtensions.ReplaceWholeWord("a cat, cat.", "cat", "big cat"));

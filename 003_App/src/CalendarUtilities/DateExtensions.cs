@@ -99,11 +99,12 @@ namespace CalendarUtilities
                         if (DateMoveNSomeTime.Date.DayOfWeek == DayOfWeek)
                         {
                             // When the interval/slot rules are off, the candidate reuses
-                            // lastCron's time of day on the matching weekday.
+                            // lastCron's time of day on the matching weekday, on baseTime's own
+                            // day only while that time is still ahead.
                             if (!atLeastNTimes)
                             {
                                 DateMoveNSomeTime = DateMoveNSomeTime.Add(lastCron.TimeOfDay);
-                                atLeastNTimesFlag = true;
+                                atLeastNTimesFlag = DateMoveNSomeTime > baseTime;
                             }
                             else if (num > 0)
                             {

@@ -247,7 +247,7 @@ namespace Utilities.Text
 			string str = "";
 			bool flag = true;
 			// Leading and trailing underscores are dropped first; text that is empty after
-			// trimming makes text[0] throw.
+			// trimming has no first letter to raise.
 			text = text.ToLower().Trim(new char[]
 			{
 				'_'
@@ -258,7 +258,7 @@ namespace Utilities.Text
 				num = text.IndexOf('_');
 				// The first segment is capitalized only when capitalizeFirst is set; every later
 				// segment always is.
-				if (!flag || flag && capitalizeFirst)
+				if (text.Length > 0 && (!flag || flag && capitalizeFirst))
 				{
 					char c = char.ToUpper(text[0]);
 					text = c.ToString() + text.Substring(1);
