@@ -194,6 +194,9 @@ namespace FolderSync
             if (!CanWriteTo(baseTemporaryDownloadFolder))
             {
                 baseTemporaryDownloadFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Assembly.GetEntryAssembly().GetCustomAttribute<AssemblyProductAttribute>().Product + Path.DirectorySeparatorChar.ToString());
+                // The product's folder under the application data folder is made on first use, as
+                // the check below writes into it.
+                Directory.CreateDirectory(baseTemporaryDownloadFolder);
                 if (!CanWriteTo(baseTemporaryDownloadFolder))
                 {
                     throw new Exception("Could not write into the data folder " + baseTemporaryDownloadFolder + ".");
