@@ -70,11 +70,11 @@ public class LoggingTests
         Assert.Equal("", lines[3]);
     }
 
-    // RollingLogger keeps its settings for the process; these cases each start it afresh in an
-    // application domain of their own, with the folder given as "folder".
+    // RollingLogger and the async logger keep their settings for the process; these cases each
+    // start one afresh in an application domain of their own, with the folder given as "folder".
     static void InOwnDomain(string folder, CrossAppDomainDelegate job)
     {
-        var domain = AppDomain.CreateDomain("RollingLogger", null, AppDomain.CurrentDomain.SetupInformation);
+        var domain = AppDomain.CreateDomain("logger", null, AppDomain.CurrentDomain.SetupInformation);
         try
         {
             domain.SetData("folder", folder);
@@ -158,16 +158,14 @@ public class LoggingTests
         // The logger is set up once per domain, so this one gets a domain of its own, whose
         // current folder is a new one.
         string folder = NewFolder(), current = Environment.CurrentDirectory;
-        AppDomain domain = AppDomain.CreateDomain("logger", null, AppDomain.CurrentDomain.SetupInformation);
         try
         {
             Environment.CurrentDirectory = folder;
-            domain.DoCallBack(LogFromFourThreads);
+            InOwnDomain(folder, LogFromFourThreads);
         }
         finally
         {
             Environment.CurrentDirectory = current;
-            AppDomain.Unload(domain);
         }
         string[] lines = ReadLines(Path.Combine(folder, "bare.log"));
         Assert.Equal(4 * 5000, lines.Length);
