@@ -121,11 +121,11 @@ namespace FolderSync
             {
                 return "The directory " + path + " does not exist.";
             }
+            // A random GUID name keeps the probe file from colliding with existing files or
+            // with concurrent probes.
+            string fileName = System.IO.Path.Combine(path, Guid.NewGuid().ToString() + ".txt");
             try
             {
-                // A random GUID name keeps the probe file from colliding with existing files or
-                // with concurrent probes.
-                string fileName = System.IO.Path.Combine(path, Guid.NewGuid().ToString() + ".txt");
                 using (StreamWriter sw = new StreamWriter(fileName))
                 {
                     sw.Write("Write access test.");
@@ -136,6 +136,8 @@ namespace FolderSync
             }
             catch (Exception ex)
             {
+                // A probe file made before the failure is removed where it can be.
+                try { File.Delete(fileName); } catch (Exception) { }
                 // Any failure, not only access errors, is reported as a message instead of thrown.
                 return string.Concat(new string[] { "Could not write into the directory ", path, ": ", ex.Message, "." });
             }
@@ -168,9 +170,9 @@ namespace FolderSync
         /// </summary>
         public static bool CanWriteTo(string path)
         {
+            string fileName = System.IO.Path.Combine(path, Guid.NewGuid().ToString() + ".txt");
             try
             {
-                string fileName = System.IO.Path.Combine(path, Guid.NewGuid().ToString() + ".txt");
                 // This returns false for a missing folder as well, since the write throws. The
                 // probe file is created and removed, so the folder is left unchanged.
                 File.WriteAllText(fileName, "Write access test.");
@@ -179,6 +181,8 @@ namespace FolderSync
             }
             catch (Exception)
             {
+                // A probe file made before the failure is removed where it can be.
+                try { File.Delete(fileName); } catch (Exception) { }
                 return false;
             }
         }

@@ -116,10 +116,10 @@ internal static class DirectoryMirror
         {
             return "文件夹不存在：" + 文件夹路径;
         }
+        // A GUID name keeps the test file from colliding with existing files.
+        var file生成的临时文件路径 = Path.Combine(文件夹路径, Guid.NewGuid().ToString() + ".txt");
         try
         {
-            // A GUID name keeps the test file from colliding with existing files.
-            var file生成的临时文件路径 = Path.Combine(文件夹路径, Guid.NewGuid().ToString() + ".txt");
             using var streamWriter = new StreamWriter(file生成的临时文件路径);
             streamWriter.Write("#Proxy");
             streamWriter.Close();
@@ -128,6 +128,8 @@ internal static class DirectoryMirror
         }
         catch (Exception ex)
         {
+            // A test file made before the failure is removed where it can be.
+            try { File.Delete(file生成的临时文件路径); } catch (Exception) { }
             return string.Concat(new[] { "文件夹哈希计算失败。\n", 文件夹路径, "\n错误信息：", ex.Message, "\n" });
         }
     }

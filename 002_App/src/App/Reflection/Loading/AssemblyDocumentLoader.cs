@@ -75,14 +75,12 @@ internal class AssemblyDocumentLoader
             }
 
             // Later calls reuse the first assembly even if a different path is passed.
+            // The handler is attached for this call only, so dependencies found during the load
+            // and the export can be resolved, and no loader stays on the process-wide event.
+            AppDomain.CurrentDomain.AssemblyResolve +=
+                ResolveMissingAssembly;
             if (LoadedAssembly == null)
             {
-                // The handler is attached before loading, so dependencies found during the load
-                // can be resolved; it is detached first, so a retry after a failed load does not
-                // attach it twice.
-                AppDomain.CurrentDomain.AssemblyResolve -= ResolveMissingAssembly;
-                AppDomain.CurrentDomain.AssemblyResolve +=
-                    ResolveMissingAssembly;
                 LoadedAssembly = System.Reflection.Assembly.LoadFile(assemblyPath);
             }
 
@@ -93,18 +91,28 @@ internal class AssemblyDocumentLoader
             Console.WriteLine(ex.Message + "\r\n" + ex.ToString());
             return null;
         }
+        finally
+        {
+            AppDomain.CurrentDomain.AssemblyResolve -= ResolveMissingAssembly;
+        }
     }
 
     public List<string> GetExportableTypeNames(string assemblyPath)
     {
-        if (LoadedAssembly == null)
+        AppDomain.CurrentDomain.AssemblyResolve += ResolveMissingAssembly;
+        try
+        {
+            if (LoadedAssembly == null)
+            {
+                LoadedAssembly = System.Reflection.Assembly.LoadFile(assemblyPath);
+            }
+
+            return TypeTextExporter.ListExportableTypeNames(LoadedAssembly);
+        }
+        finally
         {
             AppDomain.CurrentDomain.AssemblyResolve -= ResolveMissingAssembly;
-            AppDomain.CurrentDomain.AssemblyResolve += ResolveMissingAssembly;
-            LoadedAssembly = System.Reflection.Assembly.LoadFile(assemblyPath);
         }
-
-        return TypeTextExporter.ListExportableTypeNames(LoadedAssembly);
     }
 
     public AssemblyDocumentLoader()
