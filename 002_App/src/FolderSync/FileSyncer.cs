@@ -170,9 +170,10 @@ namespace FolderSync
         /// </summary>
         public static bool CanWriteTo(string path)
         {
-            string fileName = System.IO.Path.Combine(path, Guid.NewGuid().ToString() + ".txt");
+            string fileName = null;
             try
             {
+                fileName = System.IO.Path.Combine(path, Guid.NewGuid().ToString() + ".txt");
                 // This returns false for a missing folder as well, since the write throws. The
                 // probe file is created and removed, so the folder is left unchanged.
                 File.WriteAllText(fileName, "Write access test.");
