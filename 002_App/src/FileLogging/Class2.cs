@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
@@ -88,10 +89,10 @@ namespace FileLogging
             this.SetDateFormat(dateFormat);
             this.SetIncludeLevel(includeLevel);
             this.SetMinLevel(minLevel);
-            string text = DataPathJoiner.Invoke(filePath, DataPathJoiner.DirectoryName);
-            if (!FileSystemChecker.Invoke(text, FileSystemChecker.DirectoryExists))
+            string text = Path.GetDirectoryName(filePath);
+            if (!Directory.Exists(text))
             {
-                FolderCreator.Invoke(text, FolderCreator.CreateDirectory);
+                Directory.CreateDirectory(text);
             }
 
             this.writer = new StreamWriter(this.GetFilePath(), true, new UTF8Encoding(false));
@@ -111,14 +112,14 @@ namespace FileLogging
                 {
                     if (line == null)
                     {
-                        DirectoryMaker.Invoke(this.writer, DirectoryMaker.WriteEmptyLine);
+                        this.writer.WriteLine();
                     }
                     else
                     {
-                        ControlFontHelper.Invoke(this.writer, line, ControlFontHelper.WriteLineText);
+                        this.writer.WriteLine(line);
                     }
 
-                    DirectoryMaker.Invoke(this.writer, DirectoryMaker.Flush);
+                    this.writer.Flush();
                 }
                 catch
                 {
@@ -130,7 +131,7 @@ namespace FileLogging
                     }
 
                     retried = true;
-                    ThreadSleeper.Invoke(100, ThreadSleeper.Sleep);
+                    Thread.Sleep(100);
                     continue;
                 }
 
@@ -146,41 +147,35 @@ namespace FileLogging
             // minimum level.
             if (level <= this.GetMinLevel())
             {
-                message = NameAccessor.Invoke(message, NameAccessor.Trim);
+                message = message.Trim();
                 StringBuilder stringBuilder = new StringBuilder();
                 if (this.GetIncludeTimestamp())
                 {
-                    StringBuilder stringBuilder2 = stringBuilder;
-                    StringBuilder stringBuilder3 = stringBuilder2;
-                    AppendInterpolatedStringHandler handler = new AppendInterpolatedStringHandler(2, 1, stringBuilder2);
-                    ParameterTextAppender.Invoke(ref handler, StringResources.Labels.Get(344385580 ^ 344388390), ParameterTextAppender.AppendLiteral);
-                    string b2 = DateTextFormatter.Invoke(ref time, this.GetDateFormat(), DateTextFormatter.Format);
-                    ParameterTextAppender.Invoke(ref handler, b2, ParameterTextAppender.AppendFormatted);
-                    ParameterTextAppender.Invoke(ref handler, StringResources.Labels.Get(unchecked(-(294039247)) ^ -294041055), ParameterTextAppender.AppendLiteral);
-                    Polyfills.Polyfill.Append(stringBuilder3, ref handler);
+                    AppendInterpolatedStringHandler handler = new AppendInterpolatedStringHandler(2, 1, stringBuilder);
+                    handler.AppendLiteral(StringResources.Labels.Get(344385580 ^ 344388390));
+                    handler.AppendFormatted(time.ToString(this.GetDateFormat()));
+                    handler.AppendLiteral(StringResources.Labels.Get(unchecked(-(294039247)) ^ -294041055));
+                    Polyfills.Polyfill.Append(stringBuilder, ref handler);
                 }
 
                 if (this.GetIncludeLevel())
                 {
-                    StringBuilder stringBuilder2 = stringBuilder;
-                    StringBuilder stringBuilder4 = stringBuilder2;
-                    AppendInterpolatedStringHandler handler = new AppendInterpolatedStringHandler(2, 1, stringBuilder2);
-                    ParameterTextAppender.Invoke(ref handler, StringResources.Labels.Get(1943767742 ^ 1943769524), ParameterTextAppender.AppendLiteral);
+                    AppendInterpolatedStringHandler handler = new AppendInterpolatedStringHandler(2, 1, stringBuilder);
+                    handler.AppendLiteral(StringResources.Labels.Get(1943767742 ^ 1943769524));
                     // The level name is padded to 7 characters so the message text starts in the
                     // same column whatever the level.
-                    string b3 = StringPadder.Invoke(level.ToString(), 7, StringPadder.PadRight);
-                    ParameterTextAppender.Invoke(ref handler, b3, ParameterTextAppender.AppendFormatted);
-                    ParameterTextAppender.Invoke(ref handler, StringResources.Labels.Get(-16806839 ^ -16804007), ParameterTextAppender.AppendLiteral);
-                    Polyfills.Polyfill.Append(stringBuilder4, ref handler);
+                    handler.AppendFormatted(level.ToString().PadRight(7));
+                    handler.AppendLiteral(StringResources.Labels.Get(-16806839 ^ -16804007));
+                    Polyfills.Polyfill.Append(stringBuilder, ref handler);
                 }
 
                 // The prefix and separator are added only when a timestamp or level was written.
                 // Otherwise the trimmed message is written on its own.
-                if (LengthComparer.Invoke(stringBuilder, LengthComparer.Length) > 0)
+                if (stringBuilder.Length > 0)
                 {
-                    SeparatorWriter.Invoke(stringBuilder, StringResources.Labels.Get(unchecked(602361654 - -863731721) ^ 1466094633), SeparatorWriter.Append);
-                    SeparatorWriter.Invoke(stringBuilder, message, SeparatorWriter.Append);
-                    this.WriteLine(NameAccessor.Invoke(stringBuilder, NameAccessor.BuilderText));
+                    stringBuilder.Append(StringResources.Labels.Get(unchecked(602361654 - -863731721) ^ 1466094633));
+                    stringBuilder.Append(message);
+                    this.WriteLine(stringBuilder.ToString());
                     return;
                 }
 
@@ -201,9 +196,9 @@ namespace FileLogging
         /// </summary>
         public void Close()
         {
-            DirectoryMaker.Invoke(this.writer, DirectoryMaker.Flush);
-            DirectoryMaker.Invoke(this.writer, DirectoryMaker.Close);
-            DirectoryMaker.Invoke(this.writer, DirectoryMaker.Dispose);
+            this.writer.Flush();
+            this.writer.Close();
+            this.writer.Dispose();
             this.writer = null;
         }
     }
@@ -266,7 +261,7 @@ namespace AsyncLogging
         /// </summary>
         public static bool Initialize(string filePath, PeriodKinds.PeriodKind period = PeriodKinds.PeriodKind.AllRepeat, bool background = true, int retentionDays = 90, CacheItemPolicy level = CacheItemPolicy.Verbose, string periodFormat = "yyyy_MM_dd", bool withTimestamp = true, string timestampFormat = "yy-MM-dd HH:mm:ss", bool withLevel = true)
         {
-            DirectoryMaker.Invoke(initLock, DirectoryMaker.Wait);
+            initLock.Wait();
             try
             {
                 if (initialized)
@@ -275,7 +270,7 @@ namespace AsyncLogging
                 }
 
                 // A bare file name lies in the current folder, which then names the log folder.
-                filePath = DataPathJoiner.Invoke(filePath, DataPathJoiner.FullPath);
+                filePath = Path.GetFullPath(filePath);
                 basePath = filePath;
                 periodKind = period;
                 runInBackground = background;
@@ -284,29 +279,29 @@ namespace AsyncLogging
                 lineDateFormat = timestampFormat;
                 includeLevel = withLevel;
                 minLevel = level;
-                retention = DurationFactory.Invoke(retentionDays, DurationFactory.FromDays);
+                retention = TimeSpan.FromDays(retentionDays);
                 // Rejects a period longer than the retention window. Otherwise cleanup could
                 // delete files from periods that are still being logged to. The exception is
                 // caught below and turns into a false result.
-                if (periodKind != PeriodKinds.PeriodKind.None && TimeSpanComparer2.Invoke(App.Calendar.DateTimeHelpers.GetPeriodDuration(period), retention, TimeSpanComparer2.GreaterThan))
+                if (periodKind != PeriodKinds.PeriodKind.None && App.Calendar.DateTimeHelpers.GetPeriodDuration(period) > retention)
                 {
                     throw new ArgumentException(StringResources.Labels.Get(unchecked(-(294039247)) ^ -294041043));
                 }
 
-                logDirectory = DataPathJoiner.Invoke(filePath, DataPathJoiner.DirectoryName);
-                if (!FileSystemChecker.Invoke(logDirectory, FileSystemChecker.DirectoryExists))
+                logDirectory = Path.GetDirectoryName(filePath);
+                if (!Directory.Exists(logDirectory))
                 {
-                    FolderCreator.Invoke(logDirectory, FolderCreator.CreateDirectory);
+                    Directory.CreateDirectory(logDirectory);
                 }
 
-                logFileName = DataPathJoiner.Invoke(filePath, DataPathJoiner.FileNameWithoutExtension);
-                logExtension = DataPathJoiner.Invoke(filePath, DataPathJoiner.Extension);
+                logFileName = Path.GetFileNameWithoutExtension(filePath);
+                logExtension = Path.GetExtension(filePath);
                 // The first file is chosen from the current time. After that, ProcessQueue
                 // switches files per entry timestamp.
-                OpenWriterForDate(ClockProvider.Invoke(ClockProvider.Now));
+                OpenWriterForDate(System.DateTime.Now);
                 if (runInBackground)
                 {
-                    WorkItemQueuer.Invoke(new WaitCallback(BackgroundLoop), WorkItemQueuer.QueueUserWorkItem);
+                    ThreadPool.QueueUserWorkItem(new WaitCallback(BackgroundLoop));
                 }
 
                 initialized = true;
@@ -321,7 +316,7 @@ namespace AsyncLogging
             }
             finally
             {
-                LengthComparer.Invoke(initLock, LengthComparer.Release);
+                initLock.Release();
             }
         }
 
@@ -334,19 +329,19 @@ namespace AsyncLogging
         /// </summary>
         public static bool InitializeFromFolder(string fileName = null, string subFolder = null, PeriodKinds.PeriodKind period = PeriodKinds.PeriodKind.AllRepeat, bool background = true, int retentionDays = 90, CacheItemPolicy level = CacheItemPolicy.Verbose, string periodFormat = "yyyy_MM_dd", bool withTimestamp = true, string timestampFormat = "yy-MM-dd HH:mm:ss", bool withLevel = true)
         {
-            string text2 = NameAccessor.Invoke(AssemblyInfoReader.Invoke(AssemblyInfoReader.EntryAssembly), NameAccessor.Location);
-            string text3 = DataPathJoiner.Invoke(text2, DataPathJoiner.DirectoryName);
-            if (!FileSystemChecker.Invoke(subFolder, FileSystemChecker.IsNullOrEmpty))
+            string assemblyPath = Assembly.GetEntryAssembly().Location;
+            string folderPath = Path.GetDirectoryName(assemblyPath);
+            if (!string.IsNullOrEmpty(subFolder))
             {
-                text3 = PathCombiner.Invoke(text3, subFolder, PathCombiner.Combine);
+                folderPath = Path.Combine(folderPath, subFolder);
             }
 
-            if (FileSystemChecker.Invoke(fileName, FileSystemChecker.IsNullOrEmpty))
+            if (string.IsNullOrEmpty(fileName))
             {
-                fileName = MessageFormatter.Invoke(DataPathJoiner.Invoke(text2, DataPathJoiner.FileNameWithoutExtension), (period == PeriodKinds.PeriodKind.None) ? "" : StringResources.Labels.Get(514232062 << 1 ^ 1028458218), StringResources.Labels.Get(unchecked(-(1501921977)) ^ -1501927801), MessageFormatter.Concat);
+                fileName = string.Concat(Path.GetFileNameWithoutExtension(assemblyPath), (period == PeriodKinds.PeriodKind.None) ? "" : StringResources.Labels.Get(514232062 << 1 ^ 1028458218), StringResources.Labels.Get(unchecked(-(1501921977)) ^ -1501927801));
             }
 
-            return Initialize(PathCombiner.Invoke(text3, fileName, PathCombiner.Combine), period, background, retentionDays, level, periodFormat, withTimestamp, timestampFormat, withLevel);
+            return Initialize(Path.Combine(folderPath, fileName), period, background, retentionDays, level, periodFormat, withTimestamp, timestampFormat, withLevel);
         }
 
         
@@ -356,7 +351,7 @@ namespace AsyncLogging
         /// </summary>
         public static void Stop()
         {
-            DirectoryMaker.Invoke(cancellation, DirectoryMaker.Cancel);
+            cancellation.Cancel();
         }
 
         
@@ -390,19 +385,17 @@ namespace AsyncLogging
         /// </summary>
         private static void DeleteOldFiles()
         {
-            System.DateTime dateTime;
-            System.DateTime dateTime2 = DateArithmetic.Invoke(ClockProvider.Invoke(ClockProvider.Now), retention, DateArithmetic.Subtract);
-            dateTime = DayArithmetic.Invoke(ref dateTime2, -10.0, DayArithmetic.AddDays);
-            foreach (string item in FileLister.Invoke(logDirectory, MessageFormatter.Invoke(logFileName, StringResources.Labels.Get(-1787364083 >> 3 ^ -223427087), logExtension, MessageFormatter.Concat), FileLister.GetFiles))
+            System.DateTime cutoff = (System.DateTime.Now - retention).AddDays(-10.0);
+            foreach (string item in Directory.GetFiles(logDirectory, string.Concat(logFileName, StringResources.Labels.Get(-1787364083 >> 3 ^ -223427087), logExtension)))
             {
                 // The file currently open for writing is never deleted, whatever its age.
-                if (OrdinalComparer.Invoke(writer.GetFilePath(), item, OrdinalComparer.NotEquals) && DateComparer.Invoke(FileTimeReader.Invoke(new FileInfo(item), FileTimeReader.LastWriteTime), dateTime, DateComparer.LessThan))
+                if (writer.GetFilePath() != item && new FileInfo(item).LastWriteTime < cutoff)
                 {
                     // Delete errors are ignored, for example a file locked by another process.
                     // That file is tried again on the next cleanup.
                     try
                     {
-                        FileDeleter.Invoke(item, FileDeleter.Delete);
+                        File.Delete(item);
                     }
                     catch
                     {
@@ -427,7 +420,7 @@ namespace AsyncLogging
                     // An entry whose period differs from the open file closes that file and opens
                     // the matching one. The order of entries therefore decides how often files
                     // switch.
-                    if (OrdinalComparer.Invoke(text, writer.GetFilePath(), OrdinalComparer.NotEquals))
+                    if (text != writer.GetFilePath())
                     {
                         writer.Close();
                         OpenWriterForPath(text);
@@ -456,25 +449,25 @@ namespace AsyncLogging
         /// </summary>
         private static void BackgroundLoop(object state)
         {
-            while (!TokenSourceReader.Invoke(cancellation, TokenSourceReader.Token).IsCancellationRequested)
+            while (!cancellation.Token.IsCancellationRequested)
             {
                 ProcessQueue();
                 // lastCleanup starts at MinValue, so the first pass always cleans up. After that,
                 // cleanup runs at most once every 60 seconds.
-                TimeSpan timeSpan = DateDiffer.Invoke(ClockProvider.Invoke(ClockProvider.Now), lastCleanup, DateDiffer.Subtract);
+                TimeSpan timeSpan = System.DateTime.Now - lastCleanup;
                 if (timeSpan.TotalSeconds > 60.0)
                 {
                     DeleteOldFiles();
-                    lastCleanup = ClockProvider.Invoke(ClockProvider.Now);
+                    lastCleanup = System.DateTime.Now;
                 }
 
                 // Cancellation is checked again here so that Stop does not wait out another sleep.
-                if (TokenSourceReader.Invoke(cancellation, TokenSourceReader.Token).IsCancellationRequested)
+                if (cancellation.Token.IsCancellationRequested)
                 {
                     break;
                 }
 
-                ThreadSleeper.Invoke(100, ThreadSleeper.Sleep);
+                Thread.Sleep(100);
             }
         }
 
@@ -503,7 +496,7 @@ namespace AsyncLogging
         
         public static void Log(string message, CacheItemPolicy level = CacheItemPolicy.Message)
         {
-            Enqueue(new Caching.CacheEntry(ClockProvider.Invoke(ClockProvider.Now), message, level));
+            Enqueue(new Caching.CacheEntry(System.DateTime.Now, message, level));
         }
 
         
@@ -523,20 +516,20 @@ namespace AsyncLogging
         /// </summary>
         public static void LogException(System.Exception exception, string context = null, CacheItemPolicy level = CacheItemPolicy.Error)
         {
-            System.DateTime dateTime = ClockProvider.Invoke(ClockProvider.Now);
+            System.DateTime dateTime = System.DateTime.Now;
             DefaultInterpolatedStringHandler handler = new DefaultInterpolatedStringHandler(2, 4);
-            Appender.Invoke(ref handler, context != null ? PathCombiner.Invoke(NameAccessor.Invoke(SeparatorReplacer.Invoke(context, ' ', SeparatorReplacer.TrimEnd), NameAccessor.Trim), StringResources.Labels.Get(84068493 ^ 84071559), PathCombiner.Concat) : "", Appender.AppendFormatted);
-            Appender.Invoke(ref handler, NameAccessor.Invoke(exception, NameAccessor.ExceptionMessage), Appender.AppendFormatted);
-            Appender.Invoke(ref handler, InnerExceptionReader.Invoke(exception, InnerExceptionReader.InnerException) != null ? PathCombiner.Invoke(StringResources.Labels.Get(unchecked(-1942749704 + 708108718) ^ -1234648140), NameAccessor.Invoke(InnerExceptionReader.Invoke(exception, InnerExceptionReader.InnerException), NameAccessor.ExceptionMessage), PathCombiner.Concat) : "", Appender.AppendFormatted);
-            Appender.Invoke(ref handler, StringResources.Labels.Get(-2065369370 ^ -2065372428), Appender.AppendLiteral);
-            Appender.Invoke(ref handler, NameAccessor.Invoke(exception, NameAccessor.StackTrace), Appender.AppendFormatted);
-            Enqueue(new Caching.CacheEntry(dateTime, HandlerExtensions.Invoke(ref handler, HandlerExtensions.ToStringAndClear), level));
+            handler.AppendFormatted(context != null ? string.Concat(context.TrimEnd(' ').Trim(), StringResources.Labels.Get(84068493 ^ 84071559)) : "");
+            handler.AppendFormatted(exception.Message);
+            handler.AppendFormatted(exception.InnerException != null ? string.Concat(StringResources.Labels.Get(unchecked(-1942749704 + 708108718) ^ -1234648140), exception.InnerException.Message) : "");
+            handler.AppendLiteral(StringResources.Labels.Get(-2065369370 ^ -2065372428));
+            handler.AppendFormatted(exception.StackTrace);
+            Enqueue(new Caching.CacheEntry(dateTime, handler.ToStringAndClear(), level));
         }
 
         
         public static void LogError(string message)
         {
-            Enqueue(new Caching.CacheEntry(ClockProvider.Invoke(ClockProvider.Now), message, CacheItemPolicy.Error));
+            Enqueue(new Caching.CacheEntry(System.DateTime.Now, message, CacheItemPolicy.Error));
         }
     }
 }
@@ -551,7 +544,7 @@ namespace LogLevelHelpers
         /// </summary>
         public static CacheItemPolicy Max(CacheItemPolicy first, CacheItemPolicy second)
         {
-            return (CacheItemPolicy)MathHelper.Invoke((int)first, (int)second, MathHelper.Max);
+            return (CacheItemPolicy)Math.Max((int)first, (int)second);
         }
 
         /// <summary>
