@@ -24,25 +24,25 @@ internal static class MethodSignatureWriter {
         MethodInspector.TypeNameFormatter.Analyze(methodInfo, out bool isAnalyzed, out outerType, out isWrapped, out innerType);
         // Rejects a method whose return is a wrapper but whose analysis produced no outer type.
         // The non-short-circuit & means both operands are always evaluated.
-        if (TypeComparer.Compare(outerType, null, TypeComparer.FirstOperator) & isWrapped) {
+        if (outerType == null & isWrapped) {
             throw new Exception(StringResources.Labels.Get(2071924576 ^ 2071930260));
         }
-        string returnTypeName = MethodInspector.TypeNameFormatter.FormatTypeName(MemberAccessor.Get(methodInfo, MemberAccessor.ReturnType));
+        string returnTypeName = MethodInspector.TypeNameFormatter.FormatTypeName(methodInfo.ReturnType);
         // resultTypeName stays null when the analysis found no inner type. It is read only on the
         // wrapped branch below, which first checks innerType again.
         string resultTypeName = ((object)innerType != null) ? MethodInspector.TypeNameFormatter.FormatTypeName(innerType) : null;
         DefaultInterpolatedStringHandler handler = new DefaultInterpolatedStringHandler(17, 3);
-        Appender.Append(ref handler, StringResources.Labels.Get(281781895 ^ 281774603), Appender.Literal);
-        Appender.Append(ref handler, isWrapped ? StringResources.Labels.Get(unchecked(-(-1550937888)) ^ 1550926732) : "", Appender.Formatted);
-        Appender.Append(ref handler, returnTypeName, Appender.Formatted);
-        Appender.Append(ref handler, StringResources.Labels.Get(unchecked(-(-679288221)) ^ 679282315), Appender.Literal);
-        Appender.Append(ref handler, NameAccessor.Get(methodInfo, NameAccessor.MemberName), Appender.Formatted);
-        Appender.Append(ref handler, StringResources.Labels.Get(1406725782 ^ 1406714410), Appender.Literal);
+        handler.AppendLiteral(StringResources.Labels.Get(281781895 ^ 281774603));
+        handler.AppendFormatted(isWrapped ? StringResources.Labels.Get(unchecked(-(-1550937888)) ^ 1550926732) : "");
+        handler.AppendFormatted(returnTypeName);
+        handler.AppendLiteral(StringResources.Labels.Get(unchecked(-(-679288221)) ^ 679282315));
+        handler.AppendFormatted(methodInfo.Name);
+        handler.AppendLiteral(StringResources.Labels.Get(1406725782 ^ 1406714410));
         // The opening line goes out at member indentation, and the parameter list continues on the
         // same line.
-        StringBuilderExtensions.AppendIndentedLine(codeBuilder, HandlerExtensions.Finish(ref handler, HandlerExtensions.ToStringAndClear), IndentSize.Level.Member, 0);
+        StringBuilderExtensions.AppendIndentedLine(codeBuilder, handler.ToStringAndClear(), IndentSize.Level.Member, 0);
         bool isFirst = true;
-        ParameterInfo[] parameters = ParameterAccessor.Get(methodInfo, ParameterAccessor.Parameters);
+        ParameterInfo[] parameters = methodInfo.GetParameters();
         // Each parameter's formatted type name is cached here so the array-packing and copy-back
         // sections reuse the exact text that appeared in the signature. Add() throws if a
         // parameter appears twice.
@@ -54,15 +54,15 @@ internal static class MethodSignatureWriter {
             // A separator comes before every parameter except the first, so an empty parameter
             // list yields just the list terminator.
             if (!isFirst) {
-                SeparatorWriter.Append(codeBuilder, StringResources.Labels.Get(-277535334 ^ -277530186), SeparatorWriter.ListSeparator);
+                codeBuilder.Append(StringResources.Labels.Get(-277535334 ^ -277530186));
             }
             isFirst = false;
             string modifier;
             // A parameter is treated as ref or out only when its type is ByRef. The out check is
             // consulted only inside this branch, so an out flag on a non-ByRef type gets no
             // modifier.
-            if (DirectoryChecks.Check(MemberAccessor.Get(parameter, MemberAccessor.ParameterType), DirectoryChecks.IsByRef)) {
-                if (DirectoryChecks.Check(parameter, DirectoryChecks.IsOut)) {
+            if (parameter.ParameterType.IsByRef) {
+                if (parameter.IsOut) {
                     modifier = StringResources.Labels.Get(-1455591221 ^ -1455596529);
                 }
                 else {
@@ -73,73 +73,73 @@ internal static class MethodSignatureWriter {
             else {
                 modifier = "";
             }
-            string parameterTypeName = MethodInspector.TypeNameFormatter.FormatTypeName(MemberAccessor.Get(parameter, MemberAccessor.ParameterType));
+            string parameterTypeName = MethodInspector.TypeNameFormatter.FormatTypeName(parameter.ParameterType);
             // The handler writes straight into codeBuilder, so the modifier, type and name land
             // after any separator appended above.
             AppendInterpolatedStringHandler parameterHandler = new AppendInterpolatedStringHandler(2, 3, codeBuilder);
-            ParameterTextAppender.Append(ref parameterHandler, modifier, ParameterTextAppender.Formatted);
-            ParameterTextAppender.Append(ref parameterHandler, StringResources.Labels.Get(341239994 ^ 1898455065 ^ 1702810549), ParameterTextAppender.Literal);
-            ParameterTextAppender.Append(ref parameterHandler, parameterTypeName, ParameterTextAppender.Formatted);
-            ParameterTextAppender.Append(ref parameterHandler, StringResources.Labels.Get(-238400578 ^ -238399320), ParameterTextAppender.Literal);
-            ParameterTextAppender.Append(ref parameterHandler, NameAccessor.Get(parameter, NameAccessor.ParameterName), ParameterTextAppender.Formatted);
+            parameterHandler.AppendFormatted(modifier);
+            parameterHandler.AppendLiteral(StringResources.Labels.Get(341239994 ^ 1898455065 ^ 1702810549));
+            parameterHandler.AppendFormatted(parameterTypeName);
+            parameterHandler.AppendLiteral(StringResources.Labels.Get(-238400578 ^ -238399320));
+            parameterHandler.AppendFormatted(parameter.Name);
             Polyfills.Polyfill.Append(codeBuilder, ref parameterHandler);
             parameterTypeNames.Add(parameter, parameterTypeName);
         }
         // Closes the parameter list whether or not any parameters were written.
-        SeparatorWriter.Append(codeBuilder, StringResources.Labels.Get(8420053 ^ 1056130731 ^ 1047728290), SeparatorWriter.ListEnd);
+        codeBuilder.Append(StringResources.Labels.Get(8420053 ^ 1056130731 ^ 1047728290));
         StringBuilderExtensions.AppendLine(codeBuilder, StringResources.Labels.Get(1959193107 ^ 1959184113), IndentSize.Level.Member, 0);
         StringBuilderExtensions.AppendLine(codeBuilder, StringResources.Labels.Get(-411241161 << 1 ^ -822491514), IndentSize.Level.Body, 0);
         StringBuilderExtensions.AppendLine(codeBuilder, StringResources.Labels.Get(-1020383651 ^ -1020394817), IndentSize.Level.Body, 0);
         handler = new DefaultInterpolatedStringHandler(16, 2);
-        Appender.Append(ref handler, StringResources.Labels.Get(~921870350 ^ -921865509), Appender.Literal);
-        Appender.Append(ref handler, NameAccessor.Get(stubClassType, NameAccessor.NamespaceName), Appender.Formatted);
-        Appender.Append(ref handler, StringResources.Labels.Get(-1020383651 ^ -1020383725), Appender.Literal);
-        Appender.Append(ref handler, NameAccessor.Get(stubClassType, NameAccessor.MemberName), Appender.Formatted);
-        Appender.Append(ref handler, StringResources.Labels.Get(-1705511439 ^ 962425106 ^ -1559582293), Appender.Literal);
-        StringBuilderExtensions.AppendLine(codeBuilder, HandlerExtensions.Finish(ref handler, HandlerExtensions.ToStringAndClear), IndentSize.Level.Body, 4);
-        StringBuilderExtensions.AppendLine(codeBuilder, MessageFormatter.Concat(StringResources.Labels.Get(1418946232 ^ -1850309405 ^ -987377909), NameAccessor.Get(methodInfo, NameAccessor.MemberName), StringResources.Labels.Get(-1020383651 ^ -1020394731), MessageFormatter.ConcatThree), IndentSize.Level.Body, 4);
+        handler.AppendLiteral(StringResources.Labels.Get(~921870350 ^ -921865509));
+        handler.AppendFormatted(stubClassType.Namespace);
+        handler.AppendLiteral(StringResources.Labels.Get(-1020383651 ^ -1020383725));
+        handler.AppendFormatted(stubClassType.Name);
+        handler.AppendLiteral(StringResources.Labels.Get(-1705511439 ^ 962425106 ^ -1559582293));
+        StringBuilderExtensions.AppendLine(codeBuilder, handler.ToStringAndClear(), IndentSize.Level.Body, 4);
+        StringBuilderExtensions.AppendLine(codeBuilder, string.Concat(StringResources.Labels.Get(1418946232 ^ -1850309405 ^ -987377909), methodInfo.Name, StringResources.Labels.Get(-1020383651 ^ -1020394731)), IndentSize.Level.Body, 4);
         StringBuilderExtensions.AppendLine(codeBuilder, StringResources.Labels.Get(-878834989 ^ -878827609), IndentSize.Level.Body, 0);
-        LineWriter.Write(codeBuilder, LineWriter.NewLine);
+        codeBuilder.AppendLine();
         StringBuilderExtensions.AppendLine(codeBuilder, StringResources.Labels.Get(-394890584 ^ -394895404), IndentSize.Level.Body, 0);
         // The generated argument array is sized from parameters.Length, so a method with three
         // parameters produces an array of length 3, including out parameters.
         handler = new DefaultInterpolatedStringHandler(54, 1);
-        Appender.Append(ref handler, StringResources.Labels.Get(-825884546 << 1 ^ -1651757360), Appender.Literal);
+        handler.AppendLiteral(StringResources.Labels.Get(-825884546 << 1 ^ -1651757360));
         handler.AppendFormatted(parameters.Length);
-        Appender.Append(ref handler, StringResources.Labels.Get(unchecked(-(217052193)) ^ -217045689), Appender.Literal);
-        StringBuilderExtensions.AppendLine(codeBuilder, HandlerExtensions.Finish(ref handler, HandlerExtensions.ToStringAndClear), IndentSize.Level.Body, 0);
-        LineWriter.Write(codeBuilder, LineWriter.NewLine);
+        handler.AppendLiteral(StringResources.Labels.Get(unchecked(-(217052193)) ^ -217045689));
+        StringBuilderExtensions.AppendLine(codeBuilder, handler.ToStringAndClear(), IndentSize.Level.Body, 0);
+        codeBuilder.AppendLine();
         // One block is emitted per parameter, keyed by its position in parameters, so array slots
         // line up with declaration order.
         for (int index = 0; index < parameters.Length; index++) {
             ParameterInfo parameter = parameters[index];
             handler = new DefaultInterpolatedStringHandler(53, 1);
-            Appender.Append(ref handler, StringResources.Labels.Get(-1233715225 ^ -1233727161), Appender.Literal);
+            handler.AppendLiteral(StringResources.Labels.Get(-1233715225 ^ -1233727161));
             handler.AppendFormatted(index);
-            Appender.Append(ref handler, StringResources.Labels.Get(-447956809 ^ -447965613), Appender.Literal);
-            StringBuilderExtensions.AppendLine(codeBuilder, HandlerExtensions.Finish(ref handler, HandlerExtensions.ToStringAndClear), IndentSize.Level.Body, 0);
+            handler.AppendLiteral(StringResources.Labels.Get(-447956809 ^ -447965613));
+            StringBuilderExtensions.AppendLine(codeBuilder, handler.ToStringAndClear(), IndentSize.Level.Body, 0);
             StringBuilderExtensions.AppendLine(codeBuilder, StringResources.Labels.Get(unchecked(1627556461 - -806484181) ^ -1860915296), IndentSize.Level.Body, 0);
-            StringBuilderExtensions.AppendLine(codeBuilder, MessageFormatter.Concat(StringResources.Labels.Get(-1693731877 ^ -1693737783), NameAccessor.Get(parameter, NameAccessor.ParameterName), StringResources.Labels.Get(unchecked(-(691756663)) ^ -691761983), MessageFormatter.ConcatThree), IndentSize.Level.Body, 4);
-            StringBuilderExtensions.AppendLine(codeBuilder, MessageFormatter.Concat(StringResources.Labels.Get(-462187404 >> 1 ^ -231086820), parameterTypeNames[parameter], StringResources.Labels.Get(667619676 ^ 667630612), MessageFormatter.ConcatThree), IndentSize.Level.Body, 4);
+            StringBuilderExtensions.AppendLine(codeBuilder, string.Concat(StringResources.Labels.Get(-1693731877 ^ -1693737783), parameter.Name, StringResources.Labels.Get(unchecked(-(691756663)) ^ -691761983)), IndentSize.Level.Body, 4);
+            StringBuilderExtensions.AppendLine(codeBuilder, string.Concat(StringResources.Labels.Get(-462187404 >> 1 ^ -231086820), parameterTypeNames[parameter], StringResources.Labels.Get(667619676 ^ 667630612)), IndentSize.Level.Body, 4);
             // The value-assignment line is emitted for every parameter except a ByRef out
             // parameter. Plain and ref parameters carry their value in, while out parameters have
             // no value to pass.
-            if (!DirectoryChecks.Check(MemberAccessor.Get(parameter, MemberAccessor.ParameterType), DirectoryChecks.IsByRef) || !DirectoryChecks.Check(parameter, DirectoryChecks.IsOut)) {
-                StringBuilderExtensions.AppendLine(codeBuilder, MessageFormatter.Concat(StringResources.Labels.Get(1943767742 ^ 1943774596), NameAccessor.Get(parameter, NameAccessor.ParameterName), StringResources.Labels.Get(unchecked(-(1265439133)) ^ -1265450553), MessageFormatter.ConcatThree), IndentSize.Level.Body, 4);
+            if (!parameter.ParameterType.IsByRef || !parameter.IsOut) {
+                StringBuilderExtensions.AppendLine(codeBuilder, string.Concat(StringResources.Labels.Get(1943767742 ^ 1943774596), parameter.Name, StringResources.Labels.Get(unchecked(-(1265439133)) ^ -1265450553)), IndentSize.Level.Body, 4);
             }
             StringBuilderExtensions.AppendLine(codeBuilder, StringResources.Labels.Get(2035592053 << 1 ^ -223773794), IndentSize.Level.Body, 0);
-            LineWriter.Write(codeBuilder, LineWriter.NewLine);
+            codeBuilder.AppendLine();
         }
         StringBuilderExtensions.AppendLine(codeBuilder, StringResources.Labels.Get(13494571 >> 5 ^ 409737), IndentSize.Level.Body, 0);
         StringBuilderExtensions.AppendLine(codeBuilder, StringResources.Labels.Get(1009733006 ^ 1009745346), IndentSize.Level.Body, 0);
         // The forwarded-call line changes with isWrapped, so wrapped and unwrapped returns produce
         // different call text.
-        StringBuilderExtensions.AppendLine(codeBuilder, PathCombiner.Combine(StringResources.Labels.Get(-41739994 ^ -41735682), NullableFormatter.ListFactory.Build(StringResources.Labels.Get(-878834989 ^ -878822439), isWrapped), PathCombiner.ConcatTwo), IndentSize.Level.Body, 0);
-        LineWriter.Write(codeBuilder, LineWriter.NewLine);
+        StringBuilderExtensions.AppendLine(codeBuilder, string.Concat(StringResources.Labels.Get(-41739994 ^ -41735682), NullableFormatter.ListFactory.Build(StringResources.Labels.Get(-878834989 ^ -878822439), isWrapped)), IndentSize.Level.Body, 0);
+        codeBuilder.AppendLine();
         // The result-handling section is emitted if the return type name differs from one fixed
         // label, or if any ref or out parameters exist, so a method with ByRef parameters always
         // gets copy-back even when its return text matches that label.
-        if (OrdinalComparer.Compare(returnTypeName, StringResources.Labels.Get(-1399328969 << 2 ^ -1302355770), OrdinalComparer.Operator) || (byRefParameters.Count > 0)) {
+        if (returnTypeName != StringResources.Labels.Get(-1399328969 << 2 ^ -1302355770) || (byRefParameters.Count > 0)) {
             StringBuilderExtensions.AppendLine(codeBuilder, StringResources.Labels.Get(426901457 ^ 426888929), IndentSize.Level.Body, 0);
             StringBuilderExtensions.AppendLine(codeBuilder, StringResources.Labels.Get(-1072245699 ^ -1072241261), IndentSize.Level.Body, 0);
             // The index here counts only ByRef parameters. For example, with parameters (a, ref b,
@@ -148,35 +148,35 @@ internal static class MethodSignatureWriter {
             for (int index = 0; index < byRefParameters.Count; index++) {
                 ParameterInfo byRefParameter = byRefParameters[index];
                 handler = new DefaultInterpolatedStringHandler(78, 3);
-                Appender.Append(ref handler, NameAccessor.Get(byRefParameter, NameAccessor.ParameterName), Appender.Formatted);
-                Appender.Append(ref handler, StringResources.Labels.Get(1180370508 >> 3 ^ 147542687), Appender.Literal);
-                Appender.Append(ref handler, parameterTypeNames[byRefParameter], Appender.Formatted);
-                Appender.Append(ref handler, StringResources.Labels.Get(-879952785 << 3 ^ 1550307610), Appender.Literal);
+                handler.AppendFormatted(byRefParameter.Name);
+                handler.AppendLiteral(StringResources.Labels.Get(1180370508 >> 3 ^ 147542687));
+                handler.AppendFormatted(parameterTypeNames[byRefParameter]);
+                handler.AppendLiteral(StringResources.Labels.Get(-879952785 << 3 ^ 1550307610));
                 handler.AppendFormatted(index);
-                Appender.Append(ref handler, StringResources.Labels.Get(485367562 ^ 485371370), Appender.Literal);
-                StringBuilderExtensions.AppendLine(codeBuilder, HandlerExtensions.Finish(ref handler, HandlerExtensions.ToStringAndClear), IndentSize.Level.Body, 0);
+                handler.AppendLiteral(StringResources.Labels.Get(485367562 ^ 485371370));
+                StringBuilderExtensions.AppendLine(codeBuilder, handler.ToStringAndClear(), IndentSize.Level.Body, 0);
             }
             // A return statement is considered only when the return type name differs from this
             // label, which gates the whole block below.
-            if (OrdinalComparer.Compare(returnTypeName, StringResources.Labels.Get(1943767742 ^ 1943770788), OrdinalComparer.Operator)) {
+            if (returnTypeName != StringResources.Labels.Get(1943767742 ^ 1943770788)) {
                 string returnedTypeName = null;
                 // Unwrapped methods return their own type name. Wrapped methods return the inner
                 // result type, and only when innerType passes the comparison, so a wrapper with no
                 // result type emits no return line.
-                if (!isWrapped || (TypeComparer.Compare(innerType, null, TypeComparer.SecondOperator))) {
+                if (!isWrapped || (innerType != null)) {
                     if (!isWrapped) {
                         returnedTypeName = returnTypeName;
                     }
                     else {
                         returnedTypeName = resultTypeName;
                     }
-                    StringBuilderExtensions.AppendLine(codeBuilder, MessageFormatter.Concat(StringResources.Labels.Get(~-1505173674 ^ 1505170007), returnedTypeName, StringResources.Labels.Get(-41739994 ^ -41735628), MessageFormatter.ConcatThree), IndentSize.Level.Body, 0);
+                    StringBuilderExtensions.AppendLine(codeBuilder, string.Concat(StringResources.Labels.Get(~-1505173674 ^ 1505170007), returnedTypeName, StringResources.Labels.Get(-41739994 ^ -41735628)), IndentSize.Level.Body, 0);
                 }
             }
         }
         // Closes the stub method at member indentation. The blank line that follows separates it
         // from whatever is appended next.
         StringBuilderExtensions.AppendLine(codeBuilder, StringResources.Labels.Get(unchecked(-(-1550937888)) ^ 1550933132), IndentSize.Level.Member, 0);
-        LineWriter.Write(codeBuilder, LineWriter.NewLine);
+        codeBuilder.AppendLine();
     }
 }
