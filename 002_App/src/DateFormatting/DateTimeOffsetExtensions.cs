@@ -1,6 +1,7 @@
 namespace DateFormatting
 {
     using System;
+    using System.Globalization;
 
     /// <summary>
     /// Extensions that render a DateTimeOffset for users either in a named time zone or at a fixed
@@ -13,8 +14,8 @@ namespace DateFormatting
             string timeZoneId,
             string format)
         {
-            DateTimeOffset dateTimeOffset = source.ToTimeZone(timeZoneId);
-            return DateFormatter2.eZGJ28MCcY(ref dateTimeOffset, format, CultureProvider.eZGJ28MCcY(CultureProvider.on45s5qeH6), DateFormatter2.iAS55SYC3U);
+            // Invariant, as DateTimeHelpers.FormatWithZone formats.
+            return source.ToTimeZone(timeZoneId).ToString(format, CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -26,22 +27,21 @@ namespace DateFormatting
             int offsetMinutes,
             string format)
         {
-            DateTimeOffset dateTimeOffset = source.WithOffsetMinutes(offsetMinutes);
-            return DateFormatter2.eZGJ28MCcY(ref dateTimeOffset, format, CultureProvider.eZGJ28MCcY(CultureProvider.on45s5qeH6), DateFormatter2.iAS55SYC3U);
+            return source.WithOffsetMinutes(offsetMinutes).ToString(format, CultureInfo.InvariantCulture);
         }
 
         public static DateTimeOffset ToTimeZone(
             this DateTimeOffset source,
             string timeZoneId)
         {
-            return TimeZoneConverter.eZGJ28MCcY(source, TimeZoneNameResolver.eZGJ28MCcY(timeZoneId, TimeZoneNameResolver.USx5DVMdGC), TimeZoneConverter.eyE5rhZmNR);
+            return TimeZoneInfo.ConvertTime(source, TimeZoneInfo.FindSystemTimeZoneById(timeZoneId));
         }
 
         public static DateTimeOffset WithOffsetMinutes(
             this DateTimeOffset source,
             int offsetMinutes)
         {
-            return DateOffsetAdjuster.eZGJ28MCcY(ref source, new TimeSpan(0, offsetMinutes, 0), DateOffsetAdjuster.CGb5TB3PQj);
+            return source.ToOffset(new TimeSpan(0, offsetMinutes, 0));
         }
 
         /// <summary>
@@ -56,38 +56,38 @@ namespace DateFormatting
             int offsetMinutes)
         {
             string result = null;
-            DateTimeOffset now = DateTimeOffsetFactory.eZGJ28MCcY(DateTimeOffsetFactory.EOJ5bpyvVp);
-            TimeSpan difference = DateDiffer.eZGJ28MCcY(DateComponentAccessor.eZGJ28MCcY(ref now, DateComponentAccessor.n1f5R4MRlo), DateComponentAccessor.eZGJ28MCcY(ref source, DateComponentAccessor.n1f5R4MRlo), DateDiffer.RIq5KIXCpW);
+            DateTimeOffset now = DateTimeOffset.Now;
+            TimeSpan difference = now.Date - source.Date;
             // Cast truncates toward zero, so a partial day counts as zero and the today branch
             // covers it.
-            int days = (int)TimeSpanComparer.eZGJ28MCcY(ref difference, TimeSpanComparer.M9o5aDT865);
+            int days = (int)difference.TotalDays;
             if (days < -1)
             {
-                string template = StringResources.Labels.twkUVxjSKn(-137580498 ^ -137583188);
+                string template = StringResources.Labels.Get(-137580498 ^ -137583188);
                 // Negated so the template receives a positive count of days ahead.
                 int daysAhead = -days;
-                result = MessageFormatter.eZGJ28MCcY(template, NumberFormatter.eZGJ28MCcY(ref daysAhead, NumberFormatter.G025AZC94f), StringResources.Labels.twkUVxjSKn(unchecked(-(1020965585)) ^ -1020962653), MessageFormatter.UMMJ15LAx1);
+                result = string.Concat(template, daysAhead.ToString(), StringResources.Labels.Get(unchecked(-(1020965585)) ^ -1020962653));
             }
             else if (days == -1)
             {
-                result = PathCombiner.eZGJ28MCcY(FormatAtOffset(source, offsetMinutes, StringResources.Labels.twkUVxjSKn(unchecked(-(294039247)) ^ -294042453)), StringResources.Labels.twkUVxjSKn(-2045811356 ^ -2045808436), PathCombiner.oWoPWm8MuS);
+                result = string.Concat(FormatAtOffset(source, offsetMinutes, StringResources.Labels.Get(unchecked(-(294039247)) ^ -294042453)), StringResources.Labels.Get(-2045811356 ^ -2045808436));
             }
             else if (days == 0)
             {
                 // Only this branch lets the caller choose between a suffix and an empty string.
-                result = PathCombiner.eZGJ28MCcY(FormatAtOffset(source, offsetMinutes, StringResources.Labels.twkUVxjSKn(unchecked(-1809519165 + -284120831) ^ -2093644962)), appendTodaySuffix ? StringResources.Labels.twkUVxjSKn(~311574529 ^ -311580088) : "", PathCombiner.oWoPWm8MuS);
+                result = string.Concat(FormatAtOffset(source, offsetMinutes, StringResources.Labels.Get(unchecked(-1809519165 + -284120831) ^ -2093644962)), appendTodaySuffix ? StringResources.Labels.Get(~311574529 ^ -311580088) : "");
             }
             else if (days == 1)
             {
-                result = PathCombiner.eZGJ28MCcY(FormatAtOffset(source, offsetMinutes, StringResources.Labels.twkUVxjSKn(1009733006 ^ 1009735700)), StringResources.Labels.twkUVxjSKn(-1713962227 ^ -1713957173), PathCombiner.oWoPWm8MuS);
+                result = string.Concat(FormatAtOffset(source, offsetMinutes, StringResources.Labels.Get(1009733006 ^ 1009735700)), StringResources.Labels.Get(-1713962227 ^ -1713957173));
             }
             else if (days < 7)
             {
-                result = PathCombiner.eZGJ28MCcY(NumberFormatter.eZGJ28MCcY(ref days, NumberFormatter.G025AZC94f), StringResources.Labels.twkUVxjSKn(1959193107 ^ 1959198661), PathCombiner.oWoPWm8MuS);
+                result = string.Concat(days.ToString(), StringResources.Labels.Get(1959193107 ^ 1959198661));
             }
             else
             {
-                result = source.FormatAtOffset(offsetMinutes, StringResources.Labels.twkUVxjSKn(unchecked(-(436765244)) ^ -436770776));
+                result = source.FormatAtOffset(offsetMinutes, StringResources.Labels.Get(unchecked(-(436765244)) ^ -436770776));
             }
 
             return result;
@@ -103,36 +103,36 @@ namespace DateFormatting
             string timeZoneId)
         {
             string result = null;
-            DateTimeOffset now = DateTimeOffsetFactory.eZGJ28MCcY(DateTimeOffsetFactory.EOJ5bpyvVp);
+            DateTimeOffset now = DateTimeOffset.Now;
             // The day difference is taken from the two values before conversion, so the zone
             // changes only the displayed text and not which branch is chosen.
-            TimeSpan difference = DateDiffer.eZGJ28MCcY(DateComponentAccessor.eZGJ28MCcY(ref now, DateComponentAccessor.n1f5R4MRlo), DateComponentAccessor.eZGJ28MCcY(ref source, DateComponentAccessor.n1f5R4MRlo), DateDiffer.RIq5KIXCpW);
-            int days = (int)TimeSpanComparer.eZGJ28MCcY(ref difference, TimeSpanComparer.M9o5aDT865);
+            TimeSpan difference = now.Date - source.Date;
+            int days = (int)difference.TotalDays;
             if (days < -1)
             {
-                string template = StringResources.Labels.twkUVxjSKn(-1834312064 ^ -1834317054);
+                string template = StringResources.Labels.Get(-1834312064 ^ -1834317054);
                 int daysAhead = -days;
-                result = MessageFormatter.eZGJ28MCcY(template, NumberFormatter.eZGJ28MCcY(ref daysAhead, NumberFormatter.G025AZC94f), StringResources.Labels.twkUVxjSKn(-1760868187 ^ -1760862935), MessageFormatter.UMMJ15LAx1);
+                result = string.Concat(template, daysAhead.ToString(), StringResources.Labels.Get(-1760868187 ^ -1760862935));
             }
             else if (days == -1)
             {
-                result = PathCombiner.eZGJ28MCcY(FormatInTimeZone(source, timeZoneId, StringResources.Labels.twkUVxjSKn(8420053 ^ 1056130731 ^ 1047734756)), StringResources.Labels.twkUVxjSKn(-1020383651 ^ -1020380171), PathCombiner.oWoPWm8MuS);
+                result = string.Concat(FormatInTimeZone(source, timeZoneId, StringResources.Labels.Get(8420053 ^ 1056130731 ^ 1047734756)), StringResources.Labels.Get(-1020383651 ^ -1020380171));
             }
             else if (days == 0)
             {
-                result = PathCombiner.eZGJ28MCcY(FormatInTimeZone(source, timeZoneId, StringResources.Labels.twkUVxjSKn(2021731567 ^ 2021734773)), appendTodaySuffix ? StringResources.Labels.twkUVxjSKn(-224662689 ^ -224657687) : "", PathCombiner.oWoPWm8MuS);
+                result = string.Concat(FormatInTimeZone(source, timeZoneId, StringResources.Labels.Get(2021731567 ^ 2021734773)), appendTodaySuffix ? StringResources.Labels.Get(-224662689 ^ -224657687) : "");
             }
             else if (days == 1)
             {
-                result = PathCombiner.eZGJ28MCcY(FormatInTimeZone(source, timeZoneId, StringResources.Labels.twkUVxjSKn(-2121491490 ^ -2121494972)), StringResources.Labels.twkUVxjSKn(-1524306010 ^ -1524303264), PathCombiner.oWoPWm8MuS);
+                result = string.Concat(FormatInTimeZone(source, timeZoneId, StringResources.Labels.Get(-2121491490 ^ -2121494972)), StringResources.Labels.Get(-1524306010 ^ -1524303264));
             }
             else if (days < 7)
             {
-                result = PathCombiner.eZGJ28MCcY(NumberFormatter.eZGJ28MCcY(ref days, NumberFormatter.G025AZC94f), StringResources.Labels.twkUVxjSKn(1110798566 ^ 1110795568), PathCombiner.oWoPWm8MuS);
+                result = string.Concat(days.ToString(), StringResources.Labels.Get(1110798566 ^ 1110795568));
             }
             else
             {
-                result = source.FormatInTimeZone(timeZoneId, StringResources.Labels.twkUVxjSKn(unchecked(-1809519165 + -284120831) ^ -2093645016));
+                result = source.FormatInTimeZone(timeZoneId, StringResources.Labels.Get(unchecked(-1809519165 + -284120831) ^ -2093645016));
             }
 
             return result;
@@ -144,7 +144,7 @@ namespace DateFormatting
         /// </summary>
         public static int ToMonthDayKey(this DateTimeOffset source)
         {
-            return DateComponentReader.eZGJ28MCcY(ref source, DateComponentReader.t6F58UVyFe) * 100 + DateComponentReader.eZGJ28MCcY(ref source, DateComponentReader.EPy5xjb20L);
+            return source.Month * 100 + source.Day;
         }
     }
 }
