@@ -132,7 +132,6 @@ public class LoggingTests
     [Fact]
     public void AsyncLoggerWritesTheDaysFileAndDropsEntriesAboveItsLevel()
     {
-        // Part 002 calls the level CacheItemPolicy, an alias of LogLevel.
         string folder = AsyncLogFolder.Value;
         Assert.True(AsyncLogging.Logger.Initialize(Path.Combine(folder, "app_.log"), PeriodKinds.PeriodKind.Day, false, 90, LogLevel.Warning));
         AsyncLogging.Logger.Log(" kept ", LogLevel.Warning);

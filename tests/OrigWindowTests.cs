@@ -5,8 +5,8 @@ using AppDataLocator;
 using BrivaRia.LanroVik.OriginalDllComputer.BusinessLogic;
 using BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager;
 using Dialogs;
+using LogLevels;
 using Selection;
-using CacheItemPolicy = LogLevels.LogLevel;
 
 // Mono's drawing libraries (fontconfig through libgdiplus) crash when two test classes create
 // windows or controls at the same time, so the test classes run one after another.
@@ -54,7 +54,7 @@ public class OrigWindowTests : IDisposable
 
     static void Call(Main form, string name, params object[] args) => typeof(Main).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, args);
 
-    static CacheItemPolicy Level(Main form) => Field<CacheItemPolicy>(form, "statusSeverity");
+    static LogLevel Level(Main form) => Field<LogLevel>(form, "statusSeverity");
 
     static Guid? Selected(Main form) => ((SelectOption<OrigDllAccountInfo>)Field<ComboBox>(form, "accountComboBox").SelectedItem).Value?.AccountId;
 
@@ -68,11 +68,11 @@ public class OrigWindowTests : IDisposable
             Assert.Equal(4, Field<ComboBox>(form, "accountComboBox").Items.Count);
             Assert.Equal(SecondId, Selected(form));
             Assert.Equal(new[] { "/srv/b.dll", "/srv/c.dll" }, Field<ListBox>(form, "assemblyListBox").Items.Cast<string>());
-            Assert.Equal(CacheItemPolicy.Message, Level(form));
+            Assert.Equal(LogLevel.Message, Level(form));
 
             File.WriteAllText(ConfigPath, "{ not json");
             Call(form, "OnReloadLinkClicked", null, null);
-            Assert.Equal(CacheItemPolicy.Error, Level(form));
+            Assert.Equal(LogLevel.Error, Level(form));
             Assert.Contains(ConfigPath, Field<TextBox>(form, "statusTextBox").Text);
             Assert.Equal(4, Field<ComboBox>(form, "accountComboBox").Items.Count);
             // The unreadable file is kept aside under another name, so a later save cannot overwrite it.
@@ -115,7 +115,7 @@ public class OrigWindowTests : IDisposable
             other.Wait();
             Assert.True(noticeShown);
             Assert.Equal(1, Application.OpenForms.Count);
-            Assert.Equal(CacheItemPolicy.Warning, Level(form));
+            Assert.Equal(LogLevel.Warning, Level(form));
             Assert.Equal(4, accounts.Items.Count);
 
             // Another program drops an account and saves; the same save time again reloads nothing.
@@ -123,13 +123,13 @@ public class OrigWindowTests : IDisposable
             changed.DeleteLanroVikAccount(changed.LanroVikAccountInfos[2]);
             changed.Save().Wait();
             File.SetLastWriteTime(ConfigPath, DateTime.Now.AddMinutes(1));
-            Call(form, "ShowStatus", "", CacheItemPolicy.Message);
+            Call(form, "ShowStatus", "", LogLevel.Message);
             refresh.PerformClick();
-            Assert.Equal(CacheItemPolicy.Warning, Level(form));
+            Assert.Equal(LogLevel.Warning, Level(form));
             Assert.Equal(3, accounts.Items.Count);
-            Call(form, "ShowStatus", "", CacheItemPolicy.Message);
+            Call(form, "ShowStatus", "", LogLevel.Message);
             refresh.PerformClick();
-            Assert.Equal(CacheItemPolicy.Message, Level(form));
+            Assert.Equal(LogLevel.Message, Level(form));
             Assert.True(RuntimeContext.TryAcquireLock(lockName, 0));
             RuntimeContext.ReleaseLock(lockName);
 
@@ -138,14 +138,14 @@ public class OrigWindowTests : IDisposable
             Assert.True(RuntimeContext.TryAcquireLock(lockName, 0));
             File.SetLastWriteTime(ConfigPath, DateTime.Now.AddMinutes(2));
             refresh.PerformClick();
-            Assert.Equal(CacheItemPolicy.Error, Level(form));
+            Assert.Equal(LogLevel.Error, Level(form));
             Assert.False(RuntimeContext.TryAcquireLock(lockName, 0));
             RuntimeContext.ReleaseLock(lockName);
 
             // Another program saves an unreadable file: the error is shown and no lock is left.
             File.WriteAllText(ConfigPath, "{ not json");
             refresh.PerformClick();
-            Assert.Equal(CacheItemPolicy.Error, Level(form));
+            Assert.Equal(LogLevel.Error, Level(form));
             Assert.Contains(ConfigPath, Field<TextBox>(form, "statusTextBox").Text);
             Assert.True(RuntimeContext.TryAcquireLock(lockName, 0));
             RuntimeContext.ReleaseLock(lockName);
@@ -158,7 +158,7 @@ public class OrigWindowTests : IDisposable
         InWindow(form =>
         {
             var status = Field<TextBox>(form, "statusTextBox");
-            Call(form, "ShowStatus", "boom", CacheItemPolicy.Error);
+            Call(form, "ShowStatus", "boom", LogLevel.Error);
             Assert.Equal(Color.MistyRose, status.BackColor);
             Assert.Equal(Color.Red, status.ForeColor);
             Assert.True(Field<System.Windows.Forms.Timer>(form, "statusTimer").Enabled);

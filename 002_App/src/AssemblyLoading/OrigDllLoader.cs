@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using AsyncLogging;
 using BrivaRia.LanroVik.OriginalDllComputer.BusinessLogic;
+using LogLevels;
 using PathHelpers;
 
 namespace AssemblyLoading;
@@ -126,7 +127,7 @@ internal static class OrigDllLoader
                     {
                         string configManagerMustBeRestartedMessage = assemblyInfo.GetOrigDllFilePathToLoad();
                         RemoveLoadedAssembly(assemblyInfo, true);
-                        Logger.Log(string.Concat("Shared assembly can't be stopped: ", configManagerMustBeRestartedMessage, ". This functionality is not implemented."), CacheItemPolicy.Message);
+                        Logger.Log(string.Concat("Shared assembly can't be stopped: ", configManagerMustBeRestartedMessage, ". This functionality is not implemented."), LogLevel.Message);
                         return;
                     }
 
@@ -145,7 +146,7 @@ internal static class OrigDllLoader
                 }
                 catch (Exception ex)
                 {
-                    Logger.LogException(ex, null, CacheItemPolicy.Error);
+                    Logger.LogException(ex, null, LogLevel.Error);
                 }
             });
 
@@ -161,17 +162,17 @@ internal static class OrigDllLoader
                 try
                 {
                     await LoadAssemblyAsync(assemblyInfo);
-                    Logger.Log($"The assembly {assemblyInfo.FileLocation} was loaded from the copied folder {assemblyInfo.CopiedFolderOfOrigDllBinFolder}.", CacheItemPolicy.Message);
+                    Logger.Log($"The assembly {assemblyInfo.FileLocation} was loaded from the copied folder {assemblyInfo.CopiedFolderOfOrigDllBinFolder}.", LogLevel.Message);
                 }
                 catch (Exception ex)
                 {
-                    Logger.LogException(ex, null, CacheItemPolicy.Error);
+                    Logger.LogException(ex, null, LogLevel.Error);
                 }
             }
         }
         catch (Exception ex)
         {
-            Logger.LogException(ex, null, CacheItemPolicy.Error);
+            Logger.LogException(ex, null, LogLevel.Error);
         }
     }
 
@@ -202,7 +203,7 @@ internal static class OrigDllLoader
             catch (Exception ex)
             {
                 // Logged per assembly so one failed refresh does not skip the others.
-                Logger.LogException(ex, $"Failed to refresh the copied folder of {assemblyInfo.FileLocation} into {assemblyInfo.CopiedFolderOfOrigDllBinFolder}.", CacheItemPolicy.Error);
+                Logger.LogException(ex, $"Failed to refresh the copied folder of {assemblyInfo.FileLocation} into {assemblyInfo.CopiedFolderOfOrigDllBinFolder}.", LogLevel.Error);
             }
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using LogLevels;
 
 #nullable enable
 
@@ -22,17 +23,17 @@ internal class CacheEntry
     }
 
     private string key;
-    public CacheItemPolicy GetPolicy()
+    public LogLevel GetPolicy()
     {
         return policy;
     }
 
-    private void SetPolicy(CacheItemPolicy value)
+    private void SetPolicy(LogLevel value)
     {
         policy = value;
     }
 
-    private CacheItemPolicy policy;
+    private LogLevel policy;
     public bool IsPlaceholder()
     {
         return isPlaceholder;
@@ -44,7 +45,7 @@ internal class CacheEntry
     }
 
     private bool isPlaceholder;
-    public CacheEntry(DateTime dateTime, string key, CacheItemPolicy policy)
+    public CacheEntry(DateTime dateTime, string key, LogLevel policy)
     {
         DateTime = dateTime;
         SetKey(key);

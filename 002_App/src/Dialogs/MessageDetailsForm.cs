@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
+using LogLevels;
 
 namespace Dialogs
 {
@@ -12,7 +13,7 @@ namespace Dialogs
         private TextBox messageTextBox;
         private Button okButton;
 
-        public MessageDetailsForm(string message, CacheItemPolicy level)
+        public MessageDetailsForm(string message, LogLevel level)
         {
             levelLabel = new Label();
             messageTextBox = new TextBox();

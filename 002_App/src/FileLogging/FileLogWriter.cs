@@ -23,7 +23,7 @@ namespace FileLogging
 
         private bool includeLevel;
 
-        private CacheItemPolicy minLevel;
+        private LogLevels.LogLevel minLevel;
 
         
         public string GetFilePath()
@@ -66,12 +66,12 @@ namespace FileLogging
             this.includeLevel = value;
         }
 
-        public CacheItemPolicy GetMinLevel()
+        public LogLevels.LogLevel GetMinLevel()
         {
             return this.minLevel;
         }
 
-        private void SetMinLevel(CacheItemPolicy value)
+        private void SetMinLevel(LogLevels.LogLevel value)
         {
             this.minLevel = value;
         }
@@ -82,7 +82,7 @@ namespace FileLogging
         /// Creates the target directory when it is absent. It then opens the file for appending as
         /// UTF-8 without a byte-order mark, so restarts add to an existing file.
         /// </summary>
-        public FileLogWriter(string filePath, bool includeTimestamp, string dateFormat, bool includeLevel, CacheItemPolicy minLevel)
+        public FileLogWriter(string filePath, bool includeTimestamp, string dateFormat, bool includeLevel, LogLevels.LogLevel minLevel)
         {
             this.SetFilePath(filePath);
             this.SetIncludeTimestamp(includeTimestamp);
@@ -141,7 +141,7 @@ namespace FileLogging
 
         
 
-        public void Write(System.DateTime time, string message, CacheItemPolicy level)
+        public void Write(System.DateTime time, string message, LogLevels.LogLevel level)
         {
             // A message passes only when its level value is less than or equal to the configured
             // minimum level.
@@ -239,7 +239,7 @@ namespace AsyncLogging
 
         private static bool includeLevel = true;
 
-        private static CacheItemPolicy minLevel = CacheItemPolicy.Message;
+        private static LogLevels.LogLevel minLevel = LogLevels.LogLevel.Message;
 
         private static FileLogging.FileLogWriter writer = null;
 
@@ -259,7 +259,7 @@ namespace AsyncLogging
         /// Initialization runs once. Later calls return true without changing any settings, and the
         /// semaphore makes concurrent first calls take turns.
         /// </summary>
-        public static bool Initialize(string filePath, PeriodKinds.PeriodKind period = PeriodKinds.PeriodKind.AllRepeat, bool background = true, int retentionDays = 90, CacheItemPolicy level = CacheItemPolicy.Verbose, string periodFormat = "yyyy_MM_dd", bool withTimestamp = true, string timestampFormat = "yy-MM-dd HH:mm:ss", bool withLevel = true)
+        public static bool Initialize(string filePath, PeriodKinds.PeriodKind period = PeriodKinds.PeriodKind.AllRepeat, bool background = true, int retentionDays = 90, LogLevels.LogLevel level = LogLevels.LogLevel.Verbose, string periodFormat = "yyyy_MM_dd", bool withTimestamp = true, string timestampFormat = "yy-MM-dd HH:mm:ss", bool withLevel = true)
         {
             initLock.Wait();
             try
@@ -327,7 +327,7 @@ namespace AsyncLogging
         /// given, the name is built from the assembly's file name, and a period part is added only
         /// when period is not None.
         /// </summary>
-        public static bool InitializeFromFolder(string fileName = null, string subFolder = null, PeriodKinds.PeriodKind period = PeriodKinds.PeriodKind.AllRepeat, bool background = true, int retentionDays = 90, CacheItemPolicy level = CacheItemPolicy.Verbose, string periodFormat = "yyyy_MM_dd", bool withTimestamp = true, string timestampFormat = "yy-MM-dd HH:mm:ss", bool withLevel = true)
+        public static bool InitializeFromFolder(string fileName = null, string subFolder = null, PeriodKinds.PeriodKind period = PeriodKinds.PeriodKind.AllRepeat, bool background = true, int retentionDays = 90, LogLevels.LogLevel level = LogLevels.LogLevel.Verbose, string periodFormat = "yyyy_MM_dd", bool withTimestamp = true, string timestampFormat = "yy-MM-dd HH:mm:ss", bool withLevel = true)
         {
             string assemblyPath = Assembly.GetEntryAssembly().Location;
             string folderPath = Path.GetDirectoryName(assemblyPath);
@@ -494,7 +494,7 @@ namespace AsyncLogging
         }
 
         
-        public static void Log(string message, CacheItemPolicy level = CacheItemPolicy.Message)
+        public static void Log(string message, LogLevels.LogLevel level = LogLevels.LogLevel.Message)
         {
             Enqueue(new Caching.CacheEntry(System.DateTime.Now, message, level));
         }
@@ -514,7 +514,7 @@ namespace AsyncLogging
         /// context, the exception message, the inner exception's message when there is one, and the
         /// stack trace.
         /// </summary>
-        public static void LogException(System.Exception exception, string context = null, CacheItemPolicy level = CacheItemPolicy.Error)
+        public static void LogException(System.Exception exception, string context = null, LogLevels.LogLevel level = LogLevels.LogLevel.Error)
         {
             System.DateTime dateTime = System.DateTime.Now;
             DefaultInterpolatedStringHandler handler = new DefaultInterpolatedStringHandler(2, 4);
@@ -529,7 +529,7 @@ namespace AsyncLogging
         
         public static void LogError(string message)
         {
-            Enqueue(new Caching.CacheEntry(System.DateTime.Now, message, CacheItemPolicy.Error));
+            Enqueue(new Caching.CacheEntry(System.DateTime.Now, message, LogLevels.LogLevel.Error));
         }
     }
 }
@@ -542,15 +542,15 @@ namespace LogLevelHelpers
         /// Compares the levels through their integer values and returns the one with the higher
         /// value.
         /// </summary>
-        public static CacheItemPolicy Max(CacheItemPolicy first, CacheItemPolicy second)
+        public static LogLevels.LogLevel Max(LogLevels.LogLevel first, LogLevels.LogLevel second)
         {
-            return (CacheItemPolicy)Math.Max((int)first, (int)second);
+            return (LogLevels.LogLevel)Math.Max((int)first, (int)second);
         }
 
         /// <summary>
         /// A strict comparison, so equal levels are not considered below each other.
         /// </summary>
-        public static bool IsBelow(this CacheItemPolicy level, CacheItemPolicy other)
+        public static bool IsBelow(this LogLevels.LogLevel level, LogLevels.LogLevel other)
         {
             return level < other;
         }
@@ -565,11 +565,11 @@ namespace LogModels
         
         public string Text;
 
-        public CacheItemPolicy Level;
+        public LogLevels.LogLevel Level;
 
         
 
-        public LogMessage(string text, CacheItemPolicy level)
+        public LogMessage(string text, LogLevels.LogLevel level)
         {
             this.Text = text;
             this.Level = level;

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using LogLevels;
 
 namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
 {
@@ -65,7 +66,7 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
                 catch (Exception ex)
                 {
                     AppDataLocator.RuntimeContext.ReleaseLock(ConfigFileLockName);
-                    ShowStatus(ex.Message, CacheItemPolicy.Error);
+                    ShowStatus(ex.Message, LogLevel.Error);
                 }
             };
 

@@ -1,5 +1,6 @@
 using Dialogs;
 using BrivaRia.LanroVik.OriginalDllComputer.BusinessLogic;
+using LogLevels;
 using Messaging;
 using Notifications;
 using Selection;
@@ -21,7 +22,7 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
         private Guid? selectedAccountId;
         private string lastStatusKey;
         private string statusText;
-        private CacheItemPolicy statusSeverity = CacheItemPolicy.Message;
+        private LogLevel statusSeverity = LogLevel.Message;
         private DateTime statusShownAt;
 
         private IContainer components;
@@ -159,11 +160,11 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
             }
             catch (Exception ex)
             {
-                ShowStatus(ex.Message, CacheItemPolicy.Error);
+                ShowStatus(ex.Message, LogLevel.Error);
                 return;
             }
             ReloadAccountsList();
-            ShowStatus(@"尚未進行檢查...", CacheItemPolicy.Message);
+            ShowStatus(@"尚未進行檢查...", LogLevel.Message);
         }
 
         /// <summary>
@@ -203,7 +204,7 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
                 // left to it.
                 if (!acquired)
                 {
-                    ShowStatus(@"設定檔仍被其他程式使用，未能重新載入。", CacheItemPolicy.Error);
+                    ShowStatus(@"設定檔仍被其他程式使用，未能重新載入。", LogLevel.Error);
                     return true;
                 }
             }
@@ -215,7 +216,7 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
                 config = OrigDllComputerConfig.LoadFromFile();
                 lastConfigSaveTime = saveTime;
                 ReloadAccountsList();
-                ShowStatus(@"設定檔已變更，已重新載入。", CacheItemPolicy.Warning);
+                ShowStatus(@"設定檔已變更，已重新載入。", LogLevel.Warning);
                 unchanged = false;
             }
             else
@@ -237,22 +238,22 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
         /// Stores the text and severity so they can be copied and shown in the detail view. Starts
         /// the flash timer, and a new call restarts the 5-second flash window.
         /// </summary>
-        private void ShowStatus(string val, CacheItemPolicy msgType = CacheItemPolicy.Message)
+        private void ShowStatus(string val, LogLevel msgType = LogLevel.Message)
         {
             statusTextBox.Text = val;
             statusText = val;
             statusSeverity = msgType;
-            if (msgType == CacheItemPolicy.Message)
+            if (msgType == LogLevel.Message)
             {
                 statusTextBox.BackColor = SystemColors.Control;
                 statusTextBox.ForeColor = SystemColors.WindowText;
             }
-            else if (msgType == CacheItemPolicy.Warning)
+            else if (msgType == LogLevel.Warning)
             {
                 statusTextBox.BackColor = SystemColors.Control;
                 statusTextBox.ForeColor = Color.Red;
             }
-            else if (msgType == CacheItemPolicy.Error)
+            else if (msgType == LogLevel.Error)
             {
                 statusTextBox.BackColor = Color.MistyRose;
                 statusTextBox.ForeColor = Color.Red;
@@ -273,7 +274,7 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
         /// </summary>
         private void OnStatusTimerTick(object sender, EventArgs e)
         {
-            Color c = statusSeverity == CacheItemPolicy.Message ? SystemColors.WindowText : Color.Red;
+            Color c = statusSeverity == LogLevel.Message ? SystemColors.WindowText : Color.Red;
             TimeSpan ts = DateTime.Now - statusShownAt;
             if (ts.TotalSeconds > 5d)
             {
@@ -395,7 +396,7 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
             }
             catch (Exception ex)
             {
-                ShowStatus(ex.Message, CacheItemPolicy.Error);
+                ShowStatus(ex.Message, LogLevel.Error);
             }
             finally
             {

@@ -1,2 +1,0 @@
-// Part 002 names the log level CacheItemPolicy; it is the one LogLevels.LogLevel enum.
-global using CacheItemPolicy = LogLevels.LogLevel;
