@@ -1,3 +1,4 @@
+using App.TypeNames;
 using BrivaRia.LanroVik.OrigAndProxyDllShared;
 using Newtonsoft.Json;
 using System.Reflection;
@@ -20,7 +21,7 @@ internal class ReflectedMethodProxy : IDisposable
         Type returnType;
 
         // Fills the async flags and the Task's generic argument type that InvokeMethod depends on.
-        MethodInspector.TypeNameFormatter.IsLanroVikMethodInfoValid(methodInfo, out isIAsync, out m_taskGenericType, out m_isAsync, out returnType);
+        TypeNameExtensions.GetMethodReturnInfo(methodInfo, out isIAsync, out m_taskGenericType, out m_isAsync, out returnType);
 
         if (m_taskGenericType == null && m_isAsync)
         {
@@ -36,7 +37,7 @@ internal class ReflectedMethodProxy : IDisposable
         // names joined by "," plus ")"; no parameters gives "()".
         m_funcCallKeyName =
             CommonUtil.GetLanroVikCallMethodName(methodInfo)
-            + $"({(m_paramInfos == null || m_paramInfos.Count() == 0 ? "" : String.Join(",", m_paramInfos.Select(pi => MethodInspector.TypeNameFormatter.TypeToString(pi.ParameterType)).ToArray()))})";
+            + $"({(m_paramInfos == null || m_paramInfos.Count() == 0 ? "" : String.Join(",", m_paramInfos.Select(pi => pi.ParameterType.GetCSharpTypeName()).ToArray()))})";
     }
 
     // using class members instead of parameters to simplify programming

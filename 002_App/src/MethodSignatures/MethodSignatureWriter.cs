@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
 using App.Text.Extensions;
+using App.TypeNames;
 
 internal static class MethodSignatureWriter {
     static MethodSignatureWriter() {
@@ -21,16 +22,16 @@ internal static class MethodSignatureWriter {
         Type outerType;
         bool isWrapped;
         Type innerType;
-        MethodInspector.TypeNameFormatter.Analyze(methodInfo, out bool isAnalyzed, out outerType, out isWrapped, out innerType);
+        TypeNameExtensions.GetMethodReturnInfo(methodInfo, out bool isStatic, out outerType, out isWrapped, out innerType);
         // Rejects a method whose return is a wrapper but whose analysis produced no outer type.
         // The non-short-circuit & means both operands are always evaluated.
         if (outerType == null & isWrapped) {
             throw new Exception(StringResources.Labels.Get(2071924576 ^ 2071930260));
         }
-        string returnTypeName = MethodInspector.TypeNameFormatter.FormatTypeName(methodInfo.ReturnType);
+        string returnTypeName = methodInfo.ReturnType.GetCSharpTypeName();
         // resultTypeName stays null when the analysis found no inner type. It is read only on the
         // wrapped branch below, which first checks innerType again.
-        string resultTypeName = ((object)innerType != null) ? MethodInspector.TypeNameFormatter.FormatTypeName(innerType) : null;
+        string resultTypeName = (innerType != null) ? innerType.GetCSharpTypeName() : null;
         DefaultInterpolatedStringHandler handler = new DefaultInterpolatedStringHandler(17, 3);
         handler.AppendLiteral(StringResources.Labels.Get(281781895 ^ 281774603));
         handler.AppendFormatted(isWrapped ? StringResources.Labels.Get(unchecked(-(-1550937888)) ^ 1550926732) : "");
@@ -73,7 +74,7 @@ internal static class MethodSignatureWriter {
             else {
                 modifier = "";
             }
-            string parameterTypeName = MethodInspector.TypeNameFormatter.FormatTypeName(parameter.ParameterType);
+            string parameterTypeName = parameter.ParameterType.GetCSharpTypeName();
             // The handler writes straight into codeBuilder, so the modifier, type and name land
             // after any separator appended above.
             AppendInterpolatedStringHandler parameterHandler = new AppendInterpolatedStringHandler(2, 3, codeBuilder);

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using App.Reflection.TypeWriting;
+using App.TypeNames;
 
 namespace App.Reflection.Writing;
 
@@ -17,7 +18,7 @@ internal static class TypeTextExporter
         var types = assembly.GetTypes().Where(t =>
                 t.IsEnum && t.IsVisible).ToList()
             .Where(t => typeNames.Any(tn => tn ==
-                                    MethodInspector.TypeNameFormatter.Format(t)));
+                                    t.GetCSharpTypeName()));
         // Both the nullable identifier and its text are passed in, and the formatter picks the
         // value that is written.
         var guidValue = NullableFormatter.ListFactory.Format(guid, guidText);
@@ -39,6 +40,6 @@ internal static class TypeTextExporter
         // name.
         return assembly.GetTypes().Where(t =>
                 t.IsEnum && t.IsVisible && t.IsPublic)
-            .Select(t => MethodInspector.TypeNameFormatter.Format(t)).ToList();
+            .Select(t => t.GetCSharpTypeName()).ToList();
     }
 }
