@@ -135,7 +135,7 @@ internal static class MethodSignatureWriter {
         StringBuilderExtensions.AppendLine(codeBuilder, StringResources.Labels.Get(1009733006 ^ 1009745346), IndentSize.Level.Body, 0);
         // The forwarded-call line changes with isWrapped, so wrapped and unwrapped returns produce
         // different call text.
-        StringBuilderExtensions.AppendLine(codeBuilder, string.Concat(StringResources.Labels.Get(-41739994 ^ -41735682), NullableFormatter.ListFactory.Build(StringResources.Labels.Get(-878834989 ^ -878822439), isWrapped)), IndentSize.Level.Body, 0);
+        StringBuilderExtensions.AppendLine(codeBuilder, string.Concat(StringResources.Labels.Get(-41739994 ^ -41735682), NullableFormatter.TextFormatter.AwaitIfWrapped(StringResources.Labels.Get(-878834989 ^ -878822439), isWrapped)), IndentSize.Level.Body, 0);
         codeBuilder.AppendLine();
         // The result-handling section is emitted if the return type name differs from one fixed
         // label, or if any ref or out parameters exist, so a method with ByRef parameters always

@@ -21,7 +21,7 @@ internal static class TypeTextExporter
                                     t.GetCSharpTypeName()));
         // Both the nullable identifier and its text are passed in, and the formatter picks the
         // value that is written.
-        var guidValue = NullableFormatter.ListFactory.Format(guid, guidText);
+        var guidValue = NullableFormatter.TextFormatter.Format(guid, guidText);
         var builder = new StringBuilder();
         // Both filename variables receive the same value.
         builder.AppendLine(

@@ -2,12 +2,12 @@ using System;
 
 namespace NullableFormatter;
 
-internal static class ListFactory
+internal static class TextFormatter
 {
     /// <summary>
     /// The forwarded-call text of a stub method: a wrapped (async) stub awaits the call.
     /// </summary>
-    public static string Build(string callText, bool isWrapped) => isWrapped ? "await " + callText : callText;
+    public static string AwaitIfWrapped(string callText, bool isWrapped) => isWrapped ? "await " + callText : callText;
 
     /// <summary>
     /// The identifier's own text when there is one, otherwise the text the caller gave.
