@@ -89,10 +89,10 @@ namespace FileLogging
             this.SetDateFormat(dateFormat);
             this.SetIncludeLevel(includeLevel);
             this.SetMinLevel(minLevel);
-            string text = Path.GetDirectoryName(filePath);
-            if (!Directory.Exists(text))
+            string directoryPath = Path.GetDirectoryName(filePath);
+            if (!Directory.Exists(directoryPath))
             {
-                Directory.CreateDirectory(text);
+                Directory.CreateDirectory(directoryPath);
             }
 
             this.writer = new StreamWriter(this.GetFilePath(), true, new UTF8Encoding(false));
