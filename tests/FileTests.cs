@@ -58,14 +58,14 @@ public class FileTests
         using (File.Open(lockFile, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
             Assert.True(FileManager.IsFileLocked(lockFile));
 
-        // Part 002 reaches the same helpers as FileBackupWriter.RetryPolicy.
+        // FileBackupWriter.RetryPolicy reaches the same helpers.
         string config = Path.Combine(root, "config.json");
         await FileBackupWriter.RetryPolicy.WriteAllTextAsync(config, "{}", 1000, 50);
         FileBackupWriter.RetryPolicy.BackupFile(config, 1000, 50);
         Assert.False(File.Exists(config));
         Assert.Equal("{}", File.ReadAllText(Directory.GetFiles(root, "config_deleted_*.json").Single()));
         FileManager.WriteText(config, "{ }", 1000, 50);
-        FileBackupWriter.RetryPolicy.MoIsfXMqKP(config, 1000, 50);
+        FileBackupWriter.RetryPolicy.DeleteFile(config, 1000, 50);
         Assert.False(File.Exists(config));
     }
 

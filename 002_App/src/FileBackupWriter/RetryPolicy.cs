@@ -4,7 +4,7 @@ using FileHelpers;
 namespace FileBackupWriter
 {
     /// <summary>
-    /// Part 002's name for part 004's FileHelpers.FileManager; each member forwards to it.
+    /// File helpers for the configuration file and the copied folders; each forwards to FileHelpers.FileManager.
     /// </summary>
     internal static class RetryPolicy
     {
@@ -16,6 +16,6 @@ namespace FileBackupWriter
         public static Task WriteAllTextAsync(string filePath, string content, int retryForMilliseconds, int retryIntervalInMilliseconds) => FileManager.WriteTextAsync(filePath, content, retryForMilliseconds, retryIntervalInMilliseconds);
 
         // Deletes a file, retrying while it may be locked.
-        public static void MoIsfXMqKP(string filePath, int retryForMilliseconds, int retryIntervalInMilliseconds) => FileManager.DeleteFile(filePath, retryForMilliseconds, retryIntervalInMilliseconds);
+        public static void DeleteFile(string filePath, int retryForMilliseconds, int retryIntervalInMilliseconds) => FileManager.DeleteFile(filePath, retryForMilliseconds, retryIntervalInMilliseconds);
     }
 }

@@ -347,7 +347,7 @@ namespace FolderSync
                     // The copy keeps the source's last write time, so a mirrored file compares
                     // equal here on the next run. A differing time in either direction, newer or
                     // older, triggers the replacement.
-                    FileBackupWriter.RetryPolicy.MoIsfXMqKP(fileDest, exceptionRetries, 200);
+                    FileBackupWriter.RetryPolicy.DeleteFile(fileDest, exceptionRetries, 200);
                     // Overwrite is required because the destination path may still hold a file at
                     // this point.
                     fo.CopyTo(fileDest, true);
@@ -360,7 +360,7 @@ namespace FolderSync
                 {
                     // Extra files are only matched by name at this level. Subfolders are handled
                     // by the recursion below.
-                    FileBackupWriter.RetryPolicy.MoIsfXMqKP(fi.FullName, exceptionRetries, 200);
+                    FileBackupWriter.RetryPolicy.DeleteFile(fi.FullName, exceptionRetries, 200);
                 }
             }
 
