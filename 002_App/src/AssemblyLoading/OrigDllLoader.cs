@@ -48,7 +48,7 @@ internal static class OrigDllLoader
         string origBinFolder = assemblyInfo.GetOrigBinFolderPath();
         string folderToLoadAssemblyFrom = PathUtility.SplitPathSegments(assemblyInfo.GetFolderToLoadAssemblyFrom());
         // Assemblies sharing a load folder reuse one WatchedCache. A new cache is flushed straight
-        // away, but an existing one only when N3Lg0YochR reports true, so a second assembly does
+        // away, but an existing one only when HasChanged reports true, so a second assembly does
         // not recopy the folder.
         MirrorCache.WatchedCache? copiedFolderCreatedInBinSubfolder = GetCopiedFolder(folderToLoadAssemblyFrom);
         if (copiedFolderCreatedInBinSubfolder is null)
@@ -64,7 +64,7 @@ internal static class OrigDllLoader
         {
             if (assemblyInfo.CopiedFolderOfOrigDllBinFolder is not null)
             {
-                if (copiedFolderCreatedInBinSubfolder.N3Lg0YochR())
+                if (copiedFolderCreatedInBinSubfolder.HasChanged())
                 {
                     await copiedFolderCreatedInBinSubfolder.FlushAsync();
                 }
@@ -189,7 +189,7 @@ internal static class OrigDllLoader
                     copiedFolderCreatedInBinSubfolder = GetCopiedFolder(assemblyInfo.GetFolderToLoadAssemblyFrom());
                     if (copiedFolderCreatedInBinSubfolder is not null)
                     {
-                        if (copiedFolderCreatedInBinSubfolder.N3Lg0YochR())
+                        if (copiedFolderCreatedInBinSubfolder.HasChanged())
                         {
                             // Resets the change time before flushing, so changes made during the
                             // flush are recorded after the reset.

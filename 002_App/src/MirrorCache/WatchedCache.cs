@@ -52,7 +52,7 @@ internal class WatchedCache
     /// <summary>
     /// Tells whether the original bin folder changed since the change time was last reset.
     /// </summary>
-    public bool N3Lg0YochR()
+    public bool HasChanged()
     {
         return changeTime is not null;
     }
