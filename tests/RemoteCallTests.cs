@@ -169,7 +169,7 @@ public class RemoteCallTests
             await registry.StartProxyAsync(second);
             await registry.StartProxyAsync(third);
             // Dropping a stopped earlier library, or unregistering one, leaves the name to the third.
-            firstHost.durcyNdklR();
+            firstHost.Stop();
             registry.RemoveAssemblyMappings(first);
             registry.UnregisterAssembly(second);
             Assert.Equal(typeNames, registry.FilterKnownTypeNames(typeNames));

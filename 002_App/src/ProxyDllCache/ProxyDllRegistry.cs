@@ -71,7 +71,7 @@ namespace ProxyDllCache
             ProxyDllLauncher.ProxyDllHost proxy = AssemblyProxies.Get(assemblyInfo.AssemblyGuid);
             // The host is stopped before its mappings are removed, and the call blocks until it
             // finishes.
-            Task.Run(() => proxy.durcyNdklR()).Wait();
+            Task.Run(() => proxy.Stop()).Wait();
             lock (syncRoot)
             {
                 AssemblyProxies.Remove(assemblyInfo.AssemblyGuid);
@@ -113,7 +113,7 @@ namespace ProxyDllCache
                 {
                     // Failures are swallowed so one host that cannot stop does not keep the others
                     // from being stopped.
-                    Task.Run(() => listener.durcyNdklR()).Wait();
+                    Task.Run(() => listener.Stop()).Wait();
                 }
                 catch
                 {

@@ -49,7 +49,7 @@ internal class ProxyDllHost
     /// <summary>
     /// Stops the host: its service name no longer answers.
     /// </summary>
-    public void durcyNdklR()
+    public void Stop()
     {
         InstantRemotingClient.StopListening(startInfo.AssemblyInfo.InstantRemotingServiceName);
         InstantRemotingClient.CloseAsync(client).Wait();
