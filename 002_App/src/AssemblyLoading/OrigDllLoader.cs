@@ -18,12 +18,12 @@ internal static class OrigDllLoader
     private static Dictionary<string, MirrorCache.WatchedCache> assemblyFolderToLoadToCopiedBinFolder = new();
 
     /// <summary>
-    /// Normalizes the path with SplitPathSegments, the same form used as the key when adding, so
+    /// Normalizes the path with NormalizePath, the same form used as the key when adding, so
     /// callers may pass a raw path.
     /// </summary>
     private static MirrorCache.WatchedCache? GetCopiedFolder(string folderToLoadAssemblyFrom)
     {
-        assemblyFolderToLoadToCopiedBinFolder.TryGetValue(PathUtility.SplitPathSegments(folderToLoadAssemblyFrom), out MirrorCache.WatchedCache? copiedFolder);
+        assemblyFolderToLoadToCopiedBinFolder.TryGetValue(PathUtility.NormalizePath(folderToLoadAssemblyFrom), out MirrorCache.WatchedCache? copiedFolder);
         return copiedFolder;
     }
 
@@ -46,7 +46,7 @@ internal static class OrigDllLoader
         }
 
         string origBinFolder = assemblyInfo.GetOrigBinFolderPath();
-        string folderToLoadAssemblyFrom = PathUtility.SplitPathSegments(assemblyInfo.GetFolderToLoadAssemblyFrom());
+        string folderToLoadAssemblyFrom = PathUtility.NormalizePath(assemblyInfo.GetFolderToLoadAssemblyFrom());
         // Assemblies sharing a load folder reuse one WatchedCache. A new cache is flushed straight
         // away, but an existing one only when HasChanged reports true, so a second assembly does
         // not recopy the folder.
@@ -79,7 +79,7 @@ internal static class OrigDllLoader
 
     private static void RemoveLoadedAssembly(OrigDllAssemblyInfo assemblyInfo, bool removeCopiedFolder)
     {
-        string folderToLoadAssemblyFrom = PathUtility.SplitPathSegments(assemblyInfo.GetFolderToLoadAssemblyFrom());
+        string folderToLoadAssemblyFrom = PathUtility.NormalizePath(assemblyInfo.GetFolderToLoadAssemblyFrom());
         MirrorCache.WatchedCache? copiedFolder = GetCopiedFolder(folderToLoadAssemblyFrom);
         if (copiedFolder == null)
         {

@@ -55,7 +55,7 @@ internal static partial class PathUtility
         return name.IndexOfAny(Path.GetInvalidFileNameChars()) < 0 && name.Length <= maxLength;
     }
 
-    public static string SplitPathSegments(string path)
+    public static string NormalizePath(string path)
     {
         try
         {
@@ -81,7 +81,7 @@ internal static partial class PathUtility
             return true;
         // Both sides are made absolute with trailing separators removed and compared ordinally, so
         // case differences count.
-        return SplitPathSegments(first).Equals(SplitPathSegments(second), StringComparison.Ordinal);
+        return NormalizePath(first).Equals(NormalizePath(second), StringComparison.Ordinal);
     }
 
     public static string AppendSegment(string path, string segment, bool prepend)
