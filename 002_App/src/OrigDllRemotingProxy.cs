@@ -23,11 +23,11 @@ internal class OrigDllRemotingProxy : MarshalByRefObject {
         OrigAssemblyInfo = currentAssemblyInfo;
 
         // load original dll 
-        var origDllDirectoryFullName = OrigAssemblyInfo.GetOrigDllFilePathToLoad();
+        var origDllFilePath = OrigAssemblyInfo.GetOrigDllFilePathToLoad();
         // The path comes from GetOrigDllFilePathToLoad, so the copied bin folder is used when one
         // is set, otherwise the original location.
         OrigAssembly = 
-            System.Reflection.Assembly.LoadFile(origDllDirectoryFullName);
+            System.Reflection.Assembly.LoadFile(origDllFilePath);
 
         foreach (var typeName in OrigAssemblyInfo.TypeNames) {
 
@@ -35,7 +35,7 @@ internal class OrigDllRemotingProxy : MarshalByRefObject {
             // Any listed type missing from the loaded dll aborts construction, so no dispatchers
             // are kept for a partial list.
             if (type == default(Type))
-                throw new ProxyErrors.ProxyException($@"The dll ""{origDllDirectoryFullName}"" does not have a class type with name ""{typeName}"".");
+                throw new ProxyErrors.ProxyException($@"The dll ""{origDllFilePath}"" does not have a class type with name ""{typeName}"".");
 
             MethodDispatcher dispatcher = new MethodDispatcher(type);
 
@@ -45,16 +45,16 @@ internal class OrigDllRemotingProxy : MarshalByRefObject {
     }
 
     private BrivaRia.LanroVik.OrigAndProxyDllShared.FuncCallResp InvokeFunctionCall(FuncCall fc) {
-        Dispatch.MethodDispatcher lockedAI = null;
+        Dispatch.MethodDispatcher dispatcher = null;
         lock (ProxiesByTypeName) {
             if (ProxiesByTypeName.ContainsKey(fc.TypeName)) 
-                lockedAI = ProxiesByTypeName[fc.TypeName];
+                dispatcher = ProxiesByTypeName[fc.TypeName];
             else
             throw new ProxyErrors.ProxyException($@"In ""{OrigAssemblyInfo.GetOrigDllFilePathToLoad()}"" dll, there is no class serialized as ""{fc.TypeName}"".");
 
             // The dispatcher call runs inside the lock, so calls into the loaded library are
             // handled one at a time across all types.
-            return lockedAI.Invoke(fc);
+            return dispatcher.Invoke(fc);
         }
     }
 
