@@ -111,7 +111,7 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.BusinessLogic {
 
         public string GenerateProxyDllSourceCode(bool forceUseOrigDllInsteadOfCopiedDll) {
 
-            var result = CommandExecutor.ExecuteReflector(
+            return CommandExecutor.ExecuteReflector(
                     new OrigDllReflectorInstruction {
                         TaskType = OrigDllReflectorInstruction.TaskKind.GenerateProxyDllSourceCode,
 
@@ -122,8 +122,6 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.BusinessLogic {
                         ForceUseOrigDllInsteadOfCopiedDll = forceUseOrigDllInsteadOfCopiedDll
                     }
                 );
-
-            return result;
         }
 
         public void CreateProxyDll_IntoAFile(
@@ -134,9 +132,9 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.BusinessLogic {
             if (sourceCode == null) 
                 sourceCode = this.GenerateProxyDllSourceCode(forceUseOrigDllInsteadOfCopiedDll);
 
-            string frameworkNameFolder =
+            string dllFilePath =
                 forceUseOrigDllInsteadOfCopiedDll ? this.FileLocation : this.GetOrigDllFilePathToLoad();
-            var folder = Path.GetDirectoryName(frameworkNameFolder);
+            var folder = Path.GetDirectoryName(dllFilePath);
 
             if (File.Exists(Path.Combine(AppContext.BaseDirectory, "LanroVik.InstantRemoting.dll")) == false)
                 throw new ParseException(new List<string> { "Cannot find LanroVik.Instant-Remoting.dll assembly." });
@@ -149,7 +147,7 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.BusinessLogic {
                 .CreateDllFile_Cs_From_SourceCode(
                 sourceCode, this.TargetedFramework, outputDllFilePath,
                 folder,
-                frameworkNameFolder,
+                dllFilePath,
                 null,
                 referencedAssemblyFiles
                 );
@@ -187,13 +185,11 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.BusinessLogic {
         }
 
         public string Serialize() {
-            var serailized = JsonConvert.SerializeObject(this);
-            return serailized;
+            return JsonConvert.SerializeObject(this);
         }
 
         public static OrigDllAssemblyInfo Deserialize(string serailized) {
-            var aai = JsonConvert.DeserializeObject<OrigDllAssemblyInfo>(serailized);
-            return aai;
+            return JsonConvert.DeserializeObject<OrigDllAssemblyInfo>(serailized);
         }
 
         public bool OrigDllExistsInOrigBinFolder() {
