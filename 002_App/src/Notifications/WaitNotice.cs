@@ -35,8 +35,3 @@ namespace Notifications
         }
     }
 }
-
-// Named by a using in the OriginalDllComputer window; nothing in it is used.
-namespace Messaging
-{
-}

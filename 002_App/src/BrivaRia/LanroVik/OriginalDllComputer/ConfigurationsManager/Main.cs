@@ -1,6 +1,5 @@
 using Dialogs;
 using BrivaRia.LanroVik.OriginalDllComputer.BusinessLogic;
-using Messaging;
 using Notifications;
 using Selection;
 using System;
@@ -323,7 +322,7 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
         /// </summary>
         private void ReloadAccountsList()
         {
-            bool temp = isRebuildingAccounts;
+            bool wasRebuilding = isRebuildingAccounts;
             isRebuildingAccounts = true;
             try
             {
@@ -377,8 +376,8 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
 
                 // A blank entry with a null value is always appended last, so the list is never
                 // empty. It also gives an explicit "no account" choice.
-                SelectOption<OrigDllAccountInfo> item0 = new SelectOption<OrigDllAccountInfo>("", null);
-                accountComboBox.Items.Add(item0);
+                SelectOption<OrigDllAccountInfo> blankItem = new SelectOption<OrigDllAccountInfo>("", null);
+                accountComboBox.Items.Add(blankItem);
                 // Two items means exactly one account plus the blank entry, so that account is
                 // selected whatever the rules above decided. With no accounts at all, only the
                 // blank entry exists and it gets selected.
@@ -388,7 +387,7 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
                 }
                 else
                 {
-                    accountComboBox.SelectedItem = lastSelectedItem ?? item0;
+                    accountComboBox.SelectedItem = lastSelectedItem ?? blankItem;
                 }
 
                 refreshListView();
@@ -400,7 +399,7 @@ namespace BrivaRia.LanroVik.OriginalDllComputer.ConfigurationsManager
             finally
             {
                 // Only the outermost call resets the flag.
-                if (temp == false)
+                if (wasRebuilding == false)
                 {
                     isRebuildingAccounts = false;
                 }
