@@ -12,7 +12,7 @@ namespace PeriodKinds
         Hour,
         HalfHour,
         QuarterHour,
-        // The logger's default (Class2), its name for Day, as Daily is in part 004's RetentionUnit.
+        // The logger's default period, the same as Day.
         AllRepeat = Day
     }
 }

@@ -8,7 +8,7 @@ namespace App.Timestamps
 
 		public DateTime Modified;
 
-		/// <summary>DateTimeHelpers.GetPeriodRange's name for Modified, the end of the period.</summary>
+		/// <summary>The end of a period, as DateTimeHelpers.GetPeriodRange sets it; the same field as Modified.</summary>
 		public DateTime Expires { get => Modified; set => Modified = value; }
 
 		/// <summary>
