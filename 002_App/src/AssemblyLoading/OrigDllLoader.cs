@@ -121,17 +121,17 @@ internal static class OrigDllLoader
                 try
                 {
                     OrigDllAssemblyInfo assemblyInfo = listener.AssemblyInfo();
-                    OrigDllAssemblyInfo? activeAssemblyInfoOfSameFolderToLoadAssemblyFrom = activeAssemblyInfosInConfig.Where(_assemblyInfo => _assemblyInfo.Active && _assemblyInfo.AssemblyGuid.Equals(assemblyGuid)).FirstOrDefault();
-                    if (activeAssemblyInfoOfSameFolderToLoadAssemblyFrom is null)
+                    OrigDllAssemblyInfo? activeAssemblyInfoOfSameGuid = activeAssemblyInfosInConfig.Where(_assemblyInfo => _assemblyInfo.Active && _assemblyInfo.AssemblyGuid.Equals(assemblyGuid)).FirstOrDefault();
+                    if (activeAssemblyInfoOfSameGuid is null)
                     {
-                        string configManagerMustBeRestartedMessage = assemblyInfo.GetOrigDllFilePathToLoad();
+                        string removedAssemblyPath = assemblyInfo.GetOrigDllFilePathToLoad();
                         RemoveLoadedAssembly(assemblyInfo, true);
-                        Logger.Log(string.Concat("Shared assembly can't be stopped: ", configManagerMustBeRestartedMessage, ". This functionality is not implemented."), CacheItemPolicy.Message);
+                        Logger.Log(string.Concat("Shared assembly can't be stopped: ", removedAssemblyPath, ". This functionality is not implemented."), CacheItemPolicy.Message);
                         return;
                     }
 
                     string originalAssemblyToLoad = assemblyInfo.GetOrigDllFilePathToLoad();
-                    string activeAssemblyToLoad = activeAssemblyInfoOfSameFolderToLoadAssemblyFrom.GetOrigDllFilePathToLoad();
+                    string activeAssemblyToLoad = activeAssemblyInfoOfSameGuid.GetOrigDllFilePathToLoad();
                     if (PathUtility.PathEquals(originalAssemblyToLoad, activeAssemblyToLoad))
                     {
                         return;
@@ -139,9 +139,9 @@ internal static class OrigDllLoader
 
                     // The copied folder is deleted only when the new configuration has no copied
                     // folder to reuse.
-                    RemoveLoadedAssembly(assemblyInfo, activeAssemblyInfoOfSameFolderToLoadAssemblyFrom.CopiedFolderOfOrigDllBinFolder is null);
+                    RemoveLoadedAssembly(assemblyInfo, activeAssemblyInfoOfSameGuid.CopiedFolderOfOrigDllBinFolder is null);
 
-                    await LoadAssemblyAsync(activeAssemblyInfoOfSameFolderToLoadAssemblyFrom);
+                    await LoadAssemblyAsync(activeAssemblyInfoOfSameGuid);
                 }
                 catch (Exception ex)
                 {
@@ -185,8 +185,7 @@ internal static class OrigDllLoader
                 // others are left alone.
                 if (assemblyInfo.CopiedFolderOfOrigDllBinFolder is not null)
                 {
-                    MirrorCache.WatchedCache? copiedFolderCreatedInBinSubfolder = null;
-                    copiedFolderCreatedInBinSubfolder = GetCopiedFolder(assemblyInfo.GetFolderToLoadAssemblyFrom());
+                    MirrorCache.WatchedCache? copiedFolderCreatedInBinSubfolder = GetCopiedFolder(assemblyInfo.GetFolderToLoadAssemblyFrom());
                     if (copiedFolderCreatedInBinSubfolder is not null)
                     {
                         if (copiedFolderCreatedInBinSubfolder.HasChanged())
