@@ -83,7 +83,7 @@ namespace FolderSync
             // The count includes only failed attempts. With the defaults, 3 and 500, there are at
             // most 4 delete attempts and about 1.5 s of sleeping before the last IOException is
             // rethrown.
-            int intents = 0;
+            int failedAttempts = 0;
             bool again;
             do
             {
@@ -100,12 +100,12 @@ namespace FolderSync
                 }
                 catch (IOException)
                 {
-                    if (intents >= exceptionRetries)
+                    if (failedAttempts >= exceptionRetries)
                     {
                         throw;
                     }
                     Thread.Sleep(millisecondsBetweenExceptionRetriesCount);
-                    intents++;
+                    failedAttempts++;
                     again = true;
                 }
             } while (again);
@@ -237,12 +237,12 @@ namespace FolderSync
                         // A file is kept only when its name matches one of the file includes.
                         if (fileIncludes != null)
                         {
-                            foreach (string @includedFileName in fileIncludes)
+                            foreach (string includedFileName in fileIncludes)
                             {
                                 // This is a suffix match on the lowercased path. For example, the
                                 // include "b.txt" also keeps "C:\x\ab.txt", and a null or empty
                                 // include list deletes every file.
-                                if (fileName.ToLower().Replace("/", "\\").TrimEnd('/').EndsWith(@includedFileName.ToLower().Replace("/", "\\").TrimEnd('/')))
+                                if (fileName.ToLower().Replace("/", "\\").TrimEnd('/').EndsWith(includedFileName.ToLower().Replace("/", "\\").TrimEnd('/')))
                                 {
                                     match = true;
                                     break;
