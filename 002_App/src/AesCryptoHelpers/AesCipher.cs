@@ -206,15 +206,15 @@ internal static class AesCipher
             using var StreamBuffer = new CryptoStream(MemoryBuffer, decryptor, CryptoStreamMode.Read);
             // The rented array may be larger than requested. The loop uses its full length, capped
             // near 16 KiB for large inputs.
-            var utBuffer = ArrayPool<byte>.Shared.Rent( Math.Min(count, 16 * 1024) );
+            var readBuffer = ArrayPool<byte>.Shared.Rent( Math.Min(count, 16 * 1024) );
             using var ResultBuffer = new MemoryStream();
-            int readed;
-            while ((readed = StreamBuffer.Read(utBuffer, 0, utBuffer.Length)) > 0)
+            int bytesRead;
+            while ((bytesRead = StreamBuffer.Read(readBuffer, 0, readBuffer.Length)) > 0)
             {
-                ResultBuffer.Write(utBuffer, 0, readed);
+                ResultBuffer.Write(readBuffer, 0, bytesRead);
             }
             // The array goes back to the shared pool only after the loop ends normally.
-            ArrayPool<byte>.Shared.Return(utBuffer);
+            ArrayPool<byte>.Shared.Return(readBuffer);
             return ResultBuffer.ToArray();
         }
     }
