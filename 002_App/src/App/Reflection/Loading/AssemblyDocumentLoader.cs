@@ -27,7 +27,7 @@ internal class AssemblyDocumentLoader
         // An assembly already in the domain with the exact full name is reused before any file
         // lookup.
         var loaded = System.AppDomain.CurrentDomain.GetAssemblies()
-            .FirstOrDefault(tn => tn.FullName ==
+            .FirstOrDefault(assembly => assembly.FullName ==
                                   args.Name);
         if (loaded != null)
         {
