@@ -181,8 +181,7 @@ namespace App.Calendar
 
         public static DateTime StartOfWeek(this DateTime date)
         {
-            CultureInfo culture = CultureInfo.CurrentCulture;
-            return StartOfWeekInCulture(date, culture);
+            return StartOfWeekInCulture(date, CultureInfo.CurrentCulture);
         }
 
         public static DateTime StartOfWeekInCulture(this DateTime date, CultureInfo culture)
