@@ -88,9 +88,8 @@ internal class ReflectedMethodProxy : IDisposable
         if (m_isAsync)
         {
             Task invokeRetTask = (Task)invokeRet;
-            var awaiter = invokeRetTask.GetAwaiter();
             // Blocks until the task completes and rethrows its exception.
-            awaiter.GetResult();
+            invokeRetTask.GetAwaiter().GetResult();
 
             invokeRet = invokeRetTask.GetType()
                 .GetProperty("Result")
