@@ -19,12 +19,12 @@ internal static class OrigDllLoader
     private static Dictionary<string, MirrorCache.WatchedCache> assemblyFolderToLoadToCopiedBinFolder = new();
 
     /// <summary>
-    /// Normalizes the path with SplitPathSegments, the same form used as the key when adding, so
+    /// Normalizes the path with NormalizePath, the same form used as the key when adding, so
     /// callers may pass a raw path.
     /// </summary>
     private static MirrorCache.WatchedCache? GetCopiedFolder(string folderToLoadAssemblyFrom)
     {
-        assemblyFolderToLoadToCopiedBinFolder.TryGetValue(PathUtility.SplitPathSegments(folderToLoadAssemblyFrom), out MirrorCache.WatchedCache? copiedFolder);
+        assemblyFolderToLoadToCopiedBinFolder.TryGetValue(PathUtility.NormalizePath(folderToLoadAssemblyFrom), out MirrorCache.WatchedCache? copiedFolder);
         return copiedFolder;
     }
 
@@ -47,9 +47,9 @@ internal static class OrigDllLoader
         }
 
         string origBinFolder = assemblyInfo.GetOrigBinFolderPath();
-        string folderToLoadAssemblyFrom = PathUtility.SplitPathSegments(assemblyInfo.GetFolderToLoadAssemblyFrom());
+        string folderToLoadAssemblyFrom = PathUtility.NormalizePath(assemblyInfo.GetFolderToLoadAssemblyFrom());
         // Assemblies sharing a load folder reuse one WatchedCache. A new cache is flushed straight
-        // away, but an existing one only when N3Lg0YochR reports true, so a second assembly does
+        // away, but an existing one only when HasChanged reports true, so a second assembly does
         // not recopy the folder.
         MirrorCache.WatchedCache? copiedFolderCreatedInBinSubfolder = GetCopiedFolder(folderToLoadAssemblyFrom);
         if (copiedFolderCreatedInBinSubfolder is null)
@@ -65,7 +65,7 @@ internal static class OrigDllLoader
         {
             if (assemblyInfo.CopiedFolderOfOrigDllBinFolder is not null)
             {
-                if (copiedFolderCreatedInBinSubfolder.N3Lg0YochR())
+                if (copiedFolderCreatedInBinSubfolder.HasChanged())
                 {
                     await copiedFolderCreatedInBinSubfolder.FlushAsync();
                 }
@@ -80,7 +80,7 @@ internal static class OrigDllLoader
 
     private static void RemoveLoadedAssembly(OrigDllAssemblyInfo assemblyInfo, bool removeCopiedFolder)
     {
-        string folderToLoadAssemblyFrom = PathUtility.SplitPathSegments(assemblyInfo.GetFolderToLoadAssemblyFrom());
+        string folderToLoadAssemblyFrom = PathUtility.NormalizePath(assemblyInfo.GetFolderToLoadAssemblyFrom());
         MirrorCache.WatchedCache? copiedFolder = GetCopiedFolder(folderToLoadAssemblyFrom);
         if (copiedFolder == null)
         {
@@ -122,17 +122,17 @@ internal static class OrigDllLoader
                 try
                 {
                     OrigDllAssemblyInfo assemblyInfo = listener.AssemblyInfo();
-                    OrigDllAssemblyInfo? activeAssemblyInfoOfSameFolderToLoadAssemblyFrom = activeAssemblyInfosInConfig.Where(_assemblyInfo => _assemblyInfo.Active && _assemblyInfo.AssemblyGuid.Equals(assemblyGuid)).FirstOrDefault();
-                    if (activeAssemblyInfoOfSameFolderToLoadAssemblyFrom is null)
+                    OrigDllAssemblyInfo? activeAssemblyInfoOfSameGuid = activeAssemblyInfosInConfig.Where(_assemblyInfo => _assemblyInfo.Active && _assemblyInfo.AssemblyGuid.Equals(assemblyGuid)).FirstOrDefault();
+                    if (activeAssemblyInfoOfSameGuid is null)
                     {
-                        string configManagerMustBeRestartedMessage = assemblyInfo.GetOrigDllFilePathToLoad();
+                        string removedAssemblyPath = assemblyInfo.GetOrigDllFilePathToLoad();
                         RemoveLoadedAssembly(assemblyInfo, true);
-                        Logger.Log(string.Concat("Shared assembly can't be stopped: ", configManagerMustBeRestartedMessage, ". This functionality is not implemented."), LogLevel.Message);
+                        Logger.Log(string.Concat("Shared assembly can't be stopped: ", removedAssemblyPath, ". This functionality is not implemented."), LogLevel.Message);
                         return;
                     }
 
                     string originalAssemblyToLoad = assemblyInfo.GetOrigDllFilePathToLoad();
-                    string activeAssemblyToLoad = activeAssemblyInfoOfSameFolderToLoadAssemblyFrom.GetOrigDllFilePathToLoad();
+                    string activeAssemblyToLoad = activeAssemblyInfoOfSameGuid.GetOrigDllFilePathToLoad();
                     if (PathUtility.PathEquals(originalAssemblyToLoad, activeAssemblyToLoad))
                     {
                         return;
@@ -140,9 +140,9 @@ internal static class OrigDllLoader
 
                     // The copied folder is deleted only when the new configuration has no copied
                     // folder to reuse.
-                    RemoveLoadedAssembly(assemblyInfo, activeAssemblyInfoOfSameFolderToLoadAssemblyFrom.CopiedFolderOfOrigDllBinFolder is null);
+                    RemoveLoadedAssembly(assemblyInfo, activeAssemblyInfoOfSameGuid.CopiedFolderOfOrigDllBinFolder is null);
 
-                    await LoadAssemblyAsync(activeAssemblyInfoOfSameFolderToLoadAssemblyFrom);
+                    await LoadAssemblyAsync(activeAssemblyInfoOfSameGuid);
                 }
                 catch (Exception ex)
                 {
@@ -186,11 +186,10 @@ internal static class OrigDllLoader
                 // others are left alone.
                 if (assemblyInfo.CopiedFolderOfOrigDllBinFolder is not null)
                 {
-                    MirrorCache.WatchedCache? copiedFolderCreatedInBinSubfolder = null;
-                    copiedFolderCreatedInBinSubfolder = GetCopiedFolder(assemblyInfo.GetFolderToLoadAssemblyFrom());
+                    MirrorCache.WatchedCache? copiedFolderCreatedInBinSubfolder = GetCopiedFolder(assemblyInfo.GetFolderToLoadAssemblyFrom());
                     if (copiedFolderCreatedInBinSubfolder is not null)
                     {
-                        if (copiedFolderCreatedInBinSubfolder.N3Lg0YochR())
+                        if (copiedFolderCreatedInBinSubfolder.HasChanged())
                         {
                             // Resets the change time before flushing, so changes made during the
                             // flush are recorded after the reset.

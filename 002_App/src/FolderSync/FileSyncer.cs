@@ -83,7 +83,7 @@ namespace FolderSync
             // The count includes only failed attempts. With the defaults, 3 and 500, there are at
             // most 4 delete attempts and about 1.5 s of sleeping before the last IOException is
             // rethrown.
-            int intents = 0;
+            int failedAttempts = 0;
             bool again;
             do
             {
@@ -100,12 +100,12 @@ namespace FolderSync
                 }
                 catch (IOException)
                 {
-                    if (intents >= exceptionRetries)
+                    if (failedAttempts >= exceptionRetries)
                     {
                         throw;
                     }
                     Thread.Sleep(millisecondsBetweenExceptionRetriesCount);
-                    intents++;
+                    failedAttempts++;
                     again = true;
                 }
             } while (again);
@@ -237,12 +237,12 @@ namespace FolderSync
                         // A file is kept only when its name matches one of the file includes.
                         if (fileIncludes != null)
                         {
-                            foreach (string @includedFileName in fileIncludes)
+                            foreach (string includedFileName in fileIncludes)
                             {
                                 // This is a suffix match on the lowercased path. For example, the
                                 // include "b.txt" also keeps "C:\x\ab.txt", and a null or empty
                                 // include list deletes every file.
-                                if (fileName.ToLower().Replace("/", "\\").TrimEnd('/').EndsWith(@includedFileName.ToLower().Replace("/", "\\").TrimEnd('/')))
+                                if (fileName.ToLower().Replace("/", "\\").TrimEnd('/').EndsWith(includedFileName.ToLower().Replace("/", "\\").TrimEnd('/')))
                                 {
                                     match = true;
                                     break;
@@ -347,7 +347,7 @@ namespace FolderSync
                     // The copy keeps the source's last write time, so a mirrored file compares
                     // equal here on the next run. A differing time in either direction, newer or
                     // older, triggers the replacement.
-                    FileBackupWriter.RetryPolicy.MoIsfXMqKP(fileDest, exceptionRetries, 200);
+                    FileBackupWriter.RetryPolicy.DeleteFile(fileDest, exceptionRetries, 200);
                     // Overwrite is required because the destination path may still hold a file at
                     // this point.
                     fo.CopyTo(fileDest, true);
@@ -360,7 +360,7 @@ namespace FolderSync
                 {
                     // Extra files are only matched by name at this level. Subfolders are handled
                     // by the recursion below.
-                    FileBackupWriter.RetryPolicy.MoIsfXMqKP(fi.FullName, exceptionRetries, 200);
+                    FileBackupWriter.RetryPolicy.DeleteFile(fi.FullName, exceptionRetries, 200);
                 }
             }
 
