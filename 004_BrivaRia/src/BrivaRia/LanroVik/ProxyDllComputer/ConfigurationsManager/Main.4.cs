@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 using System.Windows.Forms;
 using BrivaRia.LanroVik.InstantRemoting;
 using BrivaRia.LanroVik.ProxyDll.BusinessLogic;
@@ -15,30 +14,30 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager {
             try {
                 try {
                     Guid? accountId = null;
-                    if (PathComparer.Invoke(ExceptionFormatter.Invoke(accountIdBox, ExceptionFormatter.TextToken), "", PathComparer.Default)) {
-                        accountId = new Guid(ExceptionFormatter.Invoke(accountIdBox, ExceptionFormatter.TextToken));
+                    if (accountIdBox.Text != "") {
+                        accountId = new Guid(accountIdBox.Text);
                     }
 
                     string apiKey = null;
                     if (apiKeyBox != null) {
-                        apiKey = ExceptionFormatter.Invoke(apiKeyBox, ExceptionFormatter.TextToken);
+                        apiKey = apiKeyBox.Text;
                     }
 
                     // With an account id, the account-specific factory is used with the API key,
                     // which is null when there is no key box. Without an id, the general factory
                     // is used.
                     if (accountId.HasValue) {
-                        client = await AccountClientFactory.Invoke(accountId.Value, apiKey, default(CancellationToken?), AccountClientFactory.Default);
+                        client = await InstantRemotingClient.CreateForAccountAsync(accountId.Value, apiKey);
                     } else {
-                        client = await RemotingClientFactory.Invoke(default(CancellationToken?), RemotingClientFactory.Default);
+                        client = await InstantRemotingClient.CreateAsync();
                     }
 
                     ShowStatus(StringTable.ConstantsReader.GetString(-1066333535 ^ -1066311731), LogLevels.LogLevel.Message);
                 } catch (Exception ex) {
-                    ShowStatus(ExceptionFormatter.Invoke(ex, ExceptionFormatter.MessageToken), LogLevels.LogLevel.Error);
+                    ShowStatus(ex.Message, LogLevels.LogLevel.Error);
                 }
             } finally {
-                await RemotingClientCloser.Invoke(client, RemotingClientCloser.Default);
+                await InstantRemotingClient.CloseAsync(client);
             }
         }
 
@@ -54,7 +53,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager {
                         return;
                     }
 
-                    if (MessageBoxPresenter.Invoke(StringTable.ConstantsReader.GetString(838898288 ^ 838911978), StringTable.ConstantsReader.GetString(-921085237 >> 5 ^ -28795698), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxPresenter.Default) == DialogResult.No) {
+                    if (MessageBox.Show(StringTable.ConstantsReader.GetString(838898288 ^ 838911978), StringTable.ConstantsReader.GetString(-921085237 >> 5 ^ -28795698), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No) {
                         return;
                     }
 
@@ -72,7 +71,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager {
                     lastConfigSaveTime = ProxyDllComputerConfig.GetConfigFileSaveTime();
                     ShowStatus(StringTable.ConstantsReader.GetString(-1820524299 >> 6 ^ -28465933), LogLevels.LogLevel.Message);
                 } catch (Exception ex) {
-                    ShowStatus(ExceptionFormatter.Invoke(ex, ExceptionFormatter.MessageToken), LogLevels.LogLevel.Error);
+                    ShowStatus(ex.Message, LogLevels.LogLevel.Error);
                 }
             } finally {
                 if (!wasBusy) {
@@ -94,15 +93,15 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager {
 
             isBusy = true;
             // Only switching off asks for confirmation. Answering No checks the box again.
-            if (!DirectoryChecks.Invoke(activeCheckBox, DirectoryChecks.Default) && MessageBoxPresenter.Invoke(StringTable.ConstantsReader.GetString(-625437049 ^ -625426221), StringTable.ConstantsReader.GetString(-921085237 >> 5 ^ -28795412), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxPresenter.Default) == DialogResult.No) {
-                BooleanPropertySetter.Invoke(activeCheckBox, true, BooleanPropertySetter.Default);
+            if (!activeCheckBox.Checked && MessageBox.Show(StringTable.ConstantsReader.GetString(-625437049 ^ -625426221), StringTable.ConstantsReader.GetString(-921085237 >> 5 ^ -28795412), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No) {
+                activeCheckBox.Checked = true;
             }
 
             // Colour the box from its final state, after any revert.
-            if (DirectoryChecks.Invoke(activeCheckBox, DirectoryChecks.Default)) {
-                ForeColorSetter.Invoke(activeCheckBox, ColorResources.Invoke(ColorResources.ActiveColor), ForeColorSetter.Default);
+            if (activeCheckBox.Checked) {
+                activeCheckBox.ForeColor = Color.Green;
             } else {
-                ForeColorSetter.Invoke(activeCheckBox, ColorResources.Invoke(ColorResources.InactiveColor), ForeColorSetter.Default);
+                activeCheckBox.ForeColor = Color.Red;
             }
 
             // The flag is cleared before the awaited save, so another change can start while that
@@ -115,12 +114,12 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager {
 
                 // The selected entry's state is set from the box as it is now, after any
                 // confirmation.
-                GetSelectedAssembly().Active = DirectoryChecks.Invoke(activeCheckBox, DirectoryChecks.Default);
+                GetSelectedAssembly().Active = activeCheckBox.Checked;
                 await config.Save();
                 lastConfigSaveTime = ProxyDllComputerConfig.GetConfigFileSaveTime();
-                ShowStatus(StringFormatter.Invoke(StringTable.ConstantsReader.GetString(-996371617 ^ -996359123), DirectoryChecks.Invoke(activeCheckBox, DirectoryChecks.Default) ? StringTable.ConstantsReader.GetString(-1059103058 ^ -716650749 ^ 362270217) : StringTable.ConstantsReader.GetString(-296704058 ^ -296685492), StringTable.ConstantsReader.GetString(-2097865687 ^ -2097865347), StringFormatter.Default), LogLevels.LogLevel.Message);
+                ShowStatus(string.Concat(StringTable.ConstantsReader.GetString(-996371617 ^ -996359123), activeCheckBox.Checked ? StringTable.ConstantsReader.GetString(-1059103058 ^ -716650749 ^ 362270217) : StringTable.ConstantsReader.GetString(-296704058 ^ -296685492), StringTable.ConstantsReader.GetString(-2097865687 ^ -2097865347)), LogLevels.LogLevel.Message);
             } catch (Exception ex) {
-                ShowStatus(ExceptionFormatter.Invoke(ex, ExceptionFormatter.MessageToken), LogLevels.LogLevel.Error);
+                ShowStatus(ex.Message, LogLevels.LogLevel.Error);
             } finally {
                 ServiceTasks.TaskRegistrar.RemoveFileQuietly(StringTable.ConstantsReader.GetString(unchecked(923648438 + 523741834) ^ 1447393148));
             }
