@@ -9,7 +9,7 @@ namespace Launcher {
         private static void Main() {
             // Application settings must be initialised before the first form is created.
             BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager.ApplicationConfiguration.Initialize();
-            FormRunner.Invoke(new BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager.Main(), FormRunner.Default);
+            Application.Run(new BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager.Main());
         }
     }
 }
