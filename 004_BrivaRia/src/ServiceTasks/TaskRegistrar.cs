@@ -21,24 +21,22 @@ namespace ServiceTasks
 
         internal static string GetLogPath()
         {
-            string strLanroVikAccountConfigurationFileLocation = System.IO.Path.Combine(GetBasePath(), StringTable.ConstantsReader.dDVs8AaecH(7372));
-            return strLanroVikAccountConfigurationFileLocation;
+            return System.IO.Path.Combine(GetBasePath(), StringTable.ConstantsReader.GetString(7372));
         }
 
         internal static void RegisterTask()
         {
             // Logs go to a folder named by the task name under the log path, so SetTaskName should
             // come before this call. A null task name makes Path.Combine throw.
-            EventLogWriter.RollingLogger.Initialize(System.IO.Path.Combine(GetLogPath(), GetTaskName()), RetentionUnit.PeriodKind.Day, true, 60, LogLevels.LogLevel.Verbose, StringTable.ConstantsReader.dDVs8AaecH(1984), true, StringTable.ConstantsReader.dDVs8AaecH(2008), true);
+            EventLogWriter.RollingLogger.Initialize(System.IO.Path.Combine(GetLogPath(), GetTaskName()), RetentionUnit.PeriodKind.Day, true, 60, LogLevels.LogLevel.Verbose, StringTable.ConstantsReader.GetString(1984), true, StringTable.ConstantsReader.GetString(2008), true);
         }
 
         private static string AccountConfigurationLockFileLocation(string fileName)
         {
             // The lock name keeps only the file name part of the given path. Two settings files
             // with the same name in different folders therefore share one lock beside the program.
-            var lockFileName = string.Concat(StringTable.ConstantsReader.dDVs8AaecH(7384), System.IO.Path.GetFileName(fileName), StringTable.ConstantsReader.dDVs8AaecH(7390));
-            var strLanroVikAccountConfigurationFileLocation = System.IO.Path.Combine(GetBasePath(), lockFileName);
-            return strLanroVikAccountConfigurationFileLocation;
+            var lockFileName = string.Concat(StringTable.ConstantsReader.GetString(7384), System.IO.Path.GetFileName(fileName), StringTable.ConstantsReader.GetString(7390));
+            return System.IO.Path.Combine(GetBasePath(), lockFileName);
         }
 
         /// <summary>
@@ -57,7 +55,7 @@ namespace ServiceTasks
             {
                 try
                 {
-                    FileHelpers.FileManager.CreateFileWithContent(accountConfigurationLockFileLocation, StringTable.ConstantsReader.dDVs8AaecH(7404));
+                    FileHelpers.FileManager.CreateFileWithContent(accountConfigurationLockFileLocation, StringTable.ConstantsReader.GetString(7404));
                     return true;
                 }
                 catch
