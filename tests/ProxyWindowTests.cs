@@ -136,7 +136,7 @@ public class ProxyWindowTests : IDisposable
     {
         InWindow(form =>
         {
-            var active = Control<CheckBox>(form, "activeCheckBox2");
+            var active = Control<CheckBox>(form, "accountActiveCheckBox");
             Answer(DialogResult.No);
             active.Checked = false;
             Assert.True(active.Checked);

@@ -14,11 +14,11 @@ public partial class Main : Form
     accountNameBox.Text = "";
     apiKeyBox.Text = "";
     computerNameTextBox.Text = "";
-    activeCheckBox2.Checked = true;
+    accountActiveCheckBox.Checked = true;
     accountIdBox.ReadOnly = false;
     accountNameBox.ReadOnly = false;
     apiKeyBox.ReadOnly = false;
-    activeCheckBox2.ForeColor = Color.Green;
+    accountActiveCheckBox.ForeColor = Color.Green;
     actionButton.Enabled = false;
 
     // Save and restore the flag instead of clearing it, so a caller that is already busy stays
@@ -41,17 +41,17 @@ public partial class Main : Form
     // Raising the flag first means setting Checked back to true below does not ask for
     // confirmation a second time.
     isBusy = true;
-    if (!activeCheckBox2.Checked)
+    if (!accountActiveCheckBox.Checked)
     {
       // Only unchecking needs confirmation. Answering No puts the box back to checked.
       if (MessageBox.Show(StringTable.ConstantsReader.GetString(-1098031030 ^ -1098038872), StringTable.ConstantsReader.GetString(213229107 ^ 213236997), MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.No)
-        activeCheckBox2.Checked = true;
+        accountActiveCheckBox.Checked = true;
     }
 
-    if (activeCheckBox2.Checked)
-      activeCheckBox2.ForeColor = Color.Green;
+    if (accountActiveCheckBox.Checked)
+      accountActiveCheckBox.ForeColor = Color.Green;
     else
-      activeCheckBox2.ForeColor = Color.Red;
+      accountActiveCheckBox.ForeColor = Color.Red;
 
     // This handler is not wrapped in try/finally, so an exception before this line would leave
     // isBusy set to true.

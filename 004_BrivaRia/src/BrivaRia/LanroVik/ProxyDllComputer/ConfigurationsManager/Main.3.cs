@@ -214,7 +214,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
 					var newAccount = new ProxyDllAccountInfo { AccountId = new Guid( accountIdBox.Text ) , AccountName = accountNameBox.Text , AccountApiKey = apiKeyBox.Text };
 					
 					newAccount.InstantRemotingServiceName = this.computerNameTextBox.Text == "" ? null : this.computerNameTextBox.Text;
-					newAccount.Active = this.activeCheckBox2.Checked;
+					newAccount.Active = this.accountActiveCheckBox.Checked;
 
 					lanroVikAccountInfo = newAccount;
 
@@ -230,7 +230,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
 					}
 
 					lanroVikAccountInfo.InstantRemotingServiceName = this.computerNameTextBox.Text == "" ? null : this.computerNameTextBox.Text;
-					lanroVikAccountInfo.Active = this.activeCheckBox2.Checked;
+					lanroVikAccountInfo.Active = this.accountActiveCheckBox.Checked;
 				}
 
 				if( !TryReloadConfig( ) )

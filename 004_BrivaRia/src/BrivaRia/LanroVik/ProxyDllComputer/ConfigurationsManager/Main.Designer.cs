@@ -26,7 +26,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             this.computerNameTextBox = new System.Windows.Forms.TextBox();
             this.markerIcon = new System.Windows.Forms.PictureBox();
             this.refreshButton = new System.Windows.Forms.Button();
-            this.activeCheckBox2 = new System.Windows.Forms.CheckBox();
+            this.accountActiveCheckBox = new System.Windows.Forms.CheckBox();
             this.applyButton = new System.Windows.Forms.Button();
             this.assemblyLabel = new System.Windows.Forms.Label();
             this.assemblyComboBox = new System.Windows.Forms.ComboBox();
@@ -173,13 +173,13 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             this.refreshButton.UseVisualStyleBackColor = true;
             this.refreshButton.Click += new System.EventHandler(this.ShowComputerName);
             // 
-            // activeCheckBox2
+            // accountActiveCheckBox
             // 
-            this.activeCheckBox2.AutoSize = true;
-            this.activeCheckBox2.Location = new System.Drawing.Point(150, 156);
-            this.activeCheckBox2.Name = "activeCheckBox2";
-            this.activeCheckBox2.Text = "Active";
-            this.activeCheckBox2.CheckedChanged += new System.EventHandler(this.ToggleActivation);
+            this.accountActiveCheckBox.AutoSize = true;
+            this.accountActiveCheckBox.Location = new System.Drawing.Point(150, 156);
+            this.accountActiveCheckBox.Name = "accountActiveCheckBox";
+            this.accountActiveCheckBox.Text = "Active";
+            this.accountActiveCheckBox.CheckedChanged += new System.EventHandler(this.ToggleActivation);
             // 
             // applyButton
             // 
@@ -301,7 +301,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             this.detailsPanel.Controls.Add(this.computerNameTextBox);
             this.detailsPanel.Controls.Add(this.markerIcon);
             this.detailsPanel.Controls.Add(this.refreshButton);
-            this.detailsPanel.Controls.Add(this.activeCheckBox2);
+            this.detailsPanel.Controls.Add(this.accountActiveCheckBox);
             this.detailsPanel.Controls.Add(this.applyButton);
             this.detailsPanel.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             this.detailsPanel.Location = new System.Drawing.Point(12, 36);

@@ -38,7 +38,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
         private System.Windows.Forms.Label nameLabel;
         private System.Windows.Forms.Label idLabel;
         private System.Windows.Forms.Button deleteButton;
-        private System.Windows.Forms.CheckBox activeCheckBox2;
+        private System.Windows.Forms.CheckBox accountActiveCheckBox;
         private System.Windows.Forms.Button applyButton;
         private System.Windows.Forms.Panel footerPanel;
         private System.Windows.Forms.PictureBox footerIcon;
@@ -312,14 +312,14 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
                     accountNameBox.Text = data.AccountName;
                     apiKeyBox.Text = $"{data.AccountApiKey}";
                     computerNameTextBox.Text = $"{data.InstantRemotingServiceName}";
-                    activeCheckBox2.Checked = data.Active;
-                    if (activeCheckBox2.Checked == true)
+                    accountActiveCheckBox.Checked = data.Active;
+                    if (accountActiveCheckBox.Checked == true)
                     {
-                        activeCheckBox2.BackColor = Constants.McColors.White;
+                        accountActiveCheckBox.BackColor = Constants.McColors.White;
                     }
                     else
                     {
-                        activeCheckBox2.BackColor = Constants.McColors.Red;
+                        accountActiveCheckBox.BackColor = Constants.McColors.Red;
                     }
 
                     // Only an account with no id (a new one) lets its id, name and key be edited.
