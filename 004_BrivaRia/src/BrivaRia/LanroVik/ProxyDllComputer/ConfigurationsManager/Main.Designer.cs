@@ -408,7 +408,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             this.PerformLayout();
         }
 
-        // The assembly's service name; the code that shows and edits it is in Main.2.cs.
+        // The assembly's service name; the code that shows and edits it is in Main.AssemblyView.cs.
         private System.Windows.Forms.TextBox serviceNameTextBox;
     }
 }
