@@ -19,7 +19,7 @@ namespace EventLogWriter
         // Lets one caller's thread at a time write the queue when buffering is off
         private static readonly object flushLock = new object();
         // Store logs to be printed later
-        private static readonly ConcurrentQueue<Sessions.SessionToken> pendingEntries = new();
+        private static readonly ConcurrentQueue<LogModels.QueuedLogEntry> pendingEntries = new();
         // Used to stop the background writer thread
         private static CancellationTokenSource stopTokenSource = new();
 
@@ -191,7 +191,7 @@ namespace EventLogWriter
                 /* Go on printing till the queue is empty */
                 if (!pendingEntries.TryDequeue(out var nextMessage)) break;
                 // Switching to a new file when the period changed
-                if (!nextMessage.GetIsActive())
+                if (!nextMessage.IsEmptyLine())
                 {
                     var filePath = GetFilePathForDate(nextMessage.DateTime);
                     // The file switches only when the path for the entry's time differs, so
@@ -205,13 +205,13 @@ namespace EventLogWriter
                 try
                 {
                     /* Print the next log message */
-                    if (nextMessage.GetIsActive())
+                    if (nextMessage.IsEmptyLine())
                     {
                         writer.WriteEmptyLine();
                     }
                     else
                     {
-                        writer.Write(nextMessage.DateTime, nextMessage.GetToken(), nextMessage.GetScope());
+                        writer.Write(nextMessage.DateTime, nextMessage.GetMessage(), nextMessage.GetLevel());
                     }
                 }
                 catch { }
@@ -237,7 +237,7 @@ namespace EventLogWriter
 
         }
         // This function adds log to the queue
-        private static void Enqueue(Sessions.SessionToken message)
+        private static void Enqueue(LogModels.QueuedLogEntry message)
         {
             if (hasFailed) return;
             // The first Log call before any Initialize sets up the default file next to the
@@ -263,12 +263,12 @@ namespace EventLogWriter
         // Pushing the log to the printing queue
         public static void Log(string message, LogLevels.LogLevel messageType = LogLevels.LogLevel.Message)
         {
-            Enqueue(new Sessions.SessionToken(DateTime.Now, message, messageType));
+            Enqueue(new LogModels.QueuedLogEntry(DateTime.Now, message, messageType));
         }
         // Make the system print a new line
         public static void LogEmptyLine()
         {
-            Enqueue(new Sessions.SessionToken());
+            Enqueue(new LogModels.QueuedLogEntry());
         }
         // Pushing the exception to the printing queue
         public static void LogException(System.Exception e, string message = null, LogLevels.LogLevel messageType = LogLevels.LogLevel.Error)
@@ -277,12 +277,12 @@ namespace EventLogWriter
             // Produces "context:message:inner message stacktrace"; the context part and its colon
             // are left out when message is null.
             var exceptionMessage = $"{(message != null ? message.Trim(' ').ConvertToOneLine() + ":" : "")}{e.Message}{(e.InnerException != null ? ":" + e.InnerException.Message : "")} {e.StackTrace}";
-            Enqueue(new Sessions.SessionToken(time, exceptionMessage, messageType));
+            Enqueue(new LogModels.QueuedLogEntry(time, exceptionMessage, messageType));
         }
         // Logging a failure to the file
         public static void LogError(string message)
         {
-            Enqueue(new Sessions.SessionToken(DateTime.Now, message, LogLevels.LogLevel.Error));
+            Enqueue(new LogModels.QueuedLogEntry(DateTime.Now, message, LogLevels.LogLevel.Error));
         }
     }
 }

@@ -4,7 +4,7 @@ namespace LogModels
     internal class LogEntry
     {
         /// <summary>
-        /// Public fields that SessionToken reads directly.
+        /// Public fields that QueuedLogEntry reads directly.
         /// </summary>
         public string Message;
         public LogLevels.LogLevel Level;
