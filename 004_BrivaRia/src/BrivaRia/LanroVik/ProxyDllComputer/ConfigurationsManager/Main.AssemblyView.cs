@@ -178,7 +178,7 @@ public partial class Main : Form
         else
           activeCheckBox.ForeColor = Color.Red;
 
-        // While FileLocation is null, the timer keeps firing UpdateFileState, which alternates the
+        // While FileLocation is null, the timer keeps firing ToggleFileLocationColor, which alternates the
         // text colour. Once a location exists, the colour is reset to normal.
         refreshTimer.Enabled = selectedAssembly.FileLocation == null;
         if (!refreshTimer.Enabled)
@@ -224,7 +224,7 @@ public partial class Main : Form
     ShowSelectedAssembly();
   }
 
-  private void ShowComputerName(
+  private void GenerateServiceName(
     object sender,
     EventArgs e)
   {
@@ -232,7 +232,7 @@ public partial class Main : Form
     computerNameTextBox.Text = Guid.NewGuid().ToString().Replace(StringTable.ConstantsReader.GetString(-1192969294 ^ -1192973764), "").ToUpper();
   }
 
-  private void UpdateFileState(
+  private void ToggleFileLocationColor(
     object sender,
     EventArgs e)
   {
@@ -246,7 +246,7 @@ public partial class Main : Form
   /// After the user confirms, the service name becomes editable. SaveServiceName does nothing until
   /// this has happened.
   /// </summary>
-  private void ClearServiceName(
+  private void UnlockServiceName(
     object sender,
     EventArgs e)
   {

@@ -76,7 +76,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             this.accountList.Location = new System.Drawing.Point(150, 8);
             this.accountList.Name = "accountList";
             this.accountList.Size = new System.Drawing.Size(350, 21);
-            this.accountList.SelectedIndexChanged += new System.EventHandler(this.OnRefreshTimerTick);
+            this.accountList.SelectedIndexChanged += new System.EventHandler(this.OnAccountSelectionChanged);
             // 
             // actionButton
             // 
@@ -171,7 +171,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             this.refreshButton.Size = new System.Drawing.Size(156, 23);
             this.refreshButton.Text = "Generate name";
             this.refreshButton.UseVisualStyleBackColor = true;
-            this.refreshButton.Click += new System.EventHandler(this.ShowComputerName);
+            this.refreshButton.Click += new System.EventHandler(this.GenerateServiceName);
             // 
             // accountActiveCheckBox
             // 
@@ -274,7 +274,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             this.moveUpButton.Size = new System.Drawing.Size(156, 23);
             this.moveUpButton.Text = "Edit service name";
             this.moveUpButton.UseVisualStyleBackColor = true;
-            this.moveUpButton.Click += new System.EventHandler(this.ClearServiceName);
+            this.moveUpButton.Click += new System.EventHandler(this.UnlockServiceName);
             // 
             // activeCheckBox
             // 
@@ -352,7 +352,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             this.openButton.Size = new System.Drawing.Size(120, 23);
             this.openButton.Text = "Copy";
             this.openButton.UseVisualStyleBackColor = true;
-            this.openButton.Click += new System.EventHandler(this.OnOpenClicked);
+            this.openButton.Click += new System.EventHandler(this.OnCopyTextClicked);
             // 
             // closeButton
             // 
@@ -379,7 +379,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             // refreshTimer
             // 
             this.refreshTimer.Interval = 500;
-            this.refreshTimer.Tick += new System.EventHandler(this.UpdateFileState);
+            this.refreshTimer.Tick += new System.EventHandler(this.ToggleFileLocationColor);
             // 
             // Main
             // 

@@ -166,7 +166,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             statusTime = DateTime.Now;
             statusTimer.Enabled = true;
         }
-        private void OnOpenClicked(object sender, EventArgs e)
+        private void OnCopyTextClicked(object sender, EventArgs e)
         {
             if (string.IsNullOrEmpty(statusText) == false)
             {
@@ -175,7 +175,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
         }
         private void OnCopyStatusClicked(object sender, EventArgs e)
         {
-            // Copies text and level together as one entry. OnOpenClicked copies only the plain
+            // Copies text and level together as one entry. OnCopyTextClicked copies only the plain
             // text and skips an empty status.
             Clipboard.SetDataObject(new ClipboardPayloads.ClipboardEntry(statusText, statusLevel));
         }
@@ -346,9 +346,9 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             }
         }
 
-        private void OnRefreshTimerTick(object sender, EventArgs e)
+        private void OnAccountSelectionChanged(object sender, EventArgs e)
         {
-            // Skips the tick while a load or display is in progress, so the timer cannot overwrite
+            // Skips the change while a load or display is in progress, so it cannot overwrite
             // controls halfway through an update.
             if (isBusy == true) return;
             ShowSelectedAccount();
