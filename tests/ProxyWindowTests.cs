@@ -152,7 +152,7 @@ public class ProxyWindowTests : IDisposable
     {
         InWindow(form =>
         {
-            Control<Button>(form, "refreshButton").PerformClick();
+            Control<Button>(form, "generateNameButton").PerformClick();
             Assert.True(Guid.TryParse(Control<TextBox>(form, "computerNameTextBox").Text, out _));
         });
     }
@@ -174,7 +174,7 @@ public class ProxyWindowTests : IDisposable
             Assert.False(Saved().LanroVikAccountInfos[0].AssemblyInfos[1].Active);
 
             Answer(DialogResult.Yes);
-            Control<Button>(form, "moveUpButton").PerformClick();
+            Control<Button>(form, "editServiceNameButton").PerformClick();
             Assert.False(serviceName.ReadOnly);
             serviceName.Text = "orig-b2";
             Call(form, "SaveServiceName", serviceName, EventArgs.Empty);
@@ -182,7 +182,7 @@ public class ProxyWindowTests : IDisposable
 
             assemblies.SelectedIndex = 0;
             Answer(DialogResult.Yes);
-            Control<Button>(form, "moveDownButton").PerformClick();
+            Control<Button>(form, "removeAssemblyButton").PerformClick();
             Assert.Equal(new[] { Path.Combine(dir, "b.dll") }, Saved().LanroVikAccountInfos[0].AssemblyInfos.Select(a => a.FileLocation));
         });
     }
@@ -206,10 +206,10 @@ public class ProxyWindowTests : IDisposable
         InWindow(form =>
         {
             var status = Control<TextBox>(form, "statusBox");
-            Control<Button>(form, "refreshButton").PerformClick();
+            Control<Button>(form, "generateNameButton").PerformClick();
             Control<TextBox>(form, "apiKeyBox").Text = "";
             Control<Button>(form, "testButton").PerformClick();
-            Control<Button>(form, "openButton").PerformClick();
+            Control<Button>(form, "copyTextButton").PerformClick();
             Assert.Equal(Status(form), Clipboard.GetText());
             Control<Button>(form, "copyButton").PerformClick();
             Assert.Equal("Error: " + Status(form), Clipboard.GetText());
@@ -254,7 +254,7 @@ public class ProxyWindowTests : IDisposable
             // Switching off the active box of an account whose last assembly was removed.
             Control<ComboBox>(form, "accountList").SelectedIndex = 1;
             Answer(DialogResult.Yes);
-            Control<Button>(form, "moveDownButton").PerformClick();
+            Control<Button>(form, "removeAssemblyButton").PerformClick();
             Assert.Empty(Control<ComboBox>(form, "assemblyComboBox").Items);
             Assert.Equal(LogLevels.LogLevel.Message, Level(form));
             Answer(DialogResult.Yes);
@@ -272,13 +272,13 @@ public class ProxyWindowTests : IDisposable
             // The chosen file is held open with no sharing, as by another program, so it cannot be written.
             using (new FileStream(busy, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
             using (SaveAs(busy))
-                Control<Button>(form, "helpButton").PerformClick();
+                Control<Button>(form, "chooseFileButton").PerformClick();
             Assert.Equal(LogLevels.LogLevel.Error, Level(form));
             Assert.Equal("dll a", File.ReadAllText(file));
             Assert.Equal(file, Saved().LanroVikAccountInfos[0].AssemblyInfos[0].FileLocation);
 
             using (SaveAs(moved))
-                Control<Button>(form, "helpButton").PerformClick();
+                Control<Button>(form, "chooseFileButton").PerformClick();
             Assert.Equal(LogLevels.LogLevel.Message, Level(form));
             Assert.False(File.Exists(file));
             Assert.Equal("dll a", File.ReadAllText(moved));

@@ -19,7 +19,7 @@ public partial class Main : Form
     accountNameBox.ReadOnly = false;
     apiKeyBox.ReadOnly = false;
     accountActiveCheckBox.ForeColor = Color.Green;
-    actionButton.Enabled = false;
+    newAccountButton.Enabled = false;
 
     // Save and restore the flag instead of clearing it, so a caller that is already busy stays
     // busy after this returns.
@@ -148,7 +148,7 @@ public partial class Main : Form
       if (selectedAssembly != null)
       {
         // Enabled
-        helpButton.Enabled = true;
+        chooseFileButton.Enabled = true;
 
         // Set current configuration
         assemblyBox.Text = selectedAssembly.FileLocationOnOrigComputer;
@@ -180,14 +180,14 @@ public partial class Main : Form
 
         // While FileLocation is null, the timer keeps firing ToggleFileLocationColor, which alternates the
         // text colour. Once a location exists, the colour is reset to normal.
-        refreshTimer.Enabled = selectedAssembly.FileLocation == null;
-        if (!refreshTimer.Enabled)
+        blinkTimer.Enabled = selectedAssembly.FileLocation == null;
+        if (!blinkTimer.Enabled)
           fileLocationTextBox.ForeColor = SystemColors.WindowText;
       }
       else
       {
         // Disabled
-        helpButton.Enabled = false;
+        chooseFileButton.Enabled = false;
 
         // Set current configuration
         assemblyBox.Text = "";
@@ -195,7 +195,7 @@ public partial class Main : Form
         serviceNameTextBox.Text = "";
         activeCheckBox.Checked = true;
         activeCheckBox.ForeColor = Color.Green;
-        refreshTimer.Enabled = false;
+        blinkTimer.Enabled = false;
         fileLocationTextBox.ForeColor = SystemColors.WindowText;
       }
 

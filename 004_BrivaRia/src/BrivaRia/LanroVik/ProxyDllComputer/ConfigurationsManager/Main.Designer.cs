@@ -13,7 +13,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             this.titleLabel = new System.Windows.Forms.Label();
             this.accountLabel = new System.Windows.Forms.Label();
             this.accountList = new System.Windows.Forms.ComboBox();
-            this.actionButton = new System.Windows.Forms.Button();
+            this.newAccountButton = new System.Windows.Forms.Button();
             this.deleteButton = new System.Windows.Forms.Button();
             this.idLabel = new System.Windows.Forms.Label();
             this.accountIdBox = new System.Windows.Forms.TextBox();
@@ -25,31 +25,31 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             this.remotingLabel = new System.Windows.Forms.Label();
             this.computerNameTextBox = new System.Windows.Forms.TextBox();
             this.markerIcon = new System.Windows.Forms.PictureBox();
-            this.refreshButton = new System.Windows.Forms.Button();
+            this.generateNameButton = new System.Windows.Forms.Button();
             this.accountActiveCheckBox = new System.Windows.Forms.CheckBox();
             this.applyButton = new System.Windows.Forms.Button();
             this.assemblyLabel = new System.Windows.Forms.Label();
             this.assemblyComboBox = new System.Windows.Forms.ComboBox();
-            this.moveDownButton = new System.Windows.Forms.Button();
+            this.removeAssemblyButton = new System.Windows.Forms.Button();
             this.fileLocationLabel = new System.Windows.Forms.Label();
             this.fileLocationTextBox = new System.Windows.Forms.TextBox();
-            this.helpButton = new System.Windows.Forms.Button();
+            this.chooseFileButton = new System.Windows.Forms.Button();
             this.portLabel = new System.Windows.Forms.Label();
             this.assemblyBox = new System.Windows.Forms.TextBox();
             this.serviceLabel = new System.Windows.Forms.Label();
             this.serviceNameTextBox = new System.Windows.Forms.TextBox();
-            this.moveUpButton = new System.Windows.Forms.Button();
+            this.editServiceNameButton = new System.Windows.Forms.Button();
             this.activeCheckBox = new System.Windows.Forms.CheckBox();
             this.detailsPanel = new System.Windows.Forms.Panel();
             this.footerPanel = new System.Windows.Forms.Panel();
             this.statusBox = new System.Windows.Forms.TextBox();
             this.copyButton = new System.Windows.Forms.Button();
-            this.openButton = new System.Windows.Forms.Button();
+            this.copyTextButton = new System.Windows.Forms.Button();
             this.closeButton = new System.Windows.Forms.Button();
             this.reloadLink = new System.Windows.Forms.LinkLabel();
             this.toolTip = new System.Windows.Forms.ToolTip(this.components);
             this.statusTimer = new System.Windows.Forms.Timer(this.components);
-            this.refreshTimer = new System.Windows.Forms.Timer(this.components);
+            this.blinkTimer = new System.Windows.Forms.Timer(this.components);
             this.detailsPanel.SuspendLayout();
             this.footerPanel.SuspendLayout();
             this.SuspendLayout();
@@ -78,14 +78,14 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             this.accountList.Size = new System.Drawing.Size(350, 21);
             this.accountList.SelectedIndexChanged += new System.EventHandler(this.OnAccountSelectionChanged);
             // 
-            // actionButton
+            // newAccountButton
             // 
-            this.actionButton.Location = new System.Drawing.Point(508, 7);
-            this.actionButton.Name = "actionButton";
-            this.actionButton.Size = new System.Drawing.Size(75, 23);
-            this.actionButton.Text = "New";
-            this.actionButton.UseVisualStyleBackColor = true;
-            this.actionButton.Click += new System.EventHandler(this.ResetInputs);
+            this.newAccountButton.Location = new System.Drawing.Point(508, 7);
+            this.newAccountButton.Name = "newAccountButton";
+            this.newAccountButton.Size = new System.Drawing.Size(75, 23);
+            this.newAccountButton.Text = "New";
+            this.newAccountButton.UseVisualStyleBackColor = true;
+            this.newAccountButton.Click += new System.EventHandler(this.ResetInputs);
             // 
             // deleteButton
             // 
@@ -164,14 +164,14 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             this.markerIcon.Name = "markerIcon";
             this.markerIcon.Size = new System.Drawing.Size(356, 26);
             // 
-            // refreshButton
+            // generateNameButton
             // 
-            this.refreshButton.Location = new System.Drawing.Point(508, 123);
-            this.refreshButton.Name = "refreshButton";
-            this.refreshButton.Size = new System.Drawing.Size(156, 23);
-            this.refreshButton.Text = "Generate name";
-            this.refreshButton.UseVisualStyleBackColor = true;
-            this.refreshButton.Click += new System.EventHandler(this.GenerateServiceName);
+            this.generateNameButton.Location = new System.Drawing.Point(508, 123);
+            this.generateNameButton.Name = "generateNameButton";
+            this.generateNameButton.Size = new System.Drawing.Size(156, 23);
+            this.generateNameButton.Text = "Generate name";
+            this.generateNameButton.UseVisualStyleBackColor = true;
+            this.generateNameButton.Click += new System.EventHandler(this.GenerateServiceName);
             // 
             // accountActiveCheckBox
             // 
@@ -206,14 +206,14 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             this.assemblyComboBox.Size = new System.Drawing.Size(350, 21);
             this.assemblyComboBox.SelectedIndexChanged += new System.EventHandler(this.OnSelectionChanged);
             // 
-            // moveDownButton
+            // removeAssemblyButton
             // 
-            this.moveDownButton.Location = new System.Drawing.Point(508, 7);
-            this.moveDownButton.Name = "moveDownButton";
-            this.moveDownButton.Size = new System.Drawing.Size(156, 23);
-            this.moveDownButton.Text = "Remove assembly";
-            this.moveDownButton.UseVisualStyleBackColor = true;
-            this.moveDownButton.Click += (sender, e) => this.RemoveSelectedAssembly();
+            this.removeAssemblyButton.Location = new System.Drawing.Point(508, 7);
+            this.removeAssemblyButton.Name = "removeAssemblyButton";
+            this.removeAssemblyButton.Size = new System.Drawing.Size(156, 23);
+            this.removeAssemblyButton.Text = "Remove assembly";
+            this.removeAssemblyButton.UseVisualStyleBackColor = true;
+            this.removeAssemblyButton.Click += (sender, e) => this.RemoveSelectedAssembly();
             // 
             // fileLocationLabel
             // 
@@ -229,14 +229,14 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             this.fileLocationTextBox.Name = "fileLocationTextBox";
             this.fileLocationTextBox.Size = new System.Drawing.Size(350, 20);
             // 
-            // helpButton
+            // chooseFileButton
             // 
-            this.helpButton.Location = new System.Drawing.Point(508, 39);
-            this.helpButton.Name = "helpButton";
-            this.helpButton.Size = new System.Drawing.Size(156, 23);
-            this.helpButton.Text = "Choose file...";
-            this.helpButton.UseVisualStyleBackColor = true;
-            this.helpButton.Click += new System.EventHandler(this.button_ConfigSave_Click);
+            this.chooseFileButton.Location = new System.Drawing.Point(508, 39);
+            this.chooseFileButton.Name = "chooseFileButton";
+            this.chooseFileButton.Size = new System.Drawing.Size(156, 23);
+            this.chooseFileButton.Text = "Choose file...";
+            this.chooseFileButton.UseVisualStyleBackColor = true;
+            this.chooseFileButton.Click += new System.EventHandler(this.button_ConfigSave_Click);
             // 
             // portLabel
             // 
@@ -267,14 +267,14 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             this.serviceNameTextBox.Size = new System.Drawing.Size(350, 20);
             this.serviceNameTextBox.Leave += new System.EventHandler(this.SaveServiceName);
             // 
-            // moveUpButton
+            // editServiceNameButton
             // 
-            this.moveUpButton.Location = new System.Drawing.Point(508, 95);
-            this.moveUpButton.Name = "moveUpButton";
-            this.moveUpButton.Size = new System.Drawing.Size(156, 23);
-            this.moveUpButton.Text = "Edit service name";
-            this.moveUpButton.UseVisualStyleBackColor = true;
-            this.moveUpButton.Click += new System.EventHandler(this.UnlockServiceName);
+            this.editServiceNameButton.Location = new System.Drawing.Point(508, 95);
+            this.editServiceNameButton.Name = "editServiceNameButton";
+            this.editServiceNameButton.Size = new System.Drawing.Size(156, 23);
+            this.editServiceNameButton.Text = "Edit service name";
+            this.editServiceNameButton.UseVisualStyleBackColor = true;
+            this.editServiceNameButton.Click += new System.EventHandler(this.UnlockServiceName);
             // 
             // activeCheckBox
             // 
@@ -288,7 +288,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             // 
             this.detailsPanel.Controls.Add(this.accountLabel);
             this.detailsPanel.Controls.Add(this.accountList);
-            this.detailsPanel.Controls.Add(this.actionButton);
+            this.detailsPanel.Controls.Add(this.newAccountButton);
             this.detailsPanel.Controls.Add(this.deleteButton);
             this.detailsPanel.Controls.Add(this.idLabel);
             this.detailsPanel.Controls.Add(this.accountIdBox);
@@ -300,7 +300,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             this.detailsPanel.Controls.Add(this.remotingLabel);
             this.detailsPanel.Controls.Add(this.computerNameTextBox);
             this.detailsPanel.Controls.Add(this.markerIcon);
-            this.detailsPanel.Controls.Add(this.refreshButton);
+            this.detailsPanel.Controls.Add(this.generateNameButton);
             this.detailsPanel.Controls.Add(this.accountActiveCheckBox);
             this.detailsPanel.Controls.Add(this.applyButton);
             this.detailsPanel.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
@@ -312,15 +312,15 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             // 
             this.footerPanel.Controls.Add(this.assemblyLabel);
             this.footerPanel.Controls.Add(this.assemblyComboBox);
-            this.footerPanel.Controls.Add(this.moveDownButton);
+            this.footerPanel.Controls.Add(this.removeAssemblyButton);
             this.footerPanel.Controls.Add(this.fileLocationLabel);
             this.footerPanel.Controls.Add(this.fileLocationTextBox);
-            this.footerPanel.Controls.Add(this.helpButton);
+            this.footerPanel.Controls.Add(this.chooseFileButton);
             this.footerPanel.Controls.Add(this.portLabel);
             this.footerPanel.Controls.Add(this.assemblyBox);
             this.footerPanel.Controls.Add(this.serviceLabel);
             this.footerPanel.Controls.Add(this.serviceNameTextBox);
-            this.footerPanel.Controls.Add(this.moveUpButton);
+            this.footerPanel.Controls.Add(this.editServiceNameButton);
             this.footerPanel.Controls.Add(this.activeCheckBox);
             this.footerPanel.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             this.footerPanel.Location = new System.Drawing.Point(12, 238);
@@ -345,14 +345,14 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             this.copyButton.UseVisualStyleBackColor = true;
             this.copyButton.Click += new System.EventHandler(this.OnCopyStatusClicked);
             // 
-            // openButton
+            // copyTextButton
             // 
-            this.openButton.Location = new System.Drawing.Point(138, 456);
-            this.openButton.Name = "openButton";
-            this.openButton.Size = new System.Drawing.Size(120, 23);
-            this.openButton.Text = "Copy";
-            this.openButton.UseVisualStyleBackColor = true;
-            this.openButton.Click += new System.EventHandler(this.OnCopyTextClicked);
+            this.copyTextButton.Location = new System.Drawing.Point(138, 456);
+            this.copyTextButton.Name = "copyTextButton";
+            this.copyTextButton.Size = new System.Drawing.Size(120, 23);
+            this.copyTextButton.Text = "Copy";
+            this.copyTextButton.UseVisualStyleBackColor = true;
+            this.copyTextButton.Click += new System.EventHandler(this.OnCopyTextClicked);
             // 
             // closeButton
             // 
@@ -376,10 +376,10 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             this.statusTimer.Interval = 300;
             this.statusTimer.Tick += new System.EventHandler(this.OnStatusTimerTick);
             // 
-            // refreshTimer
+            // blinkTimer
             // 
-            this.refreshTimer.Interval = 500;
-            this.refreshTimer.Tick += new System.EventHandler(this.ToggleFileLocationColor);
+            this.blinkTimer.Interval = 500;
+            this.blinkTimer.Tick += new System.EventHandler(this.ToggleFileLocationColor);
             // 
             // Main
             // 
@@ -389,7 +389,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             this.Controls.Add(this.footerPanel);
             this.Controls.Add(this.statusBox);
             this.Controls.Add(this.copyButton);
-            this.Controls.Add(this.openButton);
+            this.Controls.Add(this.copyTextButton);
             this.Controls.Add(this.closeButton);
             this.Controls.Add(this.reloadLink);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;

@@ -26,7 +26,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
         private System.Windows.Forms.Panel detailsPanel;
         private System.Windows.Forms.ComboBox accountList;
         private System.Windows.Forms.Label accountLabel;
-        private System.Windows.Forms.Button actionButton;
+        private System.Windows.Forms.Button newAccountButton;
         private System.Windows.Forms.Button closeButton;
         private System.Windows.Forms.Label remotingLabel;
         private System.Windows.Forms.TextBox computerNameTextBox;
@@ -52,17 +52,17 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
         private System.Windows.Forms.Label hintLabel;
         private System.Windows.Forms.TextBox portBox;
         private System.Windows.Forms.TextBox fileLocationTextBox;
-        private System.Windows.Forms.Button refreshButton;
+        private System.Windows.Forms.Button generateNameButton;
         private System.Windows.Forms.CheckBox activeCheckBox;
-        private System.Windows.Forms.Button moveUpButton;
-        private System.Windows.Forms.Button moveDownButton;
+        private System.Windows.Forms.Button editServiceNameButton;
+        private System.Windows.Forms.Button removeAssemblyButton;
         private System.Windows.Forms.ToolTip toolTip;
         private System.Windows.Forms.TextBox statusBox;
         private System.Windows.Forms.Button copyButton;
-        private System.Windows.Forms.Button openButton;
-        private System.Windows.Forms.Button helpButton;
+        private System.Windows.Forms.Button copyTextButton;
+        private System.Windows.Forms.Button chooseFileButton;
         private System.Windows.Forms.Timer statusTimer;
-        private System.Windows.Forms.Timer refreshTimer;
+        private System.Windows.Forms.Timer blinkTimer;
         private System.Windows.Forms.TextBox accountIdBox;
         private System.Windows.Forms.LinkLabel reloadLink;
         private System.Windows.Forms.Button logButton;
@@ -73,10 +73,10 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             InitializeComponent();
 
             toolTip.SetToolTip(closeButton, $"{KeyString.LoadConfigFileAndSettingHint}");
-            toolTip.SetToolTip(actionButton, $"{KeyString.LoadUISettingHint}");
+            toolTip.SetToolTip(newAccountButton, $"{KeyString.LoadUISettingHint}");
             toolTip.SetToolTip(testButton, KeyString.AddSettingHint);
-            toolTip.SetToolTip(moveDownButton, $"{KeyString.DeleteSettingHint}");
-            toolTip.SetToolTip(helpButton, $"{KeyString.ApplySettingHint}");
+            toolTip.SetToolTip(removeAssemblyButton, $"{KeyString.DeleteSettingHint}");
+            toolTip.SetToolTip(chooseFileButton, $"{KeyString.ApplySettingHint}");
             toolTip.SetToolTip(deleteButton, $"{KeyString.DeleteSettingHint}");
         }
         private void PositionMarker(object sender, EventArgs e)
@@ -326,7 +326,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
                     // The action button is shown only for accounts that already have an id.
                     bool isEmpty = !data.AccountId.HasValue;
                     accountIdBox.ReadOnly = accountNameBox.ReadOnly = apiKeyBox.ReadOnly = !isEmpty;
-                    actionButton.Visible = actionButton.Enabled = !isEmpty;
+                    newAccountButton.Visible = newAccountButton.Enabled = !isEmpty;
                 }
                 // Saving the id here lets the next LoadAccountList call reselect this account. It
                 // is null for the add-new entry.
