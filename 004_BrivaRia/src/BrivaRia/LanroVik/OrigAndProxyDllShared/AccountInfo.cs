@@ -49,7 +49,7 @@ namespace BrivaRia.LanroVik.OrigAndProxyDllShared
 
         protected AccountInfo()
         {
-            AccountName = StringTable.ConstantsReader.dDVs8AaecH(7332);
+            AccountName = StringTable.ConstantsReader.GetString(7332);
             Active = true;
         }
     }

@@ -26,7 +26,7 @@ namespace BrivaRia.LanroVik.OrigAndProxyDllShared
         public String FileLocation
         {
             get => m_strFileLocation;
-            set => m_strFileLocation = value?.Replace(StringTable.ConstantsReader.dDVs8AaecH(620), StringTable.ConstantsReader.dDVs8AaecH(626));
+            set => m_strFileLocation = value?.Replace(StringTable.ConstantsReader.GetString(620), StringTable.ConstantsReader.GetString(626));
         }
 
         public bool Active
