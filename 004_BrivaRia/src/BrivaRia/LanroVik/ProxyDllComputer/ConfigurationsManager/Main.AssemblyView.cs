@@ -81,7 +81,7 @@ public partial class Main : Form
   }
 
   /// <summary>
-  /// An assembly whose GUID equals lastAccountId is preferred, and a later match replaces an
+  /// An assembly whose GUID equals lastAssemblyId is preferred, and a later match replaces an
   /// earlier one. Otherwise the first assembly with no FileLocation is chosen. With no match, the
   /// selection is left empty, so GetSelectedAssembly falls back to the first item.
   /// </summary>
@@ -105,7 +105,7 @@ public partial class Main : Form
           assemblyComboBox.Items.Add(wrapper);
 
           // Set selected assembly
-          if ((lastAccountId != null && assembly.AssemblyGuid == lastAccountId) || (selectedAssemblyWrapper == null && assembly.FileLocation == null))
+          if ((lastAssemblyId != null && assembly.AssemblyGuid == lastAssemblyId) || (selectedAssemblyWrapper == null && assembly.FileLocation == null))
             selectedAssemblyWrapper = wrapper;
         }
 
@@ -202,7 +202,7 @@ public partial class Main : Form
       serviceNameTextBox.ReadOnly = true;
       // Storing the GUID lets ShowAccountAssemblies select the same assembly again after a reload.
       // It becomes null when nothing is selected.
-      lastAccountId = selectedAssembly?.AssemblyGuid;
+      lastAssemblyId = selectedAssembly?.AssemblyGuid;
     }
     catch (Exception e)
     {

@@ -15,7 +15,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
         ProxyDll.BusinessLogic.ProxyDllComputerConfig config = null;
         System.DateTime lastConfigSaveTime = System.DateTime.MinValue;
         Guid? previousAccountId = null;
-        Guid? lastAccountId = null;
+        Guid? lastAssemblyId = null;
         string statusText;
         LogLevels.LogLevel statusLevel = LogLevels.LogLevel.Message;
         DateTime statusTime;
