@@ -97,7 +97,7 @@ public partial class Main : Form
       if (account != null)
       {
         // For each assembly of the account
-        foreach (var assembly in account.AssemblyInfos.Select(i => i))
+        foreach (var assembly in account.AssemblyInfos)
         {
           var wrapper = new Choice<ProxyDllAssemblyInfo>(assembly.FileLocation != null
             ? string.Concat(StringTable.ConstantsReader.GetString(-1144150775 ^ -1144158587), assembly.FileLocation)

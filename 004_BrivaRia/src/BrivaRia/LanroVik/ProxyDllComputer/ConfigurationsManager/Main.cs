@@ -277,7 +277,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
                 }
                 else
                 {
-                    accountList.SelectedItem = (object)selectedItem ?? selItem;
+                    accountList.SelectedItem = selectedItem ?? selItem;
                 }
                 // ShowSelectedAccount runs inside this isBusy window, so the refresh timer cannot
                 // run it at the same time.
