@@ -20,7 +20,7 @@ namespace BrivaRia.LanroVik.ProxyDll.Utilities
     {
         internal static class McStrings
         {
-            public const string ProcessNotMatch = "The configuration file is locked by another process";
+            public const string ConfigFileLocked = "The configuration file is locked by another process";
         }
 
         /// <summary>

@@ -102,7 +102,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             // The outcome of that longer wait is not checked, so loading goes ahead either way.
             if (TaskRegistrar.WaitForFileAccess("ConfigurationsManager.lock", 0) == false)
             {
-                DiagnosticsLog.Logger.Write($"{Constants.McStrings.ProcessNotMatch}: {15}, {Constants.McStrings.ProcessNotMatch}");
+                DiagnosticsLog.Logger.Write($"{Constants.McStrings.ConfigFileLocked}: {15}, {Constants.McStrings.ConfigFileLocked}");
                 TaskRegistrar.WaitForFileAccess("ConfigurationsManager.lock", 15);
                 DiagnosticsLog.Logger.Flush();
             }
