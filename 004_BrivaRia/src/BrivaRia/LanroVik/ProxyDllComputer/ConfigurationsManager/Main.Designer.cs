@@ -34,7 +34,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             this.fileLocationLabel = new System.Windows.Forms.Label();
             this.fileLocationTextBox = new System.Windows.Forms.TextBox();
             this.chooseFileButton = new System.Windows.Forms.Button();
-            this.portLabel = new System.Windows.Forms.Label();
+            this.origFileLocationLabel = new System.Windows.Forms.Label();
             this.assemblyBox = new System.Windows.Forms.TextBox();
             this.serviceLabel = new System.Windows.Forms.Label();
             this.serviceNameTextBox = new System.Windows.Forms.TextBox();
@@ -238,12 +238,12 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             this.chooseFileButton.UseVisualStyleBackColor = true;
             this.chooseFileButton.Click += new System.EventHandler(this.button_ConfigSave_Click);
             // 
-            // portLabel
+            // origFileLocationLabel
             // 
-            this.portLabel.AutoSize = true;
-            this.portLabel.Location = new System.Drawing.Point(8, 71);
-            this.portLabel.Name = "portLabel";
-            this.portLabel.Text = "On original computer";
+            this.origFileLocationLabel.AutoSize = true;
+            this.origFileLocationLabel.Location = new System.Drawing.Point(8, 71);
+            this.origFileLocationLabel.Name = "origFileLocationLabel";
+            this.origFileLocationLabel.Text = "On original computer";
             // 
             // assemblyBox
             // 
@@ -316,7 +316,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             this.footerPanel.Controls.Add(this.fileLocationLabel);
             this.footerPanel.Controls.Add(this.fileLocationTextBox);
             this.footerPanel.Controls.Add(this.chooseFileButton);
-            this.footerPanel.Controls.Add(this.portLabel);
+            this.footerPanel.Controls.Add(this.origFileLocationLabel);
             this.footerPanel.Controls.Add(this.assemblyBox);
             this.footerPanel.Controls.Add(this.serviceLabel);
             this.footerPanel.Controls.Add(this.serviceNameTextBox);

@@ -46,7 +46,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
         private System.Windows.Forms.ComboBox assemblyComboBox;
         private System.Windows.Forms.Label assemblyLabel;
         private System.Windows.Forms.TextBox assemblyBox;
-        private System.Windows.Forms.Label portLabel;
+        private System.Windows.Forms.Label origFileLocationLabel;
         private System.Windows.Forms.PictureBox assemblyIcon;
         private System.Windows.Forms.Label fileLocationLabel;
         private System.Windows.Forms.Label hintLabel;
