@@ -15,7 +15,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
         ProxyDll.BusinessLogic.ProxyDllComputerConfig config = null;
         System.DateTime lastConfigSaveTime = System.DateTime.MinValue;
         Guid? previousAccountId = null;
-        Guid? lastAccountId = null;
+        Guid? lastAssemblyId = null;
         string statusText;
         LogLevels.LogLevel statusLevel = LogLevels.LogLevel.Message;
         DateTime statusTime;
@@ -26,7 +26,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
         private System.Windows.Forms.Panel detailsPanel;
         private System.Windows.Forms.ComboBox accountList;
         private System.Windows.Forms.Label accountLabel;
-        private System.Windows.Forms.Button actionButton;
+        private System.Windows.Forms.Button newAccountButton;
         private System.Windows.Forms.Button closeButton;
         private System.Windows.Forms.Label remotingLabel;
         private System.Windows.Forms.TextBox computerNameTextBox;
@@ -38,7 +38,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
         private System.Windows.Forms.Label nameLabel;
         private System.Windows.Forms.Label idLabel;
         private System.Windows.Forms.Button deleteButton;
-        private System.Windows.Forms.CheckBox activeCheckBox2;
+        private System.Windows.Forms.CheckBox accountActiveCheckBox;
         private System.Windows.Forms.Button applyButton;
         private System.Windows.Forms.Panel footerPanel;
         private System.Windows.Forms.PictureBox footerIcon;
@@ -46,23 +46,23 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
         private System.Windows.Forms.ComboBox assemblyComboBox;
         private System.Windows.Forms.Label assemblyLabel;
         private System.Windows.Forms.TextBox assemblyBox;
-        private System.Windows.Forms.Label portLabel;
+        private System.Windows.Forms.Label origFileLocationLabel;
         private System.Windows.Forms.PictureBox assemblyIcon;
         private System.Windows.Forms.Label fileLocationLabel;
         private System.Windows.Forms.Label hintLabel;
         private System.Windows.Forms.TextBox portBox;
         private System.Windows.Forms.TextBox fileLocationTextBox;
-        private System.Windows.Forms.Button refreshButton;
+        private System.Windows.Forms.Button generateNameButton;
         private System.Windows.Forms.CheckBox activeCheckBox;
-        private System.Windows.Forms.Button moveUpButton;
-        private System.Windows.Forms.Button moveDownButton;
+        private System.Windows.Forms.Button editServiceNameButton;
+        private System.Windows.Forms.Button removeAssemblyButton;
         private System.Windows.Forms.ToolTip toolTip;
         private System.Windows.Forms.TextBox statusBox;
         private System.Windows.Forms.Button copyButton;
-        private System.Windows.Forms.Button openButton;
-        private System.Windows.Forms.Button helpButton;
+        private System.Windows.Forms.Button copyTextButton;
+        private System.Windows.Forms.Button chooseFileButton;
         private System.Windows.Forms.Timer statusTimer;
-        private System.Windows.Forms.Timer refreshTimer;
+        private System.Windows.Forms.Timer blinkTimer;
         private System.Windows.Forms.TextBox accountIdBox;
         private System.Windows.Forms.LinkLabel reloadLink;
         private System.Windows.Forms.Button logButton;
@@ -73,10 +73,10 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             InitializeComponent();
 
             toolTip.SetToolTip(closeButton, $"{KeyString.LoadConfigFileAndSettingHint}");
-            toolTip.SetToolTip(actionButton, $"{KeyString.LoadUISettingHint}");
+            toolTip.SetToolTip(newAccountButton, $"{KeyString.LoadUISettingHint}");
             toolTip.SetToolTip(testButton, KeyString.AddSettingHint);
-            toolTip.SetToolTip(moveDownButton, $"{KeyString.DeleteSettingHint}");
-            toolTip.SetToolTip(helpButton, $"{KeyString.ApplySettingHint}");
+            toolTip.SetToolTip(removeAssemblyButton, $"{KeyString.DeleteSettingHint}");
+            toolTip.SetToolTip(chooseFileButton, $"{KeyString.ApplySettingHint}");
             toolTip.SetToolTip(deleteButton, $"{KeyString.DeleteSettingHint}");
         }
         private void PositionMarker(object sender, EventArgs e)
@@ -102,7 +102,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             // The outcome of that longer wait is not checked, so loading goes ahead either way.
             if (TaskRegistrar.WaitForFileAccess("ConfigurationsManager.lock", 0) == false)
             {
-                DiagnosticsLog.Logger.Write($"{Constants.McStrings.ProcessNotMatch}: {15}, {Constants.McStrings.ProcessNotMatch}");
+                DiagnosticsLog.Logger.Write($"{Constants.McStrings.ConfigFileLocked}: {15}, {Constants.McStrings.ConfigFileLocked}");
                 TaskRegistrar.WaitForFileAccess("ConfigurationsManager.lock", 15);
                 DiagnosticsLog.Logger.Flush();
             }
@@ -166,7 +166,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             statusTime = DateTime.Now;
             statusTimer.Enabled = true;
         }
-        private void OnOpenClicked(object sender, EventArgs e)
+        private void OnCopyTextClicked(object sender, EventArgs e)
         {
             if (string.IsNullOrEmpty(statusText) == false)
             {
@@ -175,7 +175,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
         }
         private void OnCopyStatusClicked(object sender, EventArgs e)
         {
-            // Copies text and level together as one entry. OnOpenClicked copies only the plain
+            // Copies text and level together as one entry. OnCopyTextClicked copies only the plain
             // text and skips an empty status.
             Clipboard.SetDataObject(new ClipboardPayloads.ClipboardEntry(statusText, statusLevel));
         }
@@ -277,7 +277,7 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
                 }
                 else
                 {
-                    accountList.SelectedItem = (object)selectedItem ?? selItem;
+                    accountList.SelectedItem = selectedItem ?? selItem;
                 }
                 // ShowSelectedAccount runs inside this isBusy window, so the refresh timer cannot
                 // run it at the same time.
@@ -312,21 +312,21 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
                     accountNameBox.Text = data.AccountName;
                     apiKeyBox.Text = $"{data.AccountApiKey}";
                     computerNameTextBox.Text = $"{data.InstantRemotingServiceName}";
-                    activeCheckBox2.Checked = data.Active;
-                    if (activeCheckBox2.Checked == true)
+                    accountActiveCheckBox.Checked = data.Active;
+                    if (accountActiveCheckBox.Checked == true)
                     {
-                        activeCheckBox2.BackColor = Constants.McColors.White;
+                        accountActiveCheckBox.BackColor = Constants.McColors.White;
                     }
                     else
                     {
-                        activeCheckBox2.BackColor = Constants.McColors.Red;
+                        accountActiveCheckBox.BackColor = Constants.McColors.Red;
                     }
 
                     // Only an account with no id (a new one) lets its id, name and key be edited.
                     // The action button is shown only for accounts that already have an id.
                     bool isEmpty = !data.AccountId.HasValue;
                     accountIdBox.ReadOnly = accountNameBox.ReadOnly = apiKeyBox.ReadOnly = !isEmpty;
-                    actionButton.Visible = actionButton.Enabled = !isEmpty;
+                    newAccountButton.Visible = newAccountButton.Enabled = !isEmpty;
                 }
                 // Saving the id here lets the next LoadAccountList call reselect this account. It
                 // is null for the add-new entry.
@@ -346,9 +346,9 @@ namespace BrivaRia.LanroVik.ProxyDllComputer.ConfigurationsManager
             }
         }
 
-        private void OnRefreshTimerTick(object sender, EventArgs e)
+        private void OnAccountSelectionChanged(object sender, EventArgs e)
         {
-            // Skips the tick while a load or display is in progress, so the timer cannot overwrite
+            // Skips the change while a load or display is in progress, so it cannot overwrite
             // controls halfway through an update.
             if (isBusy == true) return;
             ShowSelectedAccount();

@@ -14,12 +14,12 @@ public partial class Main : Form
     accountNameBox.Text = "";
     apiKeyBox.Text = "";
     computerNameTextBox.Text = "";
-    activeCheckBox2.Checked = true;
+    accountActiveCheckBox.Checked = true;
     accountIdBox.ReadOnly = false;
     accountNameBox.ReadOnly = false;
     apiKeyBox.ReadOnly = false;
-    activeCheckBox2.ForeColor = Color.Green;
-    actionButton.Enabled = false;
+    accountActiveCheckBox.ForeColor = Color.Green;
+    newAccountButton.Enabled = false;
 
     // Save and restore the flag instead of clearing it, so a caller that is already busy stays
     // busy after this returns.
@@ -41,17 +41,17 @@ public partial class Main : Form
     // Raising the flag first means setting Checked back to true below does not ask for
     // confirmation a second time.
     isBusy = true;
-    if (!activeCheckBox2.Checked)
+    if (!accountActiveCheckBox.Checked)
     {
       // Only unchecking needs confirmation. Answering No puts the box back to checked.
       if (MessageBox.Show(StringTable.ConstantsReader.GetString(-1098031030 ^ -1098038872), StringTable.ConstantsReader.GetString(213229107 ^ 213236997), MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.No)
-        activeCheckBox2.Checked = true;
+        accountActiveCheckBox.Checked = true;
     }
 
-    if (activeCheckBox2.Checked)
-      activeCheckBox2.ForeColor = Color.Green;
+    if (accountActiveCheckBox.Checked)
+      accountActiveCheckBox.ForeColor = Color.Green;
     else
-      activeCheckBox2.ForeColor = Color.Red;
+      accountActiveCheckBox.ForeColor = Color.Red;
 
     // This handler is not wrapped in try/finally, so an exception before this line would leave
     // isBusy set to true.
@@ -81,7 +81,7 @@ public partial class Main : Form
   }
 
   /// <summary>
-  /// An assembly whose GUID equals lastAccountId is preferred, and a later match replaces an
+  /// An assembly whose GUID equals lastAssemblyId is preferred, and a later match replaces an
   /// earlier one. Otherwise the first assembly with no FileLocation is chosen. With no match, the
   /// selection is left empty, so GetSelectedAssembly falls back to the first item.
   /// </summary>
@@ -97,7 +97,7 @@ public partial class Main : Form
       if (account != null)
       {
         // For each assembly of the account
-        foreach (var assembly in account.AssemblyInfos.Select(i => i))
+        foreach (var assembly in account.AssemblyInfos)
         {
           var wrapper = new Choice<ProxyDllAssemblyInfo>(assembly.FileLocation != null
             ? string.Concat(StringTable.ConstantsReader.GetString(-1144150775 ^ -1144158587), assembly.FileLocation)
@@ -105,7 +105,7 @@ public partial class Main : Form
           assemblyComboBox.Items.Add(wrapper);
 
           // Set selected assembly
-          if ((lastAccountId != null && assembly.AssemblyGuid == lastAccountId) || (selectedAssemblyWrapper == null && assembly.FileLocation == null))
+          if ((lastAssemblyId != null && assembly.AssemblyGuid == lastAssemblyId) || (selectedAssemblyWrapper == null && assembly.FileLocation == null))
             selectedAssemblyWrapper = wrapper;
         }
 
@@ -148,7 +148,7 @@ public partial class Main : Form
       if (selectedAssembly != null)
       {
         // Enabled
-        helpButton.Enabled = true;
+        chooseFileButton.Enabled = true;
 
         // Set current configuration
         assemblyBox.Text = selectedAssembly.FileLocationOnOrigComputer;
@@ -178,16 +178,16 @@ public partial class Main : Form
         else
           activeCheckBox.ForeColor = Color.Red;
 
-        // While FileLocation is null, the timer keeps firing UpdateFileState, which alternates the
+        // While FileLocation is null, the timer keeps firing ToggleFileLocationColor, which alternates the
         // text colour. Once a location exists, the colour is reset to normal.
-        refreshTimer.Enabled = selectedAssembly.FileLocation == null;
-        if (!refreshTimer.Enabled)
+        blinkTimer.Enabled = selectedAssembly.FileLocation == null;
+        if (!blinkTimer.Enabled)
           fileLocationTextBox.ForeColor = SystemColors.WindowText;
       }
       else
       {
         // Disabled
-        helpButton.Enabled = false;
+        chooseFileButton.Enabled = false;
 
         // Set current configuration
         assemblyBox.Text = "";
@@ -195,14 +195,14 @@ public partial class Main : Form
         serviceNameTextBox.Text = "";
         activeCheckBox.Checked = true;
         activeCheckBox.ForeColor = Color.Green;
-        refreshTimer.Enabled = false;
+        blinkTimer.Enabled = false;
         fileLocationTextBox.ForeColor = SystemColors.WindowText;
       }
 
       serviceNameTextBox.ReadOnly = true;
       // Storing the GUID lets ShowAccountAssemblies select the same assembly again after a reload.
       // It becomes null when nothing is selected.
-      lastAccountId = selectedAssembly?.AssemblyGuid;
+      lastAssemblyId = selectedAssembly?.AssemblyGuid;
     }
     catch (Exception e)
     {
@@ -224,7 +224,7 @@ public partial class Main : Form
     ShowSelectedAssembly();
   }
 
-  private void ShowComputerName(
+  private void GenerateServiceName(
     object sender,
     EventArgs e)
   {
@@ -232,7 +232,7 @@ public partial class Main : Form
     computerNameTextBox.Text = Guid.NewGuid().ToString().Replace(StringTable.ConstantsReader.GetString(-1192969294 ^ -1192973764), "").ToUpper();
   }
 
-  private void UpdateFileState(
+  private void ToggleFileLocationColor(
     object sender,
     EventArgs e)
   {
@@ -246,7 +246,7 @@ public partial class Main : Form
   /// After the user confirms, the service name becomes editable. SaveServiceName does nothing until
   /// this has happened.
   /// </summary>
-  private void ClearServiceName(
+  private void UnlockServiceName(
     object sender,
     EventArgs e)
   {
