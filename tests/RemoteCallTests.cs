@@ -46,13 +46,13 @@ public class RemoteCallTests
         var proxy = new OrigDllRemotingProxy(Info(OrigDllFixture.DllPath));
         byte[] reply = proxy.HandleRequest(Call("Swap", ("System.Int32", "3"), ("System.Int32", "5"), ("System.String", null)));
         var resp = JsonConvert.DeserializeObject<FuncCallResp>(System.Text.Encoding.UTF8.GetString(reply));
-        Assert.Equal("null", resp.RetJson);
-        Assert.Equal(new[] { "15", "\"5\"" }, resp.OutRetObjArray);
+        Assert.Equal("null", resp.ReturnedValueJsonString);
+        Assert.Equal(new[] { "15", "\"5\"" }, resp.OutParamsJsonStrings);
 
         // An out value of a value type arrives empty and comes back with the return.
         reply = proxy.HandleRequest(Call("Divide", ("System.Int32", "7"), ("System.Int32", "2"), ("System.Int32", null)));
         resp = JsonConvert.DeserializeObject<FuncCallResp>(System.Text.Encoding.UTF8.GetString(reply));
-        Assert.Equal(("3", "1"), (resp.RetJson, resp.OutRetObjArray.Single()));
+        Assert.Equal(("3", "1"), (resp.ReturnedValueJsonString, resp.OutParamsJsonStrings.Single()));
     }
 
     [Fact]
@@ -78,7 +78,7 @@ public class RemoteCallTests
         {
             Assert.Equal("Listeners: 1", NextLine());
             FuncCallResp resp = await Send(info, Call("Divide", ("System.Int32", "7"), ("System.Int32", "2"), ("System.Int32", null)));
-            Assert.Equal(("3", "1"), (resp.RetJson, resp.OutRetObjArray.Single()));
+            Assert.Equal(("3", "1"), (resp.ReturnedValueJsonString, resp.OutParamsJsonStrings.Single()));
 
             // Saved inactive, the assembly stops answering; saved active again, it answers again.
             info.Active = false;
@@ -88,7 +88,7 @@ public class RemoteCallTests
             info.Active = true;
             File.WriteAllText(file, JsonConvert.SerializeObject(config));
             Assert.Equal("Listeners: 1", NextLine());
-            Assert.Equal("5", (await Send(info, Call("Add", ("System.Int32", "2"), ("System.Int32", "3")))).RetJson);
+            Assert.Equal("5", (await Send(info, Call("Add", ("System.Int32", "2"), ("System.Int32", "3")))).ReturnedValueJsonString);
         }
         finally
         {
@@ -124,7 +124,7 @@ public class RemoteCallTests
             await OrigDllLoader.ActivateAssembliesAsync(new List<OrigDllAssemblyInfo> { moved });
             Assert.Single(OrigDllLoader.ListListenerIds());
             Assert.False(Directory.Exists(copy));
-            Assert.Equal("5", (await Send(moved, Call("Add", ("System.Int32", "2"), ("System.Int32", "3")))).RetJson);
+            Assert.Equal("5", (await Send(moved, Call("Add", ("System.Int32", "2"), ("System.Int32", "3")))).ReturnedValueJsonString);
             await Assert.ThrowsAsync<InvalidOperationException>(() => Send(plain, Call("Add")));
         }
         finally
@@ -189,13 +189,13 @@ public class RemoteCallTests
         try
         {
             await OrigDllLoader.ActivateAssembliesAsync(new List<OrigDllAssemblyInfo> { info });
-            Assert.Equal("\"hello\"", (await Send(info, Call("EchoAsync", ("System.String", "\"hello\"")))).RetJson);
+            Assert.Equal("\"hello\"", (await Send(info, Call("EchoAsync", ("System.String", "\"hello\"")))).ReturnedValueJsonString);
             // Text beyond ASCII comes back as it was sent.
-            Assert.Equal("\"grüße, 世界\"", (await Send(info, Call("EchoAsync", ("System.String", "\"grüße, 世界\"")))).RetJson);
+            Assert.Equal("\"grüße, 世界\"", (await Send(info, Call("EchoAsync", ("System.String", "\"grüße, 世界\"")))).ReturnedValueJsonString);
 
             // A method that throws answers with its message instead of a value.
             FuncCallResp failed = await Send(info, Call("Fail", ("System.String", "\"bad input\"")));
-            Assert.Null(failed.RetJson);
+            Assert.Null(failed.ReturnedValueJsonString);
             Assert.Contains("bad input", failed.ErrorMessage);
         }
         finally

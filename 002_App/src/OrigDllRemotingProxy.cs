@@ -47,10 +47,10 @@ internal class OrigDllRemotingProxy : MarshalByRefObject {
     private BrivaRia.LanroVik.OrigAndProxyDllShared.FuncCallResp InvokeFunctionCall(FuncCall fc) {
         Dispatch.MethodDispatcher dispatcher = null;
         lock (ProxiesByTypeName) {
-            if (ProxiesByTypeName.ContainsKey(fc.TypeName)) 
-                dispatcher = ProxiesByTypeName[fc.TypeName];
+            if (ProxiesByTypeName.ContainsKey(fc.ClassType)) 
+                dispatcher = ProxiesByTypeName[fc.ClassType];
             else
-            throw new ProxyErrors.ProxyException($@"In ""{OrigAssemblyInfo.GetOrigDllFilePathToLoad()}"" dll, there is no class serialized as ""{fc.TypeName}"".");
+            throw new ProxyErrors.ProxyException($@"In ""{OrigAssemblyInfo.GetOrigDllFilePathToLoad()}"" dll, there is no class serialized as ""{fc.ClassType}"".");
 
             // The dispatcher call runs inside the lock, so calls into the loaded library are
             // handled one at a time across all types.

@@ -30,7 +30,7 @@ internal class MethodDispatcher
     public FuncCallResp Invoke(FuncCall funcCall)
     {
         if (!proxiesByCallKey.TryGetValue(CallKey(funcCall.UniqueFunctionId), out ReflectedMethodProxy proxy))
-            throw new ProxyErrors.ProxyException($@"The class ""{funcCall.TypeName}"" has no static method ""{funcCall.UniqueFunctionId}"".");
+            throw new ProxyErrors.ProxyException($@"The class ""{funcCall.ClassType}"" has no static method ""{funcCall.UniqueFunctionId}"".");
 
         return proxy.InvokeMethod(funcCall);
     }

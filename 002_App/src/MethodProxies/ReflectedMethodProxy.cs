@@ -50,10 +50,10 @@ internal class ReflectedMethodProxy : IDisposable
         var paramReadSettings = new Newtonsoft.Json.JsonSerializerSettings
             { TypeNameHandling = TypeNameHandling.None };
 
-        object[] paramObjs = new object[funcCall.Params.Length];
-        for (int i = 0; i < funcCall.Params.Length; i++)
+        object[] paramObjs = new object[funcCall.FunctionParameters.Length];
+        for (int i = 0; i < funcCall.FunctionParameters.Length; i++)
         {
-            FuncCallParam param = funcCall.Params[i];
+            FuncCallParam param = funcCall.FunctionParameters[i];
             // Extra incoming values beyond the declared parameters are read as object.
             System.Type declaredType =
                 m_paramInfos != null && i < m_paramInfos.Length
@@ -66,11 +66,11 @@ internal class ReflectedMethodProxy : IDisposable
             }
 
             object paramObj =
-                param.ParamValueJson == null
+                param.ParamValueJsonString == null
                     ? null
-                    : JsonConvert.DeserializeObject(param.ParamValueJson, declaredType, paramReadSettings);
+                    : JsonConvert.DeserializeObject(param.ParamValueJsonString, declaredType, paramReadSettings);
 
-            System.Type paramType = System.Type.GetType(param.ParamTypeFullName);
+            System.Type paramType = System.Type.GetType(param.Type);
 
             // Primitive values are converted to the caller-sent type, for example a JSON integer
             // read into a wider type; an out value that arrives empty stays null.
@@ -99,7 +99,7 @@ internal class ReflectedMethodProxy : IDisposable
 
         FuncCallResp callRet = new FuncCallResp()
         {
-            RetJson = JsonConvert.SerializeObject(invokeRet, settings)
+            ReturnedValueJsonString = JsonConvert.SerializeObject(invokeRet, settings)
         };
 
         List<object> outRetValues = new List<object>();
@@ -113,7 +113,7 @@ internal class ReflectedMethodProxy : IDisposable
             }
         }
 
-        callRet.OutRetObjArray = outRetValues.Select(paramObj => JsonConvert.SerializeObject(paramObj, settings)).ToArray();
+        callRet.OutParamsJsonStrings = outRetValues.Select(paramObj => JsonConvert.SerializeObject(paramObj, settings)).ToArray();
 
         return callRet;
     }

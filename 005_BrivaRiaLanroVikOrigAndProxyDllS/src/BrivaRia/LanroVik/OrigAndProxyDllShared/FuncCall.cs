@@ -16,9 +16,6 @@ namespace BrivaRia.LanroVik.OrigAndProxyDllShared
         public string ClassType { get; set; }
         public string FunctionName { get; set; }
         public FuncCallParam[] FunctionParameters { get; set; }
-        // Second names that the original-DLL side reads (here and below); they are not sent.
-        [JsonIgnore] public string TypeName => ClassType;
-        [JsonIgnore] public FuncCallParam[] Params => FunctionParameters;
 
         //Helps identify overloaded funcs by having a unique value that accounts for Function Params
         [JsonIgnore]
@@ -52,8 +49,6 @@ namespace BrivaRia.LanroVik.OrigAndProxyDllShared
         /// </summary>
         public string ReturnedValueJsonString { get; set; }
         public string[] OutParamsJsonStrings { get; set; }
-        [JsonIgnore] public string RetJson { get => ReturnedValueJsonString; set => ReturnedValueJsonString = value; }
-        [JsonIgnore] public string[] OutRetObjArray { get => OutParamsJsonStrings; set => OutParamsJsonStrings = value; }
         public string ErrorMessage { get; set; }
     }
 
@@ -67,7 +62,5 @@ namespace BrivaRia.LanroVik.OrigAndProxyDllShared
         //  difficult to conver to/from JSON when passing in the NamedPipeStream and Co.
         //Also see this issue: https://github.com/JamesNK/Newtonsoft.Json/issues/2518
         public string ParamValueJsonString { get; set; }
-        [JsonIgnore] public string ParamValueJson => ParamValueJsonString;
-        [JsonIgnore] public string ParamTypeFullName => Type;
     }
 }
