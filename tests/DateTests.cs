@@ -191,13 +191,13 @@ public class DateTimeOffsetTests
     }
 
     [Fact]
-    public void RelativeTimeFormatsByUnitAndCountsDays()
+    public void RelativeTimeFormatsInTimeZoneAndCountsDays()
     {
-        Assert.Equal("17:30", RelativeTime.DateTimeOffsetExtensions.FormatAddingUnit(Noon, "Asia/Kolkata", "HH:mm"));
-        var shifted = RelativeTime.DateTimeOffsetExtensions.AddMinutes(Noon, 60);
+        Assert.Equal("17:30", RelativeTime.DateTimeOffsetExtensions.FormatInTimeZone(Noon, "Asia/Kolkata", "HH:mm"));
+        var shifted = RelativeTime.DateTimeOffsetExtensions.WithOffsetMinutes(Noon, 60);
         Assert.Equal((13, TimeSpan.FromHours(1)), (shifted.Hour, shifted.Offset));
         var now = DateTimeOffset.Now;
         Assert.Matches("^5<-?\\d+>$", RelativeTime.DateTimeOffsetExtensions.ToRelativeText(now.AddDays(-5), true, 0));
-        Assert.Matches("^<-?\\d+>2<-?\\d+>$", RelativeTime.DateTimeOffsetExtensions.ToRelativeTextWithUnit(now.AddDays(2), true, "UTC"));
+        Assert.Matches("^<-?\\d+>2<-?\\d+>$", RelativeTime.DateTimeOffsetExtensions.ToRelativeTextInTimeZone(now.AddDays(2), true, "UTC"));
     }
 }

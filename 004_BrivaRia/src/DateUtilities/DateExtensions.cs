@@ -374,7 +374,7 @@ namespace DateUtilities
 
         public static string FormatAtOffset(this DateTime that, int baseOffsetMin, string format)
         {
-            return DateTimeOffsetExtensions.FormatAddingMinutes(new DateTimeOffset(that), baseOffsetMin, format);
+            return DateTimeOffsetExtensions.FormatAtOffset(new DateTimeOffset(that), baseOffsetMin, format);
         }
 
         /// <summary>
