@@ -9,6 +9,6 @@ namespace zivpByACZQAJvNCtl7a
         {
         }
 
-        public int GToAFfa9WZ() => AJDcch4hTF();
+        public int GToAFfa9WZ() => Next();
     }
 }

@@ -5,7 +5,7 @@ namespace RandomHelpers
 {
 	/// <summary>
 	/// Draws random values from a set of inclusive ranges, each value of every range being
-	/// equally likely. 003 uses it as zivpByACZQAJvNCtl7a.tcftHtAB8iaJCqPPrTJ.
+	/// equally likely.
 	/// </summary>
 	internal class RandomGenerator
 	{
@@ -25,7 +25,7 @@ namespace RandomHelpers
 			}
 		}
 
-		public int AJDcch4hTF()
+		public int Next()
 		{
 			byte[] bytes = new byte[4];
 			Source.GetBytes(bytes);

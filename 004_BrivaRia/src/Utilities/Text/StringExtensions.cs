@@ -441,7 +441,7 @@ namespace Utilities.Text
 			// test comes after the first draw.
 			do
 			{
-				char ch = (char)generator.AJDcch4hTF();
+				char ch = (char)generator.Next();
 				if (excludedChars == null || excludedChars.IndexOf(ch) < 0)
 				{
 					stringBuilder.Append(ch);
