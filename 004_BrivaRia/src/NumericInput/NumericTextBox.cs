@@ -12,7 +12,7 @@ namespace NumericInput
 		{
 			// Digits and control keys such as Backspace always pass; a '.' passes only when
 			// decimals are allowed and the check on the current text succeeds.
-			bool flag = (a.KeyChar >= '0' && a.KeyChar <= '9') || (a.KeyChar == '.' && allowDecimal && !Text.Contains(StringTable.ConstantsReader.dDVs8AaecH(~1230589564 ^ -1230589737))) || char.IsControl(a.KeyChar);
+			bool flag = (a.KeyChar >= '0' && a.KeyChar <= '9') || (a.KeyChar == '.' && allowDecimal && !Text.Contains(StringTable.ConstantsReader.GetString(~1230589564 ^ -1230589737))) || char.IsControl(a.KeyChar);
 			// Setting Handled drops the rejected key.
 			a.Handled = !flag;
 			base.OnKeyPress(a);

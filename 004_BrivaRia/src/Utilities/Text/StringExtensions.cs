@@ -12,12 +12,12 @@ namespace Utilities.Text
 	{
 		public static bool IsDecimalNumber(this string text)
 		{
-			return new Regex(StringTable.ConstantsReader.dDVs8AaecH(1492900165 ^ 1492899057)).IsMatch(text);
+			return new Regex(StringTable.ConstantsReader.GetString(1492900165 ^ 1492899057)).IsMatch(text);
 		}
 
 		public static bool IsIpAddress(this string text)
 		{
-			return new Regex(StringTable.ConstantsReader.dDVs8AaecH(266289785 ^ 266293165)).IsMatch(text);
+			return new Regex(StringTable.ConstantsReader.GetString(266289785 ^ 266293165)).IsMatch(text);
 		}
 
 		private static string[] UnitsWords;
@@ -28,12 +28,12 @@ namespace Utilities.Text
 
 		public static bool IsHexString(this string text)
 		{
-			return new Regex(StringTable.ConstantsReader.dDVs8AaecH(1994353759 ^ 1994351025)).IsMatch(text);
+			return new Regex(StringTable.ConstantsReader.GetString(1994353759 ^ 1994351025)).IsMatch(text);
 		}
 
 		public static bool IsPhoneNumber(this string text)
 		{
-			return new Regex(StringTable.ConstantsReader.dDVs8AaecH(unchecked(-(591780620)) ^ -591779100)).IsMatch(text);
+			return new Regex(StringTable.ConstantsReader.GetString(unchecked(-(591780620)) ^ -591779100)).IsMatch(text);
 		}
 
 		public static bool IsAsciiDigit(this char value)
@@ -43,13 +43,13 @@ namespace Utilities.Text
 
 		public static bool IsGuid(this string text)
 		{
-			return new Regex(StringTable.ConstantsReader.dDVs8AaecH(unchecked(-1271524900 - 525032543) ^ -1796555957)).IsMatch(text);
+			return new Regex(StringTable.ConstantsReader.GetString(unchecked(-1271524900 - 525032543) ^ -1796555957)).IsMatch(text);
 		}
 
 		public static string ToSafeIdentifier(this string text)
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			Regex regex = new Regex(StringTable.ConstantsReader.dDVs8AaecH(1654220504 ^ 1654221676));
+			Regex regex = new Regex(StringTable.ConstantsReader.GetString(1654220504 ^ 1654221676));
 			// When the whole text already matches, it is returned as is; otherwise each char is
 			// tested alone and any char that fails becomes '_'.
 			if (regex.IsMatch(text))
@@ -81,7 +81,7 @@ namespace Utilities.Text
 
 		public static bool IsAlphaOnly(this string text)
 		{
-			return new Regex(StringTable.ConstantsReader.dDVs8AaecH(705436216 ^ 705434738)).IsMatch(text);
+			return new Regex(StringTable.ConstantsReader.GetString(705436216 ^ 705434738)).IsMatch(text);
 		}
 
 		public static bool EqualsIgnoreCase(this string first, string second)
@@ -111,12 +111,12 @@ namespace Utilities.Text
 		public static string JoinCapitalizedFirst(string first, string second)
 		{
 			char c = first[0];
-			return c.ToString() + StringTable.ConstantsReader.dDVs8AaecH(unchecked(-385279359 + 383199829) ^ -2078088) + second.Capitalize();
+			return c.ToString() + StringTable.ConstantsReader.GetString(unchecked(-385279359 + 383199829) ^ -2078088) + second.Capitalize();
 		}
 
 		public static string ConcatCapitalized(string first, string second)
 		{
-			return first.Capitalize() + StringTable.ConstantsReader.dDVs8AaecH(unchecked(-471888722 - -167933213) ^ -303954239) + second.Capitalize();
+			return first.Capitalize() + StringTable.ConstantsReader.GetString(unchecked(-471888722 - -167933213) ^ -303954239) + second.Capitalize();
 		}
 
 		public static void ParseTriple(string input, out string first, out string second, out string third)
@@ -126,7 +126,7 @@ namespace Utilities.Text
 			// Input with no space at all throws.
 			if (num < 0)
 			{
-				throw new Exception(StringTable.ConstantsReader.dDVs8AaecH(-447231288 ^ -447232898));
+				throw new Exception(StringTable.ConstantsReader.GetString(-447231288 ^ -447232898));
 			}
 			// The second space is looked for in the trimmed input, so inner runs of spaces yield
 			// empty fields after Trim.
@@ -136,7 +136,7 @@ namespace Utilities.Text
 			{
 				if (input.IndexOf(' ', num2 + 1) > 0)
 				{
-					throw new Exception(StringTable.ConstantsReader.dDVs8AaecH(-296704058 ^ -296703906));
+					throw new Exception(StringTable.ConstantsReader.GetString(-296704058 ^ -296703906));
 				}
 				second = input.Substring(num + 1, num2 - num - 1).Trim();
 				third = input.Substring(num2 + 1).Trim();
@@ -207,9 +207,9 @@ namespace Utilities.Text
 			// Null or empty patterns are returned unchanged.
 			if (!string.IsNullOrEmpty(pattern))
 			{
-				if (string.Equals(pattern, StringTable.ConstantsReader.dDVs8AaecH(676664323 ^ 676664943)))
+				if (string.Equals(pattern, StringTable.ConstantsReader.GetString(676664323 ^ 676664943)))
 				{
-					throw new Exception(StringTable.ConstantsReader.dDVs8AaecH(-447231288 ^ -447227218));
+					throw new Exception(StringTable.ConstantsReader.GetString(-447231288 ^ -447227218));
 				}
 				// Each listed char is prefixed so it matches literally; if the escape prefix
 				// itself is listed after other chars, those prefixes get escaped again, so order
@@ -217,7 +217,7 @@ namespace Utilities.Text
 				foreach (char c in StringExtensions.RegexSpecialChars)
 				{
 					char c2 = c;
-					pattern = pattern.Replace(c2.ToString(), StringTable.ConstantsReader.dDVs8AaecH(165029599 ^ 165029043) + c2.ToString());
+					pattern = pattern.Replace(c2.ToString(), StringTable.ConstantsReader.GetString(165029599 ^ 165029043) + c2.ToString());
 				}
 			}
 			return pattern;
@@ -234,7 +234,7 @@ namespace Utilities.Text
 				// together, e.g. "HTMLParser" keeps "HTMLP" as one piece.
 				if (i > 0 && char.IsLower(c) && char.IsUpper(c2))
 				{
-					str += StringTable.ConstantsReader.dDVs8AaecH(unchecked(-1271524900 - 525032543) ^ -1796556979);
+					str += StringTable.ConstantsReader.GetString(unchecked(-1271524900 - 525032543) ^ -1796556979);
 				}
 				str += (lowerCase ? char.ToLower(c2) : c2).ToString();
 				c = c2;
@@ -298,7 +298,7 @@ namespace Utilities.Text
 			// Null or empty text throws rather than returning unchanged.
 			if (string.IsNullOrEmpty(text))
 			{
-				throw new Exception(StringTable.ConstantsReader.dDVs8AaecH(669492213 << 2 ^ -1616994560));
+				throw new Exception(StringTable.ConstantsReader.GetString(669492213 << 2 ^ -1616994560));
 			}
 			int num = 0;
 			search = search.ToLower();
@@ -369,36 +369,36 @@ namespace Utilities.Text
 		{
 			if (number == 0)
 			{
-				return StringTable.ConstantsReader.dDVs8AaecH(unchecked(663447644 + -1611216007) ^ -947772681);
+				return StringTable.ConstantsReader.GetString(unchecked(663447644 + -1611216007) ^ -947772681);
 			}
 			// Math.Abs(int.MinValue) overflows and throws, so that value cannot be spelled.
 			if (number < 0)
 			{
-				return StringTable.ConstantsReader.dDVs8AaecH(-2097865687 ^ -2097869561) + StringExtensions.NumberToWords(Math.Abs(number));
+				return StringTable.ConstantsReader.GetString(-2097865687 ^ -2097869561) + StringExtensions.NumberToWords(Math.Abs(number));
 			}
 			string text = "";
 			// Each scale level is spelled by recursion on its quotient, then removed, e.g. 1234
 			// becomes words for 1 + thousand, then 2 + hundred, then 34.
 			if (number / 1000000 > 0)
 			{
-				text += StringExtensions.NumberToWords(number / 1000000) + StringTable.ConstantsReader.dDVs8AaecH(-921085237 >> 5 ^ -28779544);
+				text += StringExtensions.NumberToWords(number / 1000000) + StringTable.ConstantsReader.GetString(-921085237 >> 5 ^ -28779544);
 				number %= 1000000;
 			}
 			if (number / 1000 > 0)
 			{
-				text += StringExtensions.NumberToWords(number / 1000) + StringTable.ConstantsReader.dDVs8AaecH(-598272026 ^ -598276430);
+				text += StringExtensions.NumberToWords(number / 1000) + StringTable.ConstantsReader.GetString(-598272026 ^ -598276430);
 				number %= 1000;
 			}
 			if (number / 100 > 0)
 			{
-				text += StringExtensions.NumberToWords(number / 100) + StringTable.ConstantsReader.dDVs8AaecH(~-356922479 ^ 356918530);
+				text += StringExtensions.NumberToWords(number / 100) + StringTable.ConstantsReader.GetString(~-356922479 ^ 356918530);
 				number %= 100;
 			}
 			if (number > 0)
 			{
 				if (text != "")
 				{
-					text += StringTable.ConstantsReader.dDVs8AaecH(-1059103058 ^ -716650749 ^ 362252335);
+					text += StringTable.ConstantsReader.GetString(-1059103058 ^ -716650749 ^ 362252335);
 				}
 				// Values below 20 index UnitsWords directly; larger ones use TensWords by tens
 				// digit plus an optional unit word.
@@ -411,7 +411,7 @@ namespace Utilities.Text
 					text += StringExtensions.TensWords[number / 10];
 					if (number % 10 > 0)
 					{
-						text += StringTable.ConstantsReader.dDVs8AaecH(213229107 ^ 213225405) + StringExtensions.UnitsWords[number % 10];
+						text += StringTable.ConstantsReader.GetString(213229107 ^ 213225405) + StringExtensions.UnitsWords[number % 10];
 					}
 				}
 			}
@@ -457,9 +457,9 @@ namespace Utilities.Text
 			// The length must be a multiple of 4 or the last Substring would run past the end.
 			if (length % 4 != 0)
 			{
-				throw new Exception(StringTable.ConstantsReader.dDVs8AaecH(unchecked(361968213 - 191817234) ^ 170155479));
+				throw new Exception(StringTable.ConstantsReader.GetString(unchecked(361968213 - 191817234) ^ 170155479));
 			}
-			string text = StringExtensions.RandomString(length, StringTable.ConstantsReader.dDVs8AaecH(unchecked(663447644 + -1611216007) ^ -947772921), new ValueTuple<char, char>[]
+			string text = StringExtensions.RandomString(length, StringTable.ConstantsReader.GetString(unchecked(663447644 + -1611216007) ^ -947772921), new ValueTuple<char, char>[]
 			{
 				new ValueTuple<char, char>('A', 'Z'),
 				new ValueTuple<char, char>('2', '9')
@@ -496,19 +496,19 @@ namespace Utilities.Text
 			}
 			return new Regex(string.Concat(new string[]
 			{
-				StringTable.ConstantsReader.dDVs8AaecH(unchecked(-(1774052184)) ^ -1774056078),
+				StringTable.ConstantsReader.GetString(unchecked(-(1774052184)) ^ -1774056078),
 				separator,
-				StringTable.ConstantsReader.dDVs8AaecH(1556834892 ^ -1269933986 ^ -393927700),
+				StringTable.ConstantsReader.GetString(1556834892 ^ -1269933986 ^ -393927700),
 				pattern,
-				StringTable.ConstantsReader.dDVs8AaecH(449196514 ^ 449192938),
+				StringTable.ConstantsReader.GetString(449196514 ^ 449192938),
 				separator,
-				StringTable.ConstantsReader.dDVs8AaecH(-422445940 >> 2 ^ -105616123)
+				StringTable.ConstantsReader.GetString(-422445940 >> 2 ^ -105616123)
 			})).IsMatch(text);
 		}
 
 		public static string[] SplitByPattern(this string text, string separator = null)
 		{
-			string[] array = new Regex(StringTable.ConstantsReader.dDVs8AaecH(~2034231186 ^ -2034234789) + StringExtensions.EscapeRegexChars(separator) + StringTable.ConstantsReader.dDVs8AaecH(569854819 ^ 569858353)).Split(text);
+			string[] array = new Regex(StringTable.ConstantsReader.GetString(~2034231186 ^ -2034234789) + StringExtensions.EscapeRegexChars(separator) + StringTable.ConstantsReader.GetString(569854819 ^ 569858353)).Split(text);
 			string[] result;
 			// A leading empty piece, from a separator at the very start, is dropped.
 			if (array.Length > 1 && string.IsNullOrEmpty(array[0]))
@@ -526,7 +526,7 @@ namespace Utilities.Text
 
 		public static string FirstMatch(this string text, string separator = null)
 		{
-			Match match = new Regex(StringTable.ConstantsReader.dDVs8AaecH(-323543745 ^ -323547291) + StringExtensions.EscapeRegexChars(separator) + StringTable.ConstantsReader.dDVs8AaecH(785599461 ^ 785602999)).Match(text);
+			Match match = new Regex(StringTable.ConstantsReader.GetString(-323543745 ^ -323547291) + StringExtensions.EscapeRegexChars(separator) + StringTable.ConstantsReader.GetString(785599461 ^ 785602999)).Match(text);
 			string result;
 			if (match.Success)
 			{
@@ -541,7 +541,7 @@ namespace Utilities.Text
 
 		public static string FirstMatchFrom(this string text, ref int matchLength, string separator = null)
 		{
-			Match match = new Regex(StringTable.ConstantsReader.dDVs8AaecH(2012906243 ^ 2012909913) + StringExtensions.EscapeRegexChars(separator) + StringTable.ConstantsReader.dDVs8AaecH(2012906243 ^ 2012909905)).Match(text);
+			Match match = new Regex(StringTable.ConstantsReader.GetString(2012906243 ^ 2012909913) + StringExtensions.EscapeRegexChars(separator) + StringTable.ConstantsReader.GetString(2012906243 ^ 2012909905)).Match(text);
 			string result;
 			if (match.Success)
 			{
