@@ -190,9 +190,9 @@ namespace DateUtilities
         /// </summary>
         public static DateTime StartOfWeek(this DateTime that, CultureInfo culture)
         {
-            var adbr = culture.DateTimeFormat.FirstDayOfWeek;
+            var firstDay = culture.DateTimeFormat.FirstDayOfWeek;
             DateTime targetTime = that.Date;
-            while (targetTime.DayOfWeek != adbr)
+            while (targetTime.DayOfWeek != firstDay)
             {
                 targetTime = targetTime.AddDays(-1);
             }
@@ -381,19 +381,19 @@ namespace DateUtilities
         /// The input is a count of hours. It is split into whole days and the remaining hours, and
         /// an empty part is omitted.
         /// </summary>
-        public static string FormatHoursAsDuration(int m)
+        public static string FormatHoursAsDuration(int hours)
         {
-            var h = m / 24;
+            var days = hours / 24;
             var sd = ""; // days
-            var md = m % 24;
+            var md = hours % 24;
             var sm = ""; // hours
-            if (h == 1)
+            if (days == 1)
             {
                 sd = "1 day";
             }
-            else if (h > 1)
+            else if (days > 1)
             {
-                sd = $"{h} days";
+                sd = $"{days} days";
             }
             if (md == 1)
             {
@@ -419,11 +419,11 @@ namespace DateUtilities
 
         public static DateTime FromYearMonthKey(int v)
         {
-            var h = v / 100;
+            var year = v / 100;
             // The month is read from the digits after the fourth, so this assumes a four-digit
             // year.
-            var m = int.Parse(v.ToString().Substring(4));
-            return new DateTime(h, m, 1);
+            var month = int.Parse(v.ToString().Substring(4));
+            return new DateTime(year, month, 1);
         }
     }
 }
