@@ -50,11 +50,11 @@ internal static class FileManager
     }
 
     // Checks whether a file can be opened for reading
-    public static bool CanOpenFile(string contents)
+    public static bool CanOpenFile(string filePath)
     {
         try
         {
-            FileStream fs = File.OpenRead(contents);
+            FileStream fs = File.OpenRead(filePath);
             bool isValid = fs != null;
             fs.Close();
             return isValid;
