@@ -8,19 +8,19 @@ namespace NumericInput
 	{
 		private bool allowDecimal;
 
-		protected override void OnKeyPress(KeyPressEventArgs a)
+		protected override void OnKeyPress(KeyPressEventArgs e)
 		{
 			// Digits and control keys such as Backspace always pass; a '.' passes only when
 			// decimals are allowed and the check on the current text succeeds.
-			bool flag = (a.KeyChar >= '0' && a.KeyChar <= '9') || (a.KeyChar == '.' && allowDecimal && !Text.Contains(StringTable.ConstantsReader.GetString(~1230589564 ^ -1230589737))) || char.IsControl(a.KeyChar);
+			bool flag = (e.KeyChar >= '0' && e.KeyChar <= '9') || (e.KeyChar == '.' && allowDecimal && !Text.Contains(StringTable.ConstantsReader.GetString(~1230589564 ^ -1230589737))) || char.IsControl(e.KeyChar);
 			// Setting Handled drops the rejected key.
-			a.Handled = !flag;
-			base.OnKeyPress(a);
+			e.Handled = !flag;
+			base.OnKeyPress(e);
 		}
 
-		protected override void OnLostFocus(EventArgs a)
+		protected override void OnLostFocus(EventArgs e)
 		{
-			base.OnLostFocus(a);
+			base.OnLostFocus(e);
 			Text = Text.Trim();
 		}
 
@@ -52,9 +52,9 @@ namespace NumericInput
 			return allowDecimal;
 		}
 
-		public void SetAllowDecimal(bool a)
+		public void SetAllowDecimal(bool value)
 		{
-			allowDecimal = a;
+			allowDecimal = value;
 		}
 	}
 }
