@@ -72,7 +72,7 @@ internal static class DirectoryMirror
     /// <param name="递归">是否要连内容一起删除。</param>
     /// <param name="retry">如果删除失败，重试几次。</param>
     /// <param name="waitTime">重试前等多久。（毫秒）</param>
-    public static void RetryFileOperation(string path, bool 递归 = true, int retry = 3, int waitTime = 500)
+    public static void DeleteDirectory(string path, bool 递归 = true, int retry = 3, int waitTime = 500)
     {
         var now = 0;
         var tryAgain = true;
@@ -155,15 +155,15 @@ internal static class DirectoryMirror
         return path.Substring(index + 1);
     }
 
-    public static bool IsDirectoryWritable(string file生成的临时文件路径)
+    public static bool IsDirectoryWritable(string directoryPath)
     {
         try
         {
             // Writability is tested by creating and deleting an empty file with a random name. Any
             // failure, including a missing folder, returns false.
-            var tempDir = Path.Combine(file生成的临时文件路径, Guid.NewGuid().ToString() + ".txt");
-            File.WriteAllText(tempDir, "");
-            File.Delete(tempDir);
+            var tempFile = Path.Combine(directoryPath, Guid.NewGuid().ToString() + ".txt");
+            File.WriteAllText(tempFile, "");
+            File.Delete(tempFile);
             return true;
         }
         catch (Exception)
