@@ -4,7 +4,7 @@ using PathHelpers;
 namespace PathUtilities;
 
 /// <summary>
-/// Part 004's name for PathHelpers.PathUtility; each member forwards to the one that does the work.
+/// Forwards each member to PathHelpers.PathUtility, which does the work.
 /// </summary>
 internal static class PathUtil
 {
@@ -16,7 +16,7 @@ internal static class PathUtil
     public static string ApplyAffix(string path, string affix, bool prepend) => PathUtility.AppendSegment(path, affix, prepend);
 
     /// <summary>
-    /// The counterpart of PathUtility.GetPeriodFilePath for part 004's period kinds: the start of the
+    /// The counterpart of PathUtility.GetPeriodFilePath for RetentionUnit.PeriodKind: the start of the
     /// period holding time, written in dateFormat, goes between the file name and its extension.
     /// </summary>
     public static string AppendPeriodToFileName(DateTime time, string fileName, RetentionUnit.PeriodKind period, string dateFormat)
