@@ -216,8 +216,7 @@ namespace Utilities.Text
 				// in RegexSpecialChars matters.
 				foreach (char c in StringExtensions.RegexSpecialChars)
 				{
-					char c2 = c;
-					pattern = pattern.Replace(c2.ToString(), StringTable.ConstantsReader.GetString(165029599 ^ 165029043) + c2.ToString());
+					pattern = pattern.Replace(c.ToString(), StringTable.ConstantsReader.GetString(165029599 ^ 165029043) + c.ToString());
 				}
 			}
 			return pattern;
@@ -286,8 +285,7 @@ namespace Utilities.Text
 			{
 				foreach (char c in chars)
 				{
-					char c2 = c;
-					text = text.Replace(c2.ToString(), "");
+					text = text.Replace(c.ToString(), "");
 				}
 			}
 			return text;
@@ -431,7 +429,7 @@ namespace Utilities.Text
 			List<ValueTuple<int, int>> list = new List<ValueTuple<int, int>>();
 			foreach (ValueTuple<char, char> valueTuple in charcterRanges)
 			{
-				list.Add(new ValueTuple<int, int>((int)valueTuple.Item1, (int)valueTuple.Item2));
+				list.Add(new ValueTuple<int, int>(valueTuple.Item1, valueTuple.Item2));
 			}
 			StringBuilder stringBuilder = new StringBuilder();
 			RandomHelpers.RandomGenerator generator = new RandomHelpers.RandomGenerator(list.ToArray());
