@@ -209,10 +209,10 @@ namespace DateUtilities
         /// Returns the calendar period containing now, shifted by plus periods, where -1 means the
         /// previous one. End is inclusive to the second, at hh:59:59.
         /// </summary>
-        public static Timing.TimeRange GetPeriodRange(DateTime now, RetentionUnit.PeriodKind set, int plus = 0)
+        public static Timing.TimeRange GetPeriodRange(DateTime now, RetentionUnit.PeriodKind period, int plus = 0)
         {
             Timing.TimeRange due = new Timing.TimeRange();
-            switch (set)
+            switch (period)
             {
                 case RetentionUnit.PeriodKind.LastYear:
                     due.Start = new DateTime(now.Year, 1, 1, 0, 0, 0);
@@ -271,7 +271,7 @@ namespace DateUtilities
                     due.End = due.End.AddMinutes(15 * plus);
                     break;
                 default:
-                    throw new ArgumentException($"has {set} to be enumerated");
+                    throw new ArgumentException($"has {period} to be enumerated");
             }
 
             return due;
@@ -281,9 +281,9 @@ namespace DateUtilities
         /// Returns the longest length each period kind can have, for instance a leap year or a
         /// 31-day month. It is not the exact length of any particular period.
         /// </summary>
-        public static TimeSpan GetAprox(RetentionUnit.PeriodKind b)
+        public static TimeSpan GetAprox(RetentionUnit.PeriodKind period)
         {
-            switch (b)
+            switch (period)
             {
                 case RetentionUnit.PeriodKind.LastYear:
                     return TimeSpan.FromDays(366);
@@ -302,7 +302,7 @@ namespace DateUtilities
                 case RetentionUnit.PeriodKind.Last15Minutes:
                     return TimeSpan.FromMinutes(15);
                 default:
-                    throw new ArgumentException($"has {b} to be enumerated");
+                    throw new ArgumentException($"has {period} to be enumerated");
             }
         }
 
