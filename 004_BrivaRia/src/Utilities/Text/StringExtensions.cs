@@ -91,21 +91,21 @@ namespace Utilities.Text
 
 		public static int CountOccurrences(this string text, string value)
 		{
-			int num = 0;
-			int num2 = 0;
+			int count = 0;
+			int start = 0;
 			while (true)
 			{
-				int result = text.IndexOf(value, num2);
-				if (result < 0)
+				int index = text.IndexOf(value, start);
+				if (index < 0)
 				{
 					break;
 				}
-				num++;
+				count++;
 				// Resuming one past the match start counts overlapping hits, e.g. "aa" in "aaaa"
 				// gives 3.
-				num2 = result + 1;
+				start = index + 1;
 			}
-			return num;
+			return count;
 		}
 
 		public static string JoinCapitalizedFirst(string first, string second)
