@@ -190,9 +190,9 @@ namespace DateUtilities
         /// </summary>
         public static DateTime StartOfWeek(this DateTime that, CultureInfo culture)
         {
-            var adbr = culture.DateTimeFormat.FirstDayOfWeek;
+            var firstDay = culture.DateTimeFormat.FirstDayOfWeek;
             DateTime targetTime = that.Date;
-            while (targetTime.DayOfWeek != adbr)
+            while (targetTime.DayOfWeek != firstDay)
             {
                 targetTime = targetTime.AddDays(-1);
             }
@@ -209,10 +209,10 @@ namespace DateUtilities
         /// Returns the calendar period containing now, shifted by plus periods, where -1 means the
         /// previous one. End is inclusive to the second, at hh:59:59.
         /// </summary>
-        public static Timing.TimeRange GetPeriodRange(DateTime now, RetentionUnit.PeriodKind set, int plus = 0)
+        public static Timing.TimeRange GetPeriodRange(DateTime now, RetentionUnit.PeriodKind period, int plus = 0)
         {
             Timing.TimeRange due = new Timing.TimeRange();
-            switch (set)
+            switch (period)
             {
                 case RetentionUnit.PeriodKind.LastYear:
                     due.Start = new DateTime(now.Year, 1, 1, 0, 0, 0);
@@ -271,7 +271,7 @@ namespace DateUtilities
                     due.End = due.End.AddMinutes(15 * plus);
                     break;
                 default:
-                    throw new ArgumentException($"has {set} to be enumerated");
+                    throw new ArgumentException($"has {period} to be enumerated");
             }
 
             return due;
@@ -281,9 +281,9 @@ namespace DateUtilities
         /// Returns the longest length each period kind can have, for instance a leap year or a
         /// 31-day month. It is not the exact length of any particular period.
         /// </summary>
-        public static TimeSpan GetAprox(RetentionUnit.PeriodKind b)
+        public static TimeSpan GetAprox(RetentionUnit.PeriodKind period)
         {
-            switch (b)
+            switch (period)
             {
                 case RetentionUnit.PeriodKind.LastYear:
                     return TimeSpan.FromDays(366);
@@ -302,7 +302,7 @@ namespace DateUtilities
                 case RetentionUnit.PeriodKind.Last15Minutes:
                     return TimeSpan.FromMinutes(15);
                 default:
-                    throw new ArgumentException($"has {b} to be enumerated");
+                    throw new ArgumentException($"has {period} to be enumerated");
             }
         }
 
@@ -374,26 +374,26 @@ namespace DateUtilities
 
         public static string FormatAtOffset(this DateTime that, int baseOffsetMin, string format)
         {
-            return DateTimeOffsetExtensions.FormatAddingMinutes(new DateTimeOffset(that), baseOffsetMin, format);
+            return DateTimeOffsetExtensions.FormatAtOffset(new DateTimeOffset(that), baseOffsetMin, format);
         }
 
         /// <summary>
         /// The input is a count of hours. It is split into whole days and the remaining hours, and
         /// an empty part is omitted.
         /// </summary>
-        public static string FormatHoursAsDuration(int m)
+        public static string FormatHoursAsDuration(int hours)
         {
-            var h = m / 24;
+            var days = hours / 24;
             var sd = ""; // days
-            var md = m % 24;
+            var md = hours % 24;
             var sm = ""; // hours
-            if (h == 1)
+            if (days == 1)
             {
                 sd = "1 day";
             }
-            else if (h > 1)
+            else if (days > 1)
             {
-                sd = $"{h} days";
+                sd = $"{days} days";
             }
             if (md == 1)
             {
@@ -419,11 +419,11 @@ namespace DateUtilities
 
         public static DateTime FromYearMonthKey(int v)
         {
-            var h = v / 100;
+            var year = v / 100;
             // The month is read from the digits after the fourth, so this assumes a four-digit
             // year.
-            var m = int.Parse(v.ToString().Substring(4));
-            return new DateTime(h, m, 1);
+            var month = int.Parse(v.ToString().Substring(4));
+            return new DateTime(year, month, 1);
         }
     }
 }
