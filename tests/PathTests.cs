@@ -1,6 +1,6 @@
 using System.IO;
 using PathHelpers;
-using PathUtilities2;
+using PathUtilities;
 
 namespace BackEnd.Tests;
 

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace PathUtilities2
+namespace PathUtilities
 {
     /// <summary>
     /// File system path utilities
