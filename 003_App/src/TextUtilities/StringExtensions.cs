@@ -13,22 +13,22 @@ namespace TextUtilities
 
         public static bool MatchesFirstPattern(this string a)
         {
-            return new System.Text.RegularExpressions.Regex(Strings.LiteralLookup.XfIr79gVTp(1890979483 ^ 1890976737)).IsMatch(a);
+            return new System.Text.RegularExpressions.Regex(Strings.LiteralLookup.Get(1890979483 ^ 1890976737)).IsMatch(a);
         }
 
         public static bool MatchesSecondPattern(this string a)
         {
-            return new System.Text.RegularExpressions.Regex(Strings.LiteralLookup.XfIr79gVTp(1561376769 ^ 1561376155)).IsMatch(a);
+            return new System.Text.RegularExpressions.Regex(Strings.LiteralLookup.Get(1561376769 ^ 1561376155)).IsMatch(a);
         }
 
         public static bool MatchesThirdPattern(this string a)
         {
-            return new System.Text.RegularExpressions.Regex(Strings.LiteralLookup.XfIr79gVTp(542050907 ^ 542050287)).IsMatch(a);
+            return new System.Text.RegularExpressions.Regex(Strings.LiteralLookup.Get(542050907 ^ 542050287)).IsMatch(a);
         }
 
         public static bool MatchesFourthPattern(this string a)
         {
-            return new System.Text.RegularExpressions.Regex(Strings.LiteralLookup.XfIr79gVTp(1397888835 ^ 1397889685)).IsMatch(a);
+            return new System.Text.RegularExpressions.Regex(Strings.LiteralLookup.Get(1397888835 ^ 1397889685)).IsMatch(a);
         }
 
         public static bool IsAsciiDigit(this char a)
@@ -38,22 +38,21 @@ namespace TextUtilities
 
         public static bool MatchesFifthPattern(this string a)
         {
-            return new System.Text.RegularExpressions.Regex(Strings.LiteralLookup.XfIr79gVTp(-408135195 ^ -408136679)).IsMatch(a);
+            return new System.Text.RegularExpressions.Regex(Strings.LiteralLookup.Get(-408135195 ^ -408136679)).IsMatch(a);
         }
 
         public static string ToSafeIdentifier(this string a)
         {
             var stringBuilder = new System.Text.StringBuilder();
-            var regex = new System.Text.RegularExpressions.Regex(Strings.LiteralLookup.XfIr79gVTp(729227151 ^ -737367726 ^ -8668249));
+            var regex = new System.Text.RegularExpressions.Regex(Strings.LiteralLookup.Get(729227151 ^ -737367726 ^ -8668249));
             if (regex.IsMatch(a))
             {
                 return a;
             }
 
-            var str = a;
-            for (var i = 0; i < str.Length; i++)
+            for (var i = 0; i < a.Length; i++)
             {
-                var c = str[i];
+                var c = a[i];
                 if (regex.IsMatch(c.ToString()))
                 {
                     stringBuilder.Append(c);
@@ -77,7 +76,7 @@ namespace TextUtilities
 
         public static bool MatchesSixthPattern(this string a)
         {
-            return new System.Text.RegularExpressions.Regex(Strings.LiteralLookup.XfIr79gVTp(~-1305905738 ^ 1305904217)).IsMatch(a);
+            return new System.Text.RegularExpressions.Regex(Strings.LiteralLookup.Get(~-1305905738 ^ 1305904217)).IsMatch(a);
         }
 
         public static bool EqualsIgnoreCase(this string a, string b)
@@ -87,32 +86,32 @@ namespace TextUtilities
 
         public static int CountOccurrences(this string a, string b)
         {
-            var num = 0;
-            var num2 = 0;
+            var count = 0;
+            var start = 0;
             while (true)
             {
-                var num3 = a.IndexOf(b, num2);
-                if (num3 < 0)
+                var index = a.IndexOf(b, start);
+                if (index < 0)
                 {
                     break;
                 }
 
-                num++;
-                num2 = num3 + 1;
+                count++;
+                start = index + 1;
             }
 
-            return num;
+            return count;
         }
 
         public static string JoinWithCapitalizedSuffix(string a, string b)
         {
             var c = a[0];
-            return c.ToString() + Strings.LiteralLookup.XfIr79gVTp(~-1528226531 ^ 1528229014) + Capitalize(b);
+            return c.ToString() + Strings.LiteralLookup.Get(~-1528226531 ^ 1528229014) + Capitalize(b);
         }
 
         public static string JoinCapitalized(string a, string b)
         {
-            return Capitalize(a) + Strings.LiteralLookup.XfIr79gVTp(1038973127 ^ 1038974487) + Capitalize(b);
+            return Capitalize(a) + Strings.LiteralLookup.Get(1038973127 ^ 1038974487) + Capitalize(b);
         }
 
         public static void ParseThreeParts(string a, out string b, out string c, out string d)
@@ -121,7 +120,7 @@ namespace TextUtilities
             var num = a.IndexOf(' ');
             if (num < 0)
             {
-                throw new Exception(Strings.LiteralLookup.XfIr79gVTp(-38304063 ^ -38303555));
+                throw new Exception(Strings.LiteralLookup.Get(-38304063 ^ -38303555));
             }
 
             var num2 = a.IndexOf(' ', num + 1);
@@ -130,7 +129,7 @@ namespace TextUtilities
             {
                 if (a.IndexOf(' ', num2 + 1) > 0)
                 {
-                    throw new Exception(Strings.LiteralLookup.XfIr79gVTp(unchecked(1879910171 - -1404560700) ^ -1010498807));
+                    throw new Exception(Strings.LiteralLookup.Get(unchecked(1879910171 - -1404560700) ^ -1010498807));
                 }
 
                 c = a.Substring(num + 1, num2 - num - 1).Trim();
@@ -162,10 +161,9 @@ namespace TextUtilities
         {
             var stringBuilder = new System.Text.StringBuilder();
             isDirty = false;
-            var str = a;
-            for (var i = 0; i < str.Length; i++)
+            for (var i = 0; i < a.Length; i++)
             {
-                var c = str[i];
+                var c = a[i];
                 switch (c)
                 {
                     case '\'':
@@ -207,16 +205,15 @@ namespace TextUtilities
         {
             if (!string.IsNullOrEmpty(a))
             {
-                if (a == Strings.LiteralLookup.XfIr79gVTp(425453580 ^ 425454142))
+                if (a == Strings.LiteralLookup.Get(425453580 ^ 425454142))
                 {
-                    throw new Exception(Strings.LiteralLookup.XfIr79gVTp(~-1305905738 ^ 1305909861));
+                    throw new Exception(Strings.LiteralLookup.Get(~-1305905738 ^ 1305909861));
                 }
 
                 var array = RegexSpecialChars;
                 foreach (var c in array)
                 {
-                    var c2 = c;
-                    a = a.Replace(c2.ToString(), Strings.LiteralLookup.XfIr79gVTp(1288401635 ^ 1288401105) + c2.ToString());
+                    a = a.Replace(c.ToString(), Strings.LiteralLookup.Get(1288401635 ^ 1288401105) + c.ToString());
                 }
             }
 
@@ -227,18 +224,15 @@ namespace TextUtilities
         {
             var str = "";
             var c = '_';
-            var array = a;
-            for (var i = 0; i < array.Length; i++)
+            for (var i = 0; i < a.Length; i++)
             {
-                var c2 = array[i];
+                var c2 = a[i];
                 if (i > 0 && char.IsLower(c) && char.IsUpper(c2))
                 {
-                    str = str + Strings.LiteralLookup.XfIr79gVTp(896203432 << 4 ^ 1454353270);
+                    str = str + Strings.LiteralLookup.Get(896203432 << 4 ^ 1454353270);
                 }
 
-                var text = str;
-                var c3 = bCase ? char.ToLower(c2) : c2;
-                str = text + c3.ToString();
+                str = str + (bCase ? char.ToLower(c2) : c2).ToString();
                 c = c2;
             }
 
@@ -281,8 +275,7 @@ namespace TextUtilities
             {
                 foreach (var c in charactersToRemove)
                 {
-                    var c2 = c;
-                    a = a.Replace(c2.ToString(), "");
+                    a = a.Replace(c.ToString(), "");
                 }
             }
 
@@ -293,7 +286,7 @@ namespace TextUtilities
         {
             if (string.IsNullOrEmpty(a))
             {
-                throw new Exception(Strings.LiteralLookup.XfIr79gVTp(1529425399 >> 1 ^ 764708449));
+                throw new Exception(Strings.LiteralLookup.Get(1529425399 >> 1 ^ 764708449));
             }
 
             var num = 0;
@@ -331,10 +324,9 @@ namespace TextUtilities
         public static string EscapeNonPrintable(this string a)
         {
             var stringBuilder = new System.Text.StringBuilder();
-            var str = a;
-            for (var i = 0; i < str.Length; i++)
+            for (var i = 0; i < a.Length; i++)
             {
-                var c = str[i];
+                var c = a[i];
                 int c2 = c;
                 if (c2 >= 33 && c2 < 128)
                 {
@@ -359,30 +351,30 @@ namespace TextUtilities
         {
             if (i == 0)
             {
-                return Strings.LiteralLookup.XfIr79gVTp(1533463034 ^ -189791038 ^ -1344873008);
+                return Strings.LiteralLookup.Get(1533463034 ^ -189791038 ^ -1344873008);
             }
 
             if (i < 0)
             {
-                return Strings.LiteralLookup.XfIr79gVTp(18066045 ^ 18070153) + NumberToWords(Math.Abs(i));
+                return Strings.LiteralLookup.Get(18066045 ^ 18070153) + NumberToWords(Math.Abs(i));
             }
 
             var text = "";
             if (i / 1000000 > 0)
             {
-                text = text + NumberToWords(i / 1000000) + Strings.LiteralLookup.XfIr79gVTp(7895301 ^ 7890945);
+                text = text + NumberToWords(i / 1000000) + Strings.LiteralLookup.Get(7895301 ^ 7890945);
                 i %= 1000000;
             }
 
             if (i / 1000 > 0)
             {
-                text = text + NumberToWords(i / 1000) + Strings.LiteralLookup.XfIr79gVTp(1243489509 >> 1 ^ 621740904);
+                text = text + NumberToWords(i / 1000) + Strings.LiteralLookup.Get(1243489509 >> 1 ^ 621740904);
                 i %= 1000;
             }
 
             if (i / 100 > 0)
             {
-                text = text + NumberToWords(i / 100) + Strings.LiteralLookup.XfIr79gVTp(1300662448 ^ 1300666754);
+                text = text + NumberToWords(i / 100) + Strings.LiteralLookup.Get(1300662448 ^ 1300666754);
                 i %= 100;
             }
 
@@ -390,7 +382,7 @@ namespace TextUtilities
             {
                 if (text != "")
                 {
-                    text = text + Strings.LiteralLookup.XfIr79gVTp(751830122 >> 2 ^ 187961426);
+                    text = text + Strings.LiteralLookup.Get(751830122 >> 2 ^ 187961426);
                 }
 
                 if (i < 20)
@@ -402,7 +394,7 @@ namespace TextUtilities
                     text = text + TensWords[i / 10];
                     if (i % 10 > 0)
                     {
-                        text = text + Strings.LiteralLookup.XfIr79gVTp(-1652063744 << 6 ^ 1642107220) + UnitWords[i % 10];
+                        text = text + Strings.LiteralLookup.Get(-1652063744 << 6 ^ 1642107220) + UnitWords[i % 10];
                     }
                 }
             }
@@ -424,11 +416,11 @@ namespace TextUtilities
             }
 
             var stringBuilder = new System.Text.StringBuilder();
-            var randomByCharacterRange = new zivpByACZQAJvNCtl7a.tcftHtAB8iaJCqPPrTJ(list.ToArray());
+            var randomByCharacterRange = new RandomHelpers.RandomGenerator(list.ToArray());
             var num = 0;
             do
             {
-                var c3 = (char)randomByCharacterRange.GToAFfa9WZ();
+                var c3 = (char)randomByCharacterRange.Next();
                 if (excludingChars == null || excludingChars.IndexOf(c3) < 0)
                 {
                     stringBuilder.Append(c3);
@@ -444,10 +436,10 @@ namespace TextUtilities
         {
             if (size % 4 != 0)
             {
-                throw new Exception(Strings.LiteralLookup.XfIr79gVTp(1110544774 >> 1 ^ 555276697));
+                throw new Exception(Strings.LiteralLookup.Get(1110544774 >> 1 ^ 555276697));
             }
 
-            var text = RandomString(size, Strings.LiteralLookup.XfIr79gVTp(1243489509 >> 1 ^ 621741034), ('A', 'Z'), ('2', '9'));
+            var text = RandomString(size, Strings.LiteralLookup.Get(1243489509 >> 1 ^ 621741034), ('A', 'Z'), ('2', '9'));
             var stringBuilder = new System.Text.StringBuilder();
             for (var i = 0; i < size - 1; i += 4)
             {
@@ -482,20 +474,20 @@ namespace TextUtilities
 
             var text = string.Concat(new[]
             {
-                Strings.LiteralLookup.XfIr79gVTp(unchecked(-760092192 - 2119101723) ^ 1415769445),
+                Strings.LiteralLookup.Get(unchecked(-760092192 - 2119101723) ^ 1415769445),
                 fileNameToSkipRegexReplace,
-                Strings.LiteralLookup.XfIr79gVTp(1196949656 ^ 1196953948),
+                Strings.LiteralLookup.Get(1196949656 ^ 1196953948),
                 pattern,
-                Strings.LiteralLookup.XfIr79gVTp(-(-575136022) ^ 575140056),
+                Strings.LiteralLookup.Get(-(-575136022) ^ 575140056),
                 fileNameToSkipRegexReplace,
-                Strings.LiteralLookup.XfIr79gVTp(~-1343858527 ^ 1343862450)
+                Strings.LiteralLookup.Get(~-1343858527 ^ 1343862450)
             });
             return new System.Text.RegularExpressions.Regex(text).IsMatch(source);
         }
 
         public static string[] SplitWithPattern(this string a, string b = null)
         {
-            var array = new System.Text.RegularExpressions.Regex(Strings.LiteralLookup.XfIr79gVTp(unchecked(1026991088 + 1563622628) ^ -1704349400) + EscapeRegexChars(b) + Strings.LiteralLookup.XfIr79gVTp(1243489509 >> 1 ^ 621740138)).Split(a);
+            var array = new System.Text.RegularExpressions.Regex(Strings.LiteralLookup.Get(unchecked(1026991088 + 1563622628) ^ -1704349400) + EscapeRegexChars(b) + Strings.LiteralLookup.Get(1243489509 >> 1 ^ 621740138)).Split(a);
             if (array.Length > 1 && string.IsNullOrEmpty(array[0]))
             {
                 var array2 = new string[array.Length - 1];
@@ -508,7 +500,7 @@ namespace TextUtilities
 
         public static string MatchFirstGroup(this string a, string b = null)
         {
-            var match = new System.Text.RegularExpressions.Regex(Strings.LiteralLookup.XfIr79gVTp(1890979483 ^ 1890983099) + EscapeRegexChars(b) + Strings.LiteralLookup.XfIr79gVTp(1243489509 >> 1 ^ 621740138)).Match(a);
+            var match = new System.Text.RegularExpressions.Regex(Strings.LiteralLookup.Get(1890979483 ^ 1890983099) + EscapeRegexChars(b) + Strings.LiteralLookup.Get(1243489509 >> 1 ^ 621740138)).Match(a);
             if (match.Success)
             {
                 return match.Value;
@@ -519,7 +511,7 @@ namespace TextUtilities
 
         public static string MatchGroupAt(this string a, ref int position, string b = null)
         {
-            var match = new System.Text.RegularExpressions.Regex(Strings.LiteralLookup.XfIr79gVTp(1032400521 >> 3 ^ 129054705) + EscapeRegexChars(b) + Strings.LiteralLookup.XfIr79gVTp(~-1707277612 ^ 1707274035)).Match(a);
+            var match = new System.Text.RegularExpressions.Regex(Strings.LiteralLookup.Get(1032400521 >> 3 ^ 129054705) + EscapeRegexChars(b) + Strings.LiteralLookup.Get(~-1707277612 ^ 1707274035)).Match(a);
             if (match.Success)
             {
                 position = match.Index;
