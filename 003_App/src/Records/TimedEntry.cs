@@ -40,11 +40,11 @@ namespace Records
         /// <summary>
         /// This constructor leaves isActive false.
         /// </summary>
-        public TimedEntry(DateTime dateTime, string uri, EntryKind result)
+        public TimedEntry(DateTime dateTime, string label, EntryKind kind)
         {
             DateTime = dateTime;
-            SetLabel(uri);
-            SetKind(result);
+            SetLabel(label);
+            SetKind(kind);
         }
 
         /// <summary>
