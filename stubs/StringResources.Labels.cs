@@ -6,8 +6,6 @@ namespace StringResources
     {
         public static string Get(int id) => "<" + id + ">";
 
-        public static string twkUVxjSKn(int id) => Get(id);
-
         /// <summary>Nothing to load: the stand-in has no table.</summary>
         public static void Initialize()
         {

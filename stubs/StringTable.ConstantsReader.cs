@@ -6,13 +6,9 @@ namespace StringTable
     {
         public static string GetString(int id) => "<" + id + ">";
 
-        public static string dDVs8AaecH(int id) => GetString(id);
-
         /// <summary>Nothing to load: the stand-in has no table.</summary>
         public static void Initialize()
         {
         }
-
-        public static void meDsnR4cCQ() => Initialize();
     }
 }

@@ -6,8 +6,6 @@ namespace Strings
     {
         public static string Get(int id) => "<" + id + ">";
 
-        public static string XfIr79gVTp(int id) => Get(id);
-
         /// <summary>Nothing to load: the stand-in has no table.</summary>
         public static void Initialize()
         {
