@@ -219,7 +219,7 @@ namespace AsyncLogging
         private static SemaphoreSlim initLock = new SemaphoreSlim(1, 1);
 
         
-        private static ConcurrentQueue<Caching.CacheEntry> queue = new ConcurrentQueue<Caching.CacheEntry>();
+        private static ConcurrentQueue<QueuedLogEntry> queue = new ConcurrentQueue<QueuedLogEntry>();
 
         
         private static System.Threading.CancellationTokenSource cancellation = new System.Threading.CancellationTokenSource();
@@ -410,7 +410,7 @@ namespace AsyncLogging
         /// </summary>
         private static void ProcessQueue()
         {
-            while (queue.TryDequeue(out Caching.CacheEntry result))
+            while (queue.TryDequeue(out QueuedLogEntry result))
             {
                 // Placeholder entries carry no time, so they never cause a file switch. They are
                 // written to whichever file is current.
@@ -435,7 +435,7 @@ namespace AsyncLogging
                     }
                     else
                     {
-                        writer.Write(result.DateTime, result.GetKey(), result.GetPolicy());
+                        writer.Write(result.DateTime, result.GetMessage(), result.GetLevel());
                     }
                 }
                 catch
@@ -476,7 +476,7 @@ namespace AsyncLogging
         /// The first message triggers default initialization from the program folder if Initialize
         /// was never called. After a failed initialization, messages are silently discarded.
         /// </summary>
-        private static void Enqueue(Caching.CacheEntry entry)
+        private static void Enqueue(QueuedLogEntry entry)
         {
             if (!failed && (initialized || InitializeFromFolder()))
             {
@@ -496,7 +496,7 @@ namespace AsyncLogging
         
         public static void Log(string message, LogLevels.LogLevel level = LogLevels.LogLevel.Message)
         {
-            Enqueue(new Caching.CacheEntry(System.DateTime.Now, message, level));
+            Enqueue(new QueuedLogEntry(System.DateTime.Now, message, level));
         }
 
         
@@ -505,7 +505,7 @@ namespace AsyncLogging
         /// </summary>
         public static void Flush()
         {
-            Enqueue(new Caching.CacheEntry());
+            Enqueue(new QueuedLogEntry());
         }
 
         
@@ -523,13 +523,13 @@ namespace AsyncLogging
             handler.AppendFormatted(exception.InnerException != null ? string.Concat(StringResources.Labels.Get(unchecked(-1942749704 + 708108718) ^ -1234648140), exception.InnerException.Message) : "");
             handler.AppendLiteral(StringResources.Labels.Get(-2065369370 ^ -2065372428));
             handler.AppendFormatted(exception.StackTrace);
-            Enqueue(new Caching.CacheEntry(dateTime, handler.ToStringAndClear(), level));
+            Enqueue(new QueuedLogEntry(dateTime, handler.ToStringAndClear(), level));
         }
 
         
         public static void LogError(string message)
         {
-            Enqueue(new Caching.CacheEntry(System.DateTime.Now, message, LogLevels.LogLevel.Error));
+            Enqueue(new QueuedLogEntry(System.DateTime.Now, message, LogLevels.LogLevel.Error));
         }
     }
 }
