@@ -217,14 +217,13 @@ namespace ConcurrentCaching
 		{
 			if (processItemCallback == null) throw new ArgumentException("processItem cannot be null");
 
-			// isHead, isTail and isEnd record whether node1, node2 or node3 was the tail when
-			// captured.
+			// Each flag records whether its node was the tail when captured.
 			Node node1 = null;
-			bool isHead = false;
+			bool node1WasTail = false;
 			Node node2 = null;
-			bool isTail = false;
+			bool node2WasTail = false;
 			Node node3 = null;
-			bool isEnd = false;
+			bool node3WasTail = false;
 
 			while (true)
 			{
@@ -235,13 +234,13 @@ namespace ConcurrentCaching
 						if (_head.IsSentinel()) return true;
 
 						node1 = _head;
-						isHead = node1 == _tail;
+						node1WasTail = node1 == _tail;
 
 						node2 = node1.Next;
-						isTail = node2 == _tail;
+						node2WasTail = node2 == _tail;
 
 						node3 = node2?.Next;
-						isEnd = node3 == _tail;
+						node3WasTail = node3 == _tail;
 					}
 				}
 
@@ -256,13 +255,13 @@ namespace ConcurrentCaching
 						if (node1.Next != null)
 						{
 							node1 = node1.Next;
-							isHead = node1 == _tail;
+							node1WasTail = node1 == _tail;
 
 							node2 = node1.Next;
-							isTail = node2 == _tail;
+							node2WasTail = node2 == _tail;
 
 							node3 = node2?.Next;
-							isEnd = node3 == _tail;
+							node3WasTail = node3 == _tail;
 							continue;
 						}
 
@@ -274,32 +273,32 @@ namespace ConcurrentCaching
 					if (node2 != null && node2.IsSentinel() == false)//node1(true) -> node2(false)
 					{
 						node1 = node2;
-						isHead = node1 == _tail;
+						node1WasTail = node1 == _tail;
 
 						node2 = node1.Next;
-						isTail = node2 == _tail;
+						node2WasTail = node2 == _tail;
 
 						node3 = node2?.Next;
-						isEnd = node3 == _tail;
+						node3WasTail = node3 == _tail;
 						continue;
 					}
 
 					if (node3 != null && node3.IsSentinel() == false)
 					{
 						node1 = node3;
-						isHead = node1 == _tail;
+						node1WasTail = node1 == _tail;
 
 						node2 = node1.Next;
-						isTail = node2 == _tail;
+						node2WasTail = node2 == _tail;
 
 						node3 = node2?.Next;
-						isEnd = node3 == _tail;
+						node3WasTail = node3 == _tail;
 						continue;
 					}
 
 					// All saved nodes are gone. This counts as a completed walk only if one of
 					// them was the tail, meaning nothing came after it.
-					if (isHead || isTail || isEnd) return true;
+					if (node1WasTail || node2WasTail || node3WasTail) return true;
 
 					break;
 				}
@@ -314,11 +313,11 @@ namespace ConcurrentCaching
 			if (processItemCallback == null) throw new ArgumentException("processItem cannot be null");
 
 			Node node1 = null;
-			bool isHead = false;
+			bool node1WasTail = false;
 			Node node2 = null;
-			bool isTail = false;
+			bool node2WasTail = false;
 			Node node3 = null;
-			bool isEnd = false;
+			bool node3WasTail = false;
 
 			while (true)
 			{
@@ -329,13 +328,13 @@ namespace ConcurrentCaching
 						if (_head.IsSentinel()) return true;
 
 						node1 = _head;
-						isHead = node1 == _tail;
+						node1WasTail = node1 == _tail;
 
 						node2 = node1.Next;
-						isTail = node2 == _tail;
+						node2WasTail = node2 == _tail;
 
 						node3 = node2?.Next;
-						isEnd = node3 == _tail;
+						node3WasTail = node3 == _tail;
 					}
 				}
 
@@ -349,13 +348,13 @@ namespace ConcurrentCaching
 						if (node1.Next != null)
 						{
 							node1 = node1.Next;
-							isHead = node1 == _tail;
+							node1WasTail = node1 == _tail;
 
 							node2 = node1.Next;
-							isTail = node2 == _tail;
+							node2WasTail = node2 == _tail;
 
 							node3 = node2?.Next;
-							isEnd = node3 == _tail;
+							node3WasTail = node3 == _tail;
 							continue;
 						}
 
@@ -365,30 +364,30 @@ namespace ConcurrentCaching
 					if (node2 != null && node2.IsSentinel() == false)
 					{
 						node1 = node2;
-						isHead = node1 == _tail;
+						node1WasTail = node1 == _tail;
 
 						node2 = node1.Next;
-						isTail = node2 == _tail;
+						node2WasTail = node2 == _tail;
 
 						node3 = node2?.Next;
-						isEnd = node3 == _tail;
+						node3WasTail = node3 == _tail;
 						continue;
 					}
 
 					if (node3 != null && node3.IsSentinel() == false)
 					{
 						node1 = node3;
-						isHead = node1 == _tail;
+						node1WasTail = node1 == _tail;
 
 						node2 = node1.Next;
-						isTail = node2 == _tail;
+						node2WasTail = node2 == _tail;
 
 						node3 = node2?.Next;
-						isEnd = node3 == _tail;
+						node3WasTail = node3 == _tail;
 						continue;
 					}
 
-					if (isHead || isTail || isEnd) return true;
+					if (node1WasTail || node2WasTail || node3WasTail) return true;
 
 					break;
 				}
