@@ -91,7 +91,6 @@ namespace CalendarUtilities
                 // least once.
                 while (n <= 7)
                 {
-                    System.DateTime DateMNSTDateTime;
                     //傳入天數
                     foreach (var DayOfWeek in DayOfWeeks)
                     {
@@ -111,26 +110,23 @@ namespace CalendarUtilities
                                 //同一天 需大於基準時間
                                 if (DateMoveNSomeTime.Date <= baseTime.Date)
                                 {
-                                    var tmpTimeSpan = baseTime.TimeOfDay;
                                     // Rounds up to the next multiple of num minutes after
                                     // baseTime's minute of day; e.g. 10:07 with num=15 gives
                                     // 607+15=622, minus 622%15=7, so 615 minutes (10:15).
                                     // basePlusOffset is then added on top.
-                                    var valById = (int)tmpTimeSpan.TotalMinutes + num;
+                                    var minutes = (int)baseTime.TimeOfDay.TotalMinutes + num;
                                     // An exact multiple still moves forward one full step: 10:00
                                     // with num=15 gives 615, not 600, so the result is strictly
                                     // after baseTime.
-                                    valById -= valById % num;
+                                    minutes -= minutes % num;
 
-                                    DateMNSTDateTime = DateMoveNSomeTime.Date;
-                                    DateMoveNSomeTime = DateMNSTDateTime.AddMinutes(valById + basePlusOffset);
+                                    DateMoveNSomeTime = DateMoveNSomeTime.Date.AddMinutes(minutes + basePlusOffset);
                                 }
                                 else
                                 {
-                                    DateMNSTDateTime = DateMoveNSomeTime.Date;
                                     // On a later day than baseTime the first run is num +
                                     // basePlusOffset minutes after midnight, not midnight itself.
-                                    DateMoveNSomeTime = DateMNSTDateTime.AddMinutes(num + basePlusOffset);
+                                    DateMoveNSomeTime = DateMoveNSomeTime.Date.AddMinutes(num + basePlusOffset);
                                 }
                                 atLeastNTimesFlag = true;
                             }
@@ -148,8 +144,7 @@ namespace CalendarUtilities
                                 {
                                     if (key > DateMoveNSomeTime.TimeOfDay || DateMoveNSomeTime.Date > baseTime.Date)
                                     {
-                                        DateMNSTDateTime = DateMoveNSomeTime.Date;
-                                        DateMoveNSomeTime = DateMNSTDateTime.Add(key);
+                                        DateMoveNSomeTime = DateMoveNSomeTime.Date.Add(key);
                                         atLeastNTimesFlag = true;
                                         break;
                                     }
@@ -167,8 +162,7 @@ namespace CalendarUtilities
                                 //如果更新的日期已跨到其他天 則退回一天
                                 if (DateMoveNSomeTime.Date.DayOfWeek != DayOfWeek)
                                 {
-                                    DateMNSTDateTime = DateMoveNSomeTime.Date;
-                                    DateMoveNSomeTime = DateMNSTDateTime.AddDays(-1);
+                                    DateMoveNSomeTime = DateMoveNSomeTime.Date.AddDays(-1);
                                 }
                                 atLeastNTimesFlag = false;
                                 // Only one weekday entry can match a given date, so the rest of
@@ -180,8 +174,7 @@ namespace CalendarUtilities
                     }
                     // Truncates to the date before adding a day, dropping any time of day set
                     // above, so the next day starts from midnight.
-                    DateMNSTDateTime = DateMoveNSomeTime.Date;
-                    DateMoveNSomeTime = DateMNSTDateTime.AddDays(1);
+                    DateMoveNSomeTime = DateMoveNSomeTime.Date.AddDays(1);
                     //變換天數
                     if (exclusiveUntil != System.DateTime.MaxValue && DateMoveNSomeTime > exclusiveUntil)
                     {
